@@ -1,0 +1,36 @@
+using com.cyvonex.Shared.Utilities;
+using com.cyvonex.Core.Entities.Characters.Player;
+using com.cyvonex.Core.Entities.Characters.Npc;
+using System;
+using com.cyvonex.Shared.Utilities.Stats;
+
+namespace com.cyvonex.Core.Entities.GamePlay
+{    
+    [Serializable]
+    public abstract class InGameObject
+    {
+        public string InstanceId { get; protected set; }
+        public Vector3 Position;
+        public Vector3 Rotation;
+
+        protected AbstractWorldObject ObjectInGame;
+
+        public void Initialize(AbstractWorldObject objectInGame)
+        {            
+            OnInitializeBegin(objectInGame);
+            InstanceId = Guid.NewGuid().ToString();
+            ObjectInGame = objectInGame;
+            OnInitializeEnd(objectInGame);
+        }
+
+        protected virtual void OnInitializeBegin(AbstractWorldObject character) { }
+        protected virtual void OnInitializeEnd(AbstractWorldObject character) {}
+    }
+    
+    [Serializable]
+    public abstract class InGameObjectInfo
+    {        
+        public Vector3 Position;
+        public Vector3 Rotation;
+    }
+}

@@ -1,0 +1,6 @@
+namespace com.cyvonex.Shared.DbManagement {
+    public interface IModelObject {
+        // Properties ========================================================
+        string Identifier { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace com.cyvonex.Shared.Types.AI {
+    public enum AILevel {
+        Basic,
+        Advanced
+    }
+}

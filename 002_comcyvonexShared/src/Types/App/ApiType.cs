@@ -1,0 +1,6 @@
+namespace com.cyvonex.Shared.Types.App {
+    public enum ApiType {
+        Lobby,
+        Play
+    }
+}

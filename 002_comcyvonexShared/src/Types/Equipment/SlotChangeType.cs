@@ -1,0 +1,7 @@
+namespace com.cyvonex.Shared.Types.Equipment {
+    public enum SlotChangeType {
+        Equip,
+        Release,
+        Clear
+    }
+}

@@ -1,0 +1,6 @@
+namespace com.cyvonex.Shared.Types.GamePlay {
+    public enum CharacterHitResult {
+        Damage,
+        Kill
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.cyvonex.Shared.Types.GamePlay {
+    public enum ReviveRequestStatus {
+        Approved,
+        NotEnoughMoney,
+        PaymentFailed,
+        MaxRevivesUsed
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.cyvonex.Shared.Types.Items {
+    public enum ItemCategory {
+        Collectable,
+        Currency,
+        Surprise,
+        All
+    }
+}

@@ -1,0 +1,8 @@
+namespace com.cyvonex.Shared.Types.Items {
+    public enum ItemUsageStatus {
+        Success,
+        SlotNotFound,
+        ItemInSlotNotFound,
+        StillInCooldown
+    }
+}

@@ -1,0 +1,6 @@
+namespace com.cyvonex.Shared.Types.Levels {
+    public enum DayMode {
+        Day,
+        Night
+    }
+}

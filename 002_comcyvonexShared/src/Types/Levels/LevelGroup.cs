@@ -1,0 +1,8 @@
+namespace com.cyvonex.Shared.Types.Levels {
+    public enum LevelGroup {
+        Jav = 0,
+        Prav,
+        Nav,
+        Unknown
+    }
+}

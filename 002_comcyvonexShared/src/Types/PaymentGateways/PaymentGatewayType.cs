@@ -1,0 +1,8 @@
+namespace com.cyvonex.Shared.Types.PaymentGateways {
+    public enum PaymentGatewayType {
+        GooglePlay,
+        AppleStore,
+        IMVU,
+        Internal
+    }
+}

@@ -1,0 +1,6 @@
+namespace com.cyvonex.Shared.Types.Player {
+    public enum AbilityUpgradeStatus {
+        AbilityNotFound,
+        CurrencyNotSupported
+    }
+}

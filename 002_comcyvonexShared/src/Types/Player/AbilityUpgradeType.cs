@@ -1,0 +1,7 @@
+namespace com.cyvonex.Shared.Types.Player {
+    public enum AbilityUpgradeType {
+        Unknown,
+        Learn,
+        Upgrade
+    }
+}

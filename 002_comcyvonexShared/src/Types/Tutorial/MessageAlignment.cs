@@ -1,0 +1,6 @@
+namespace com.cyvonex.Shared.Types.Tutorial {
+    public enum MessageAlignment {
+        Top,
+        Bottom
+    }
+}

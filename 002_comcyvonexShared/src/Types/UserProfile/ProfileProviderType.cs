@@ -1,0 +1,8 @@
+namespace com.cyvonex.Shared.Types.UserProfile {
+    public enum ProfileProviderType {
+        Default,
+        Imvu,
+        GooglePlayGames,
+        AppleGameCenter
+    }
+}

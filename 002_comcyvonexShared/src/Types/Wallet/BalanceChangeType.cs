@@ -1,0 +1,7 @@
+namespace com.cyvonex.Shared.Types.Wallet {
+    public enum BalanceChangeType {
+        Credit,
+        Debit,
+        Earn
+    }
+}

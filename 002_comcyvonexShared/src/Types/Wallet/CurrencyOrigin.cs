@@ -1,0 +1,6 @@
+namespace com.cyvonex.Shared.Types.Wallet {
+    public enum CurrencyOrigin {
+        Internal,
+        External
+    }
+}

@@ -1,0 +1,26 @@
+namespace com.cyvonex.Shared.UI {
+    public enum WindowType {
+        WindowTips,
+        WindowInGame,
+        WindowPause,
+        WindowGameOver,
+        WindowPlayerRevive,
+        WindowShop,
+        WindowAbilities,
+        WindowInventory,
+        WindowSettings,
+        WindowLevelResults,
+        WindowMap,
+        WindowCheckpoint,
+        WindowSurprise,
+        WindowChoosePlayer,
+        WindowRewards,
+        WindowItemDetails,
+        WindowLoadingAssetBundles,
+        WindowAbilityUpgradeDetails,
+        WindowSkillUpgradeDetails,
+        WindowReloadSceneSpecificBundles,
+        WindowPvPMode,
+        WindowPvPResults,
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections;
+using com.cyvonex.Client.Pooling;
+using UnityEngine;
+
+public class PerunAxeAbilityController : AbstractAbilityController
+{
+    public float EffectStartDelay;
+    public GameObject ThrowingAxe1;
+    public GameObject ThrowingAxe2;
+    public GameObject ThrowingAxe3;
+    public GameObject SpawnPoint1;
+    public GameObject SpawnPoint2;
+    public GameObject SpawnPoint3;
+    private Vector3 _axeVelocity1;
+    private Vector3 _axeVelocity2;
+    private Vector3 _axeVelocity3;
+    private PlayerController _player;
+
+    public PerunAxeAbilityController()
+    {
+    }
+
+    public override void Enable()
+    {
+        _player = GameController.Instance.Player;
+        _axeVelocity1 = new Vector3(2, 0, 5f);
+        _axeVelocity2 = new Vector3(0, 0, 5f);
+        _axeVelocity3 = new Vector3(-2, 0, 5f);
+        GameController.Instance.GameAudio.PlayPerunAxeSound();
+    }
+
+    public override void Cast()
+    {
+        StartCoroutine(DoCast());
+    }
+
+    private IEnumerator DoCast()
+    {
+        _player.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.PerunAxe);
+
+        yield return new WaitForSeconds(EffectStartDelay);
+        ThrowingAxe1 = PoolController.Instance.Pools[PoolType.Player]
+            .Spawn(ThrowingAxe1, SpawnPoint1.transform.position, _player.transform.rotation);
+        ThrowingAxe2 = PoolController.Instance.Pools[PoolType.Player]
+            .Spawn(ThrowingAxe2, SpawnPoint2.transform.position, _player.transform.rotation);
+        ThrowingAxe3 = PoolController.Instance.Pools[PoolType.Player]
+            .Spawn(ThrowingAxe3, SpawnPoint3.transform.position, _player.transform.rotation);
+    }
+
+    public override void Disable()
+    {
+        PoolController.Instance.Pools[PoolType.Player].Despawn(ThrowingAxe1);
+        PoolController.Instance.Pools[PoolType.Player].Despawn(ThrowingAxe2);
+        PoolController.Instance.Pools[PoolType.Player].Despawn(ThrowingAxe3);
+        GameController.Instance.GameAudio.StopPlayPerunAxeSound();
+    }
+}

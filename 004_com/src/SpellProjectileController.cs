@@ -1,0 +1,10 @@
+using com.cyvonex.Client.Pooling;
+using UnityEngine;
+
+public class SpellProjectileController : MonoBehaviour {
+
+	private void Awake()
+	{
+		PoolController.Instance.Pools[PoolType.Projectiles].Despawn(this.gameObject, 5f);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class WaitAndTranslation : MonoBehaviour
+{
+    public float Speed;
+
+    private void Start()
+    {
+    }
+}

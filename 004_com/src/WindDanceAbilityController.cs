@@ -1,0 +1,44 @@
+using com.cyvonex.Client.Pooling;
+using UnityEngine;
+
+public class WindDanceAbilityController : AbstractAbilityController
+{
+    public GameObject WindEffect;
+    private PlayerController _playerCtrl;
+
+    public WindDanceAbilityController()
+    {
+    }
+
+    public override void Enable()
+    {
+        _playerCtrl = GameController.Instance.Player;
+    }
+
+    private void Spin()
+    {
+        WindEffect = PoolController.Instance.Pools[PoolType.SharedEffects].Spawn(WindEffect, _playerCtrl.transform,
+            _playerCtrl.transform.position + new Vector3(0f, 1.1f, 0f), Quaternion.identity);
+        GameController.Instance.GameAudio.PlayWindDanceSound();
+        _playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.WindDance);
+        _playerCtrl.EnableDamageCollider();
+    }
+
+    private void StopSpin()
+    {
+        GameController.Instance.GameAudio.StopPlayWindDanceSound();
+        _playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.None);
+        PoolController.Instance.Pools[PoolType.SharedEffects].Despawn(WindEffect);
+        _playerCtrl.DisableDamageCollider();
+    }
+
+    public override void Cast()
+    {
+        Spin();
+    }
+
+    public override void Disable()
+    {
+        StopSpin();
+    }
+}

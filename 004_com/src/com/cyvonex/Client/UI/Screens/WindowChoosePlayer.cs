@@ -1,0 +1,65 @@
+using UnityEngine;
+using com.cyvonex.Client.ServerAPI;
+using com.cyvonex.Provider.Application.Mock;
+using com.cyvonex.Client.UIComponents;
+using com.cyvonex.Client.Components.App;
+using com.cyvonex.Client.ServerAPI.PushNotifications;
+using com.cyvonex.Shared;
+using com.cyvonex.Shared.UI;
+
+namespace com.cyvonex.Client.UI.Screens
+{
+    public class WindowChoosePlayer : BaseWindow
+    {
+        public UIGrid ButtonsGrid;
+        public GameObject LoginButtonPrefab;
+
+        public override WindowType WindowType
+        {
+            get
+            {
+                return WindowType.ChoosePlayer;
+            }
+        }
+
+        public override bool? ShowTopMenuBar
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+            NGUITools.DestroyChildren(ButtonsGrid.transform);
+        }
+        
+        public override void OnFocused()
+        {
+            base.OnFocused();
+            var appSettings = LobbyAPI.Instance.AppSettings;
+            if(appSettings != null)
+            {
+                foreach(var provider in appSettings.AvailableProfileProviders)
+                {
+                    var LoginButton = NGUITools.AddChild(ButtonsGrid.gameObject, LoginButtonPrefab);
+                    var item = LoginButton.GetComponent<LoginButton>();
+                    item.Initialize(provider.ProviderType);
+                    if (appSettings.AvailableProfileProviders.Count == 1)
+                    {
+                        item.LoginClicked();
+                    }
+                }
+                ButtonsGrid.Reposition();
+            }
+        }
+
+        public void ProcessAvatarLoaded()
+        {
+            GameController.Instance.WindowMapShow();
+            GameController.Instance.UIMask.Hide();
+        }
+    }
+}

@@ -1,0 +1,110 @@
+using System.Collections;
+using com.cyvonex.Client.Events;
+using com.cyvonex.Client.Events.EventArgs.GamePlay;
+using com.cyvonex.Client.ServerAPI;
+using com.cyvonex.Shared.Types.Wallet;
+using com.cyvonex.Shared.UI;
+using UnityEngine;
+
+namespace com.cyvonex.Client.UI.Screens
+{
+    public class WindowInGame : BaseWindow
+    {
+        public GameObject HudDesktop;
+        public GameObject HudMobile;
+        public GameObject Joystick;
+        
+        public override WindowType WindowType
+        {
+            get { return WindowType.InGame; }
+        }
+
+        public override bool? ShowTopMenuBar
+        {
+            get { return false; }
+        }
+        
+        private GameObject _activeHud;
+
+        [HideInInspector] public HUDController Hud;
+
+        public static WindowInGame Instance { get; private set; }  
+        
+        protected override void Awake()
+        {
+            base.Awake();
+
+            Instance = this;
+
+            if (_activeHud == null)
+            {
+                _activeHud = Instantiate(HudMobile, gameObject.transform) as GameObject;
+                _activeHud.transform.localPosition = new Vector3(0, 0, 0);
+                _activeHud.transform.localScale = new Vector3(1, 1, 1);
+            }
+
+            Hud = _activeHud.GetComponent<HUDController>();
+        }
+
+        private void OnEnable()
+        {
+            EventManager.Subscribe(Shared.Events.HookType.OnRageStarted, RageStarted);
+            EventManager.Subscribe(Shared.Events.HookType.OnLootItemCollected, LootItemCollected);
+        }
+
+        private void OnDisable()
+        {
+            EventManager.Unsubscribe(Shared.Events.HookType.OnRageStarted, RageStarted);
+            EventManager.Unsubscribe(Shared.Events.HookType.OnLootItemCollected, LootItemCollected);
+        }
+
+        public override void OnFocused()
+        {
+            base.OnFocused();
+            
+            Hud.GoldAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()].ToString();
+            Hud.GemsAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gems.ToString()].ToString();
+
+        }
+
+        public override void OnUnfocused()
+        {
+            base.OnUnfocused();
+            
+            Hud.LowHealthTweener.enabled = false;
+            
+            Hud.GoldAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()].ToString();
+            Hud.GemsAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gems.ToString()].ToString();
+        
+        }
+        
+        private void RageStarted(BaseEventArgs args)
+        {
+            StartCoroutine(DoProcessRage(((RageStartedEventArgs) args).Duration));
+        }
+        
+        private void LootItemCollected(BaseEventArgs args)
+        {
+            var item = args as LootItemCollectedEventArgs;
+
+            if (item.Item.Category == Shared.Types.Items.ItemCategory.COIN && item.Item.Currency == Currency.Gold)
+            {
+                Hud.GoldAmountLabel.text =  (LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()] + item.Item.AmountToCollect).ToString();
+
+            }
+            else if (item.Item.Category == Shared.Types.Items.ItemCategory.COIN && item.Item.Currency == Currency.Gems)
+            {
+                Hud.GemsAmountLabel.text = (LobbyAPI.Instance.SessionData.Wallet[Currency.Gems.ToString()] + item.Item.AmountToCollect).ToString();
+            }
+        }
+        
+        private IEnumerator DoProcessRage(float duration)
+        {
+            GameController.Instance.Player.PlayRageEffect();
+            
+            yield return new WaitForSeconds(duration);
+            
+            GameController.Instance.Player.StopRageEffect();
+        }
+    }
+}

@@ -1,0 +1,40 @@
+namespace com.cyvonex.Client.UI.Screens
+{
+    using com.cyvonex.Client.Components.Levels;
+    using com.cyvonex.Shared.ConfigWrappers;
+    using com.cyvonex.Shared.DTO.Characters;
+    using com.cyvonex.Shared.DTO.Configurables;
+    using com.cyvonex.Shared.DTO.GamePlay;
+    using com.cyvonex.Shared.Game.GamePlay.PvP;
+    using com.cyvonex.Shared.Types.GamePlay;
+    using com.cyvonex.Shared.UI;
+    using UnityEngine;
+
+    public class WindowPvP : BaseWindow
+    {
+        public WindowPvP()
+        {
+        }
+
+        public override WindowType WindowType
+        {
+            get
+            {
+                return WindowType.PVP_OPTIONS;
+            }
+        }
+
+        public override bool? ShowTopMenuBar
+        {
+            get
+            {
+                return true;
+            }
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+        }
+    }
+}

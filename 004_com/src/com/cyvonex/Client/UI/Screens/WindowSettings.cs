@@ -1,0 +1,75 @@
+using UnityEngine;
+using com.cyvonex.Shared.UI;
+using System.Collections.Generic;
+using com.cyvonex.Client;
+
+namespace com.cyvonex.Client.UI.Screens
+{
+    public class WindowSettings : BaseWindow
+    {
+        #region  Properties
+        public override WindowType WindowType
+        {
+            get { return WindowType.Settings; }
+        }
+        public override bool? ShowTopMenuBar
+        {
+            get { return true; }
+        }
+        #endregion
+
+        #region  Public members
+        public UISlider MusicVolume;
+        public UISlider SoundVolume;
+        public Dictionary<string,int> _qualityMap = new Dictionary<string,int>();
+        #endregion
+
+        #region  Controller
+        public override void OnShowBegin()
+        {
+            base.OnShowBegin();
+            if (PlayerPrefs.HasKey("MusicVolume"))
+            {
+                MusicVolume.value = PlayerPrefs.GetFloat("MusicVolume", 0.5f);
+            }
+        }
+
+        protected override void Start()
+        {
+            base.Start();
+
+            var qualities = QualitySettings.names;
+            for(int i=0;i< qualities.Length;i++)
+            {
+                var qualityLevel = qualities[i];
+                _qualityMap.Add(qualityLevel, i);
+            }
+        }
+
+        public void OnPopupListChange()
+        {
+            if(_qualityMap.ContainsKey(UIPopupList.current.value))
+            {
+                QualitySettings.SetQualityLevel(_qualityMap[UIPopupList.current.value]);
+            }
+        }
+        #endregion
+
+        #region  Events
+        // Audio event click the top menu bar
+        public void ClickSound()
+        {
+            GameController.Instance.GameAudio.PlayUITopBarSound();
+        }
+
+        public void OnMusicVolumeChange()
+        {
+
+        }
+
+        public void OnSoundVolumeChange()
+        {
+        }
+        #endregion
+    }
+}

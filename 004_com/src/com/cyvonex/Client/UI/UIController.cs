@@ -1,0 +1,318 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+using com.cyvonex.Client.Components;
+using com.cyvonex.Client.Components.Tutorial;
+using com.cyvonex.Client.Events.EventArgs.Player;
+using com.cyvonex.Client.UI.Screens;
+using com.cyvonex.Client.UI.Transitions;
+using com.cyvonex.Shared.UI;
+
+using UnityEngine;
+
+namespace com.cyvonex.Client.UI
+{
+    public class UIController : MonoBehaviour
+    {
+        #region Private fields
+
+        private AtlasSwitch _atlasSwitch;
+
+        private TopBarController _topBar;
+
+        private TutorialsController _tutorialsController;
+
+        private bool _avatarLoaded;
+
+        #endregion
+
+        #region Protected fields
+
+        protected Dictionary<WindowType, BaseWindow> UIs;
+
+        #endregion
+
+        #region Public fields
+
+        public AbstractTransition TransitionEngine;
+
+        public bool InTransition
+        {
+            get
+            {
+                return _inShow || _inHide;
+            }
+        }
+        
+        private bool _inShow, _inHide;
+
+        #endregion
+
+        #region Public properties
+
+        public BaseWindow CurrentWindow { get; private set; }
+
+        #endregion
+
+        #region Public methods
+
+        public void ProcessSessionUpdated(SessionUpdatedEventArgs args)
+        {
+            _topBar.ProcessSessionDataUpdated(args);
+            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessSessionDataUpdated(args);
+        }
+
+        public void ProcessSessionLoaded(SessionLoadedEventArgs args)
+        {
+            _topBar.ProcessSessionDataLoaded(args);
+            _tutorialsController.ProcessSessionDataLoaded(args);
+            ((WindowShopMenu)this.UIs[WindowType.ShopMenuWindow]).ProcessSessionDataLoaded(args);
+            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessSessionDataLoaded(args);
+            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessSessionDataLoaded(args);
+            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessSessionDataLoaded(args);
+            ((WindowMap)this.UIs[WindowType.MapWindow]).ProcessSessionDataLoaded(args);
+        }
+
+        public void ProcessAbilityCast(AbilityTryCastEventArgs args)
+        {
+            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessAbilityCast(args);
+        }
+
+        public void ProcessAbilityAssign(AbilityTryAssignEventArgs args)
+        {
+            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessAbilityAssign(args);
+            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessAbilityAssign(args);
+        }
+
+        public void ProcessAbilityUpgrade(AbilityTryUpgradeEventArgs args)
+        {
+            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessAbilityUpgrade(args);
+        }
+
+        public void ProcessSkillUpgrade(SkillTryUpgradeEventArgs args)
+        {
+            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessSkillUpgrade(args);
+        }
+
+        public void ProcessBalanceChanged(Events.EventArgs.Wallet.BalanceChangeEventArgs args)
+        {
+            _topBar.ProcessBalanceChanged(args);
+        }
+
+        public void ProcessItemTryPurchase(Events.EventArgs.Shop.ItemTryPurchaseEventArgs args)
+        {
+            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessItemTryPurchase(args);
+			((WindowCheckpoint)this.UIs[WindowType.PurchaseWindow]).ProcessItemTryPurchase(args);
+			((WindowShopMenu)this.UIs[WindowType.ShopMenuWindow]).ProcessItemTryPurchase(args);
+        }
+
+        public void ProcessItemTrySell(ItemTrySellEventArgs args)
+        {
+            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessItemTrySell(args);
+        }
+
+        public void ProcessSurpriseItemOpened(SurpriseItemOpenedEventArgs args)
+        {
+            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessSurpriseItemOpened(args);
+        }
+
+        public void ProcessTryInitializePlay(Events.EventArgs.GamePlay.TryInitializePlayEventArgs args)
+        {
+            ((WindowCheckpoint)this.UIs[WindowType.PurchaseWindow]).ProcessTryInitializePlay(args);
+        }
+
+        public void ProcessRewardsClaimed(Events.EventArgs.Rewards.RewardsClaimedEventArgs args)
+        {
+            var rewardsWindow = WindowRewards.Instance;
+            rewardsWindow.Show(args.RewardSession);
+
+            if (_avatarLoaded)
+            {
+                ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessRewardsClaimed(args);
+            }
+        }
+
+        public void ProcessAvatarLoaded()
+        {
+            _avatarLoaded = true;
+            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessAvatarLoaded();
+            ((WindowChoosePlayer)this.UIs[WindowType.ChoosePlayerWindow]).ProcessAvatarLoaded();
+        }
+
+        public void ProcessLevelCompleted(Events.EventArgs.GamePlay.LevelCompletedEventArgs args)
+        {
+            ((WindowMap)this.UIs[WindowType.MapWindow]).ProcessLevelCompleted(args);
+        }
+
+        public void ProcessLootItemCollected(Events.EventArgs.GamePlay.LootItemCollectedEventArgs args)
+        {
+        }
+
+        public void ProcessEquipmentSlotChange(TryEquipmentSlotChangeEventArgs args)
+        {
+			((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessSlotChange(args);
+            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessEquipmentSlotChange(args);
+            ((WindowCheckpoint)this.UIs[WindowType.PurchaseWindow]).ProcessEquipmentSlotChange(args);
+        }
+
+        public void ProcessUseItem(Events.EventArgs.GamePlay.TryUseItemEventArgs args)
+        {
+            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessUseItem(args);
+            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessUseItem(args);
+        }
+
+        public void ProcessPlayerXpLevelAdvanced(Events.EventArgs.GamePlay.PlayerXpLevelAdvancedEventArgs args)
+        {
+            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessPlayerXpLevelAdvanced(args);
+            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessPlayerXpLevelAdvanced(args);
+        }
+
+        public void ProcessReviveRequested(Events.EventArgs.GamePlay.ReviveRequestedEventArgs args)
+        {
+            ((WindowPlayerRevive)this.UIs[WindowType.ReviveWindow]).ProcessReviveRequested(args);
+        }
+
+        public virtual void Initialize()
+        {
+            UIs = new Dictionary<WindowType, BaseWindow>();
+            TransitionEngine = new AlphaTransition(0.3f, GoEaseType.Linear);
+
+            List<BaseWindow> uiScreens = gameObject.GetComponentsInChildren<BaseWindow>().ToList();
+            uiScreens.ForEach(ui =>
+            {
+                this.UIs.Add(ui.WindowType, ui);
+                
+                ui.Panel.alpha = 0;
+                ui.gameObject.SetActive(false);
+            });
+
+            _atlasSwitch = GetComponentInChildren<AtlasSwitch>();
+            if (_atlasSwitch != null)
+            {
+                _atlasSwitch.Initialize();
+            }
+
+            var anchorSetups = GetComponentsInChildren<AnchorSetup>(true);
+            if (anchorSetups.Length > 0)
+            {
+                foreach (var anchorSetup in anchorSetups)
+                {
+                    anchorSetup.Setup();
+                }
+            }
+
+            _topBar = GetComponentInChildren<TopBarController>();
+            _tutorialsController = GetComponentInChildren<TutorialsController>();
+        }
+
+        public void Show(WindowType windowType, Action onComplete)
+        {
+            var showingWindow = this.UIs[windowType];
+            showingWindow.gameObject.SetActive(true);
+
+            if (showingWindow.IsDisplayed)
+            {
+                return;
+            }
+
+            _inShow = true;
+
+            var popups = this.UIs.Where(x => x.Value.IsPopup);
+            foreach (var popup in popups)
+            {
+                if (popup.Key != windowType && popup.Value.IsDisplayed)
+                {
+                    this.Hide(popup.Key, null);
+                }
+            }
+
+            showingWindow.OnShowBegin();
+            TransitionEngine.Show(this.UIs[windowType].CachedTransform, (t) =>
+            {
+                showingWindow.OnFocused();
+                CurrentWindow = showingWindow;
+
+                if (!showingWindow.IsPopup)
+                {
+                    if (CurrentWindow.ShowTopMenuBar.HasValue)
+                    {
+                        if (_topBar.IsDisplayed != CurrentWindow.ShowTopMenuBar.Value)
+                        {
+                            if (CurrentWindow.ShowTopMenuBar.Value)
+                            {
+                                ShowTopMenuBar();
+                            }
+                            else
+                            {
+                                HideTopMenuBar();
+                            }
+                        }
+                    }
+                }
+
+                if (onComplete != null)
+                {
+                    onComplete();
+                }
+
+                _inShow = false;
+            });
+            showingWindow.OnShowEnd();
+
+            if (!showingWindow.IsPopup)
+            {
+                var nonPopups = this.UIs.Where(x => !x.Value.IsPopup);
+                foreach (var window in nonPopups)
+                {
+                    if (window.Key != windowType && window.Value.IsDisplayed)
+                    {
+                        this.Hide(window.Key, null);
+                    }
+                }
+            }
+        }
+
+        public void Hide(WindowType windowType, Action onComplete)
+        {
+            _inHide = true;
+
+            var hidingScreen = this.UIs[windowType];
+            TransitionEngine.Hide(hidingScreen.CachedTransform, (t) =>
+            {
+                hidingScreen.OnUnfocused();
+                if (onComplete != null)
+                {
+                    onComplete();
+                }
+
+                hidingScreen.gameObject.SetActive(false);
+
+                _inHide = false;
+            });
+        }
+
+        #endregion
+
+        #region Private methods
+
+        private void ShowTopMenuBar()
+        {
+            StartCoroutine(WaitAndShowTopBar(0.4f));
+        }
+
+        private void HideTopMenuBar()
+        {
+            _topBar.Hide();
+        }
+
+        private IEnumerator WaitAndShowTopBar(float time)
+        {
+            yield return new WaitForSeconds(time);
+            _topBar.Show();
+        }
+
+        #endregion
+    }
+}

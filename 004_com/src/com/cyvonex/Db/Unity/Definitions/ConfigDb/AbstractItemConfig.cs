@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace com.cyvonex.Db.Unity.Definitions.ConfigDb
+{
+    public abstract class AbstractItemConfig : AbstractOwnedObjectConfig
+    {
+        public string PrefabName;
+    }
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using com.cyvonex.Core.Entities.Characters.Player;
+using com.cyvonex.Core.Entities.Items;
+using com.cyvonex.Shared.Interfaces;
+using com.cyvonex.Shared.Types.Items;
+using com.cyvonex.Shared.Utilities.Math;
+using Stores;
+
+namespace com.cyvonex.Server
+{
+    public class AddictiveShopServer : ShopServer
+    {
+        public AddictiveShopServer() : base() { }
+
+        protected override void DoResetShopItems(PlayerInstance player)
+        {
+            var items = new List<ItemInstance>();
+            var itemTypes = new ItemType[] { ItemType.Emote, ItemType.Emoticon };
+
+            var commonAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Equipable, ItemType.Standard, itemTypes, (ItemRarity)1);
+            var commonCostume = ItemServer.Instance.GetAllItems(ItemCategory.Consumable, ItemType.Costume, null, (ItemRarity)1);
+
+            var rareAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Equipable, ItemType.Standard, itemTypes, (ItemRarity)2);
+            var rareCostume = ItemServer.Instance.GetAllItems(ItemCategory.Consumable, ItemType.Costume, null, (ItemRarity)2);
+
+            var legendaryAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Equipable, ItemType.Standard, itemTypes, (ItemRarity)3);
+            var legendaryCostume = ItemServer.Instance.GetAllItems(ItemCategory.Consumable, ItemType.Costume, null, (ItemRarity)3);
+
+            var c_adorn = commonAccessories[RandomGenerator.Range(0, commonAccessories.Count)] as CollectableItem;
+            var r_adorn = rareAccessories[RandomGenerator.Range(0, rareAccessories.Count)] as CollectableItem;
+            var l_adorn = legendaryAccessories[RandomGenerator.Range(0, legendaryAccessories.Count)] as CollectableItem;
+
+            var c_costum = commonCostume[RandomGenerator.Range(0, commonCostume.Count)] as SurpriseItem;
+            var r_costum = rareCostume[RandomGenerator.Range(0, rareCostume.Count)] as SurpriseItem;
+            var l_costum = legendaryCostume[RandomGenerator.Range(0, legendaryCostume.Count)] as SurpriseItem;
+
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, c_adorn));
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, r_adorn));
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, l_adorn));
+
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, c_costum));
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, r_costum));
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, l_costum));
+
+            ///Other items to add
+            var otherItems = ItemServer.Instance.GetAllItems(ItemCategory.Appearance);
+            foreach (AbstractItem item in otherItems)
+            {
+                items.Add(RewardServer.Instance.GenerateItemInstance(player, item));
+            }
+
+            /// Emotes
+            otherItems = ItemServer.Instance.GetAllItems(ItemType.Emote);
+            foreach (AbstractItem item in otherItems)
+            {
+                items.Add(RewardServer.Instance.GenerateItemInstance(player, item));
+            }
+
+            /// Emoticons
+            otherItems = ItemServer.Instance.GetAllItems(ItemType.Emoticon);
+            foreach (AbstractItem item in otherItems)
+            {
+                items.Add(RewardServer.Instance.GenerateItemInstance(player, item));
+            }
+         
+            int value;
+            foreach(var item in items)
+            {            
+                if (!item.GetDefinitionData().AlwaysOnStock)
+                {
+                    int min = 0;
+                    if(item.GetDefinitionData().Category == ItemCategory.Equipable)
+                    {
+                        min = 1;
+                    }
+
+                    if (item.GetDefinitionData().MaxOnStock == 0)
+                    {
+                        value = RandomGenerator.Range(min, Settings.DefaultMaxOnStock);
+                    }
+                    else
+                    {
+                        value = RandomGenerator.Range(min, item.GetDefinitionData().MaxOnStock);
+                    }
+                        
+                }
+                else
+                {
+                    value = 0;
+                }
+
+                player.ShopSession.StockValues.Add(item.Id, value);
+                player.ShopSession.ItemInstances.Add(item.Id, item);
+                player.ShopSession.ItemToInstanceMap.Add(item.ItemId, item.Id);
+                
+            }
+        }
+    }
+}
