@@ -28,20 +28,20 @@ namespace com.cyvonex.Core.Entities
 
         public static Dictionary<AttributeType, Attribute> List = new Dictionary<AttributeType, Attribute>
                             {
-                                { AttributeType.PlayerAttackPoints, new Attribute(AttributeType.PlayerAttackPoints, "Attack") },
+                                { AttributeType.Attack, new Attribute(AttributeType.Attack, "Attack") },
                                 { AttributeType.AttackSpeed, new Attribute(AttributeType.AttackSpeed, "Attack Speed") },
-                                { AttributeType.PlayerDefensePoints, new Attribute(AttributeType.PlayerDefensePoints, "Defense") },
+                                { AttributeType.Defense, new Attribute(AttributeType.Defense, "Defense") },
                                 { AttributeType.GoldMultiplier, new Attribute(AttributeType.GoldMultiplier, "Gold Increase") },
-                                { AttributeType.PlayerHitPoints, new Attribute(AttributeType.PlayerHitPoints, "Hitpoints") },
-                                { AttributeType.HitPoints, new Attribute(AttributeType.HitPoints, "Hitpoints") },
-                                { AttributeType.PlayerManaPoints, new Attribute(AttributeType.PlayerManaPoints, "Mana") },
-                                { AttributeType.ManaPoints, new Attribute(AttributeType.ManaPoints, "Mana") },
+                                { AttributeType.HealthInGame, new Attribute(AttributeType.HealthInGame, "Hitpoints") },
+                                { AttributeType.HealthMax, new Attribute(AttributeType.HealthMax, "Hitpoints") },
+                                { AttributeType.ManaInGame, new Attribute(AttributeType.ManaInGame, "Mana") },
+                                { AttributeType.ManaMax, new Attribute(AttributeType.ManaMax, "Mana") },
                                 { AttributeType.OpponentSlowdown, new Attribute(AttributeType.OpponentSlowdown, "Slowdown") },                                
                                 { AttributeType.PotionMultiplier, new Attribute(AttributeType.PotionMultiplier, "Potion Increase") },
-                                { AttributeType.RageAttackAddition, new Attribute(AttributeType.RageAttackAddition, "Attack") },
-                                { AttributeType.RageDefenseAddition, new Attribute(AttributeType.RageDefenseAddition, "Defense") },
+                                { AttributeType.RageAttackGain, new Attribute(AttributeType.RageAttackGain, "Attack") },
+                                { AttributeType.RageDefenseGain, new Attribute(AttributeType.RageDefenseGain, "Defense") },
                                 { AttributeType.RageDuration, new Attribute(AttributeType.RageDuration, "Duration") },
-                                { AttributeType.RageDurationAddition, new Attribute(AttributeType.RageDurationAddition, "Duration") },                                
+                                { AttributeType.RageDurationGain, new Attribute(AttributeType.RageDurationGain, "Duration") },                                
                                 { AttributeType.XPMultiplier, new Attribute(AttributeType.XPMultiplier, "XP Increase") }                
                             };
     }

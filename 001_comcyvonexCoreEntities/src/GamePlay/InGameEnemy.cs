@@ -25,9 +25,9 @@ namespace com.cyvonex.Core.Entities.GamePlay
         public bool IsSpawnee { get; set; }
 
         public override float HP { get; set; }
-        public override float MaxHP { get { return _attributes[AttributeType.HitPoints];} }
-        public override float TotalAttackPoints { get { return _attributes[AttributeType.PlayerAttackPoints]; }}
-        public override float TotalDefensePoints { get { return _attributes[AttributeType.PlayerDefensePoints]; }}
+        public override float MaxHP { get { return _attributes[AttributeType.HealthMax];} }
+        public override float TotalAttackPoints { get { return _attributes[AttributeType.Attack]; }}
+        public override float TotalDefensePoints { get { return _attributes[AttributeType.Defense]; }}
         public override float AttackSpeed { get { return _attributes[AttributeType.AttackSpeed]; }}
         public override float OpponentSlowdown { get { return _attributes[AttributeType.OpponentSlowdown]; }}
 

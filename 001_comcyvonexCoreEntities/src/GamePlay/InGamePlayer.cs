@@ -14,26 +14,26 @@ namespace com.cyvonex.Core.Entities.GamePlay
         public bool IsInRage { get; set; }
         public bool IsImmune { get; set; }
 
-        public override float HP { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.PlayerHitPoints]]; } set { Attributes[AttributeManager.AttributeNamesIndex[AttributeType.PlayerHitPoints]] = value; } }
+        public override float HP { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.HealthInGame]]; } set { Attributes[AttributeManager.AttributeNamesIndex[AttributeType.HealthInGame]] = value; } }
         
-        public float MP { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.PlayerManaPoints]]; } set { Attributes[AttributeManager.AttributeNamesIndex[AttributeType.PlayerManaPoints]] = value; } }
+        public float MP { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.ManaInGame]]; } set { Attributes[AttributeManager.AttributeNamesIndex[AttributeType.ManaInGame]] = value; } }
         public override float AttackSpeed { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.AttackSpeed]]; }}
         public override float OpponentSlowdown { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.OpponentSlowdown]]; }}
         public float RageDuration { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.RageDuration]]; } }
-        public float RageDurationGain { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.RageDurationAddition]]; } }
-        public float RageAttackGain { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.RageAttackAddition]]; } }
-        public float RageDefenseGain { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.RageDefenseAddition]]; } }
+        public float RageDurationGain { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.RageDurationGain]]; } }
+        public float RageAttackGain { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.RageAttackGain]]; } }
+        public float RageDefenseGain { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.RageDefenseGain]]; } }
         public float GoldMultiplier { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.GoldMultiplier]]; } }
         public float PotionMultiplier { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.PotionMultiplier]]; } }
         public float XPMultiplier { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.XPMultiplier]]; } }
 
-        public float MaxMP { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.ManaPoints]]; } }
-        public override float MaxHP { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.HitPoints]]; } }
+        public float MaxMP { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.ManaMax]]; } }
+        public override float MaxHP { get { return Attributes[AttributeManager.AttributeNamesIndex[AttributeType.HealthMax]]; } }
         public override float TotalAttackPoints
         {
             get
             {                
-                var actualAtt = Attributes[AttributeManager.AttributeNamesIndex[AttributeType.PlayerAttackPoints]];
+                var actualAtt = Attributes[AttributeManager.AttributeNamesIndex[AttributeType.Attack]];
                 if (IsInRage) return actualAtt + (actualAtt * RageAttackGain / 100);
                 else return actualAtt;
             }
@@ -42,7 +42,7 @@ namespace com.cyvonex.Core.Entities.GamePlay
         {
             get
             {
-                var actualDef = Attributes[AttributeManager.AttributeNamesIndex[AttributeType.PlayerDefensePoints]];
+                var actualDef = Attributes[AttributeManager.AttributeNamesIndex[AttributeType.Defense]];
                 if (IsInRage) return actualDef + RageDefenseGain;
                 else return actualDef;
             }
