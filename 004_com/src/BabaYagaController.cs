@@ -3,9 +3,7 @@ using com.cyvonex.Client.Pooling;
 using com.cyvonex.Client.Components.Collisions;
 using com.cyvonex.Client.UI.Screens;
 using System.Linq;
-using com.cyvonex.Client.Utils;
 using System;
-using com.cyvonex.Client.Components.Particles;
 
 public class BabaYagaController : BaseSpawnerController
 {

@@ -1,4 +1,3 @@
-using GameAudioController;
 using UnityEngine;
 
 [RequireComponent(typeof(BoxCollider))]

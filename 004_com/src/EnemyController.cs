@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Assertions;
 using com.cyvonex.Client.Pooling;
-using com.cyvonex.Client.Stores;
 using com.cyvonex.Shared.DTO.AI;
 using com.cyvonex.Shared.DTO.GamePlay;
 using com.cyvonex.Shared.Types.AI;

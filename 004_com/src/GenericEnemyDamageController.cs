@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.cyvonex.Client.Utils;
 using com.cyvonex.Client.Components.Collisions;
 
 public class GenericEnemyDamageController : BaseEnemyDamageController

@@ -4,7 +4,6 @@ using com.cyvonex.Client.AssetsManagement;
 using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Components.Abilities;
 using com.cyvonex.Client.Components.Inventory;
-using com.cyvonex.Client.Enumerations;
 using com.cyvonex.Client.Events.EventArgs;
 using com.cyvonex.Client.Events.EventArgs.GamePlay;
 using com.cyvonex.Client.Events.EventArgs.Player;

@@ -4,7 +4,6 @@ using com.cyvonex.Client.Utilities.Imaging;
 using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Events;
 using com.cyvonex.Shared.Events;
-using com.cyvonex.Core.Entities.Game.Equipment;
 using IMVU;
 using System;
 using System.Collections.Generic;

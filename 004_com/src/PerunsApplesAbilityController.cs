@@ -1,5 +1,4 @@
 using com.cyvonex.Client.Pooling;
-using GameAudioController;
 using UnityEngine;
 
 public class PerunsApplesAbilityController : AbstractAbilityController

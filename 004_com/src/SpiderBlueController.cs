@@ -1,7 +1,5 @@
-using Client.Components.Enums;
 using com.cyvonex.Client.Components.Collisions;
 using com.cyvonex.Client.Pooling;
-using Shared.Constants.AI;
 using UnityEngine;
 
 public class SpiderBlueController : SpiderController

@@ -1,6 +1,5 @@
 using com.cyvonex.Client.Components.Collisions;
 using com.cyvonex.Client.Pooling;
-using Shared.Constants.AI;
 using UnityEngine;
 
 public class SwarmerController : EnemyController

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using com.cyvonex.Core.Entities.Characters.Player;
 using com.cyvonex.Core.Entities.Items;
-using com.cyvonex.Shared.Interfaces;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Utilities.Math;
-using Stores;
 
 namespace com.cyvonex.Server
 {

@@ -3,15 +3,11 @@ using System.Linq;
 using com.cyvonex.Shared.Utilities.Stats;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Types.Upgrades;
-using com.cyvonex.Shared.Types.Shop;
 using com.cyvonex.Shared.Types.Wallet;
 using com.cyvonex.Shared.Types.Equipment;
-using com.cyvonex.Shared.Types.Inventory;
-using com.cyvonex.Shared.Types.Rewards;
 using com.cyvonex.Shared.Types.GamePlay;
 using com.cyvonex.Shared.Types.Tutorial;
 using com.cyvonex.Shared.Types.Characters;
-using com.cyvonex.Shared.Types.Characters.Player;
 using com.cyvonex.Core.Entities;
 using com.cyvonex.Core.Entities.GamePlay;
 using com.cyvonex.Core.Entities.Characters;
@@ -20,20 +16,19 @@ using com.cyvonex.Core.Entities.Levels;
 using com.cyvonex.Core.Entities.Tutorials;
 using com.cyvonex.Core.Entities.Items;
 using com.cyvonex.Core.Entities.Shop;
-using com.cyvonex.Core.Entities.LootTables;
 using com.cyvonex.Core.Entities.Rewards;
 using com.cyvonex.Core.Entities.Characters.Player;
 
 
 namespace com.cyvonex.Server
 {
-    public class DTOFactory
+    public static class DTOFactory
     {
 
 
         #region DTO Creation Methods 
 
-		public static Shared.DTO.App.ApplicationSettingsDTO ToAppSettingsDTO(Core.Entities.App.ApplicationSettings appSettings)
+		public static Shared.DTO.App.ApplicationSettingsDTO ToAppSettingsDTO(com.cyvonex.Core.Entities.App.ApplicationSettings appSettings)
 		{
 			return new Shared.DTO.App.ApplicationSettingsDTO
 			{
@@ -42,11 +37,11 @@ namespace com.cyvonex.Server
 			};
 		}
 
-        public static Shared.DTO.LevelPlayDataDTO ToLevelPlayDataDTO(LevelPlayData playData, List<CostInfo> reviveCosts)
+        public static LevelPlayDataDTO ToLevelPlayDataDTO(this LevelPlayData playData, List<CostInfo> reviveCosts)
         {
 			var levelDefinition = playData.Level.GetDefinitionData();
 
-			var levelPlayDataDTO = new Shared.DTO.LevelPlayDataDTO
+			var levelPlayDataDTO = new LevelPlayDataDTO
 			{
 				Level = ToLevelDTO(playData.Level),
 				LevelDifficulty = playData.LevelDifficulty,
@@ -621,7 +616,7 @@ namespace com.cyvonex.Server
 			return itemDTO;
 		}
 
-		public static Shared.DTO.Inventory.InventorySlotDTO ToInventorySlotDTO(InventorySlot slot)
+		public static Shared.DTO.Inventory.InventorySlotDTO ToInventorySlotDTO(this InventorySlot slot)
 		{
 			Shared.DTO.Inventory.InventorySlotDTO inventorySlotDTO = new Shared.DTO.Inventory.InventorySlotDTO
 			{
@@ -872,7 +867,7 @@ namespace com.cyvonex.Server
 			return result;
         }
 
-		public static Shared.DTO.Equipment.EquipmentSlotDTO ToEquipmentSlotDTO(PlayerEquipmentSlotInstance slot)
+		public static Shared.DTO.Equipment.EquipmentSlotDTO ToEquipmentSlotDTO(this PlayerEquipmentSlotInstance slot)
 		{
             EquipmentSlot definitionData = slot.GetDefinitionData();
 
@@ -931,7 +926,7 @@ namespace com.cyvonex.Server
 			return itemDTO;
 		}
 
-        public static Shared.DTO.Player.SkillDTO ToSkillDTO(PlayerSkillInstance skill)
+        public static Shared.DTO.Player.SkillDTO ToSkillDTO(this PlayerSkillInstance skill)
         {   
             // Obtain and override data from server side definition data
             Skill definitionData = skill.GetDefinitionData();
@@ -965,7 +960,7 @@ namespace com.cyvonex.Server
             return skillDTO;
         }
 
-        public static Shared.DTO.Player.AbilityDTO ToAbilityDTO(PlayerAbilityInstance ability)
+        public static Shared.DTO.Player.AbilityDTO ToAbilityDTO(this PlayerAbilityInstance ability)
         {            
             // Obtain and override data from server-side definition data            
             Ability definitionData = ability.GetDefinitionData();
@@ -1013,7 +1008,7 @@ namespace com.cyvonex.Server
             return abilityDTO;
         }
 
-        public static Shared.DTO.Player.AbilitySlotDTO ToAbilitySlotDTO(PlayerAbilitySlotInstance slot, PlayerAbilityInstance ability)
+        public static Shared.DTO.Player.AbilitySlotDTO ToAbilitySlotDTO(this PlayerAbilitySlotInstance slot, PlayerAbilityInstance ability)
         {
             var ablityDTO = ToAbilityDTO(ability);
 

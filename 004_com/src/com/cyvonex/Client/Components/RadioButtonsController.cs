@@ -1,6 +1,5 @@
 using com.cyvonex.Client.AssetsManagement;
 using UnityEngine;
-using com.cyvonex.Client.Utils;
 
 namespace  com.cyvonex.Client.Components
 {

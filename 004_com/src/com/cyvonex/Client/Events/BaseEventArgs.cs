@@ -7,7 +7,7 @@ using System;
 
 namespace com.cyvonex.Client.Events
 {
-    public abstract class BaseEventArgs : EventArgs
+    public abstract class BaseEventArgs : System.EventArgs
     {
         protected BaseEventArgs(HookType type)
         {

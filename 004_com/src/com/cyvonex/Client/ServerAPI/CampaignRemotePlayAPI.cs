@@ -6,7 +6,6 @@ using com.cyvonex.Shared;
 using com.cyvonex.Shared.DTO.GamePlay;
 using com.cyvonex.Shared.RequestResults.GamePlay;
 using com.cyvonex.Shared.Types.GamePlay;
-using com.cyvonex.Shared.Utilities.Json;
 
 namespace com.cyvonex.Client.ServerAPI
 {

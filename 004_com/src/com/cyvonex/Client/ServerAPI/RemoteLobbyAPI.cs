@@ -10,7 +10,6 @@ using com.cyvonex.Shared.RequestResults.Player;
 using com.cyvonex.Shared.RequestResults.Rewards;
 using com.cyvonex.Shared.RequestResults.Shop;
 using com.cyvonex.Shared.Types.Player;
-using com.cyvonex.Shared.Types.Reward;
 using com.cyvonex.Shared.Types.Wallet;
 
 namespace com.cyvonex.Client.ServerAPI

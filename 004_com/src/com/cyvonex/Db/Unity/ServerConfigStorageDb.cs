@@ -61,34 +61,34 @@ namespace com.cyvonex.Db.Unity
                     _modelToCfg = new Dictionary<Type, Type>()
                     {
                         //Game
-                        { typeof(Core.Entities.GamePlay.LootContainer), typeof(ConfigDb.LootContainerConfig)}, 
+                        { typeof(Core.Entities.GamePlay.LootContainer), typeof(Definitions.ConfigDb.LootContainerConfig)}, 
 
                         //Items
-                        {typeof(Core.Entities.Items.CollectableItem), typeof(ConfigDb.CollectableItemConfig)},
-                        {typeof(Core.Entities.Items.CurrencyItem), typeof(ConfigDb.CurrencyItemConfig)},
-                        {typeof(Core.Entities.Items.SurpriseItem), typeof(ConfigDb.SurpriseItemConfig)},
+                        {typeof(Core.Entities.Items.CollectableItem), typeof(Definitions.ConfigDb.CollectableItemConfig)},
+                        {typeof(Core.Entities.Items.CurrencyItem), typeof(Definitions.ConfigDb.CurrencyItemConfig)},
+                        {typeof(Core.Entities.Items.SurpriseItem), typeof(Definitions.ConfigDb.SurpriseItemConfig)},
                         
-                        {typeof(Core.Entities.Levels.Level), typeof(ConfigDb.LevelConfig)},
-                        {typeof(Core.Entities.Tutorials.Tutorial), typeof(ConfigDb.TutorialConfig)},
+                        {typeof(Core.Entities.Levels.Level), typeof(Definitions.ConfigDb.LevelConfig)},
+                        {typeof(Core.Entities.Tutorials.Tutorial), typeof(Definitions.ConfigDb.TutorialConfig)},
                         
                         //Servers
-                        {typeof(Core.Entities.Rewards.RewardServerSettings), typeof(ConfigDb.RewardServerConfig)},
-                        {typeof(Core.Entities.Shop.ShopServerSettings), typeof(ConfigDb.ShopServerConfig)},
+                        {typeof(Core.Entities.Rewards.RewardServerSettings), typeof(Definitions.ConfigDb.RewardServerConfig)},
+                        {typeof(Core.Entities.Shop.ShopServerSettings), typeof(Definitions.ConfigDb.ShopServerConfig)},
                         
                         //Characters
-                        {typeof(Core.Entities.Characters.Player.PlayerCharacter), typeof(ConfigDb.PlayerConfig)},
-                        {typeof(Core.Entities.Characters.Npc.EnemyCharacter), typeof(ConfigDb.EnemyConfig)},
-                        {typeof(Core.Entities.Characters.Npc.NeutralCharacter), typeof(ConfigDb.NeutralConfig)},
-                        {typeof(Core.Entities.Characters.Player.Ability), typeof(ConfigDb.AbilityConfig)},
-                        {typeof(Core.Entities.Characters.Player.Skill), typeof(ConfigDb.SkillConfig)},
+                        {typeof(Core.Entities.Characters.Player.PlayerCharacter), typeof(Definitions.ConfigDb.PlayerConfig)},
+                        {typeof(Core.Entities.Characters.Npc.EnemyCharacter), typeof(Definitions.ConfigDb.EnemyConfig)},
+                        {typeof(Core.Entities.Characters.Npc.NeutralCharacter), typeof(Definitions.ConfigDb.NeutralConfig)},
+                        {typeof(Core.Entities.Characters.Player.Ability), typeof(Definitions.ConfigDb.AbilityConfig)},
+                        {typeof(Core.Entities.Characters.Player.Skill), typeof(Definitions.ConfigDb.SkillConfig)},
                         
                         //Shop
-                        {typeof(Core.Entities.Shop.PaymentGateway), typeof(ConfigDb.PaymentGatewayConfig)},
+                        {typeof(Core.Entities.Shop.PaymentGateway), typeof(Definitions.ConfigDb.PaymentGatewayConfig)},
                         
-                        {typeof(Core.Entities.App.ApplicationSettings), typeof(ConfigDb.ApplicationConfig)},
-                        {typeof(Core.Entities.App.ApiCompatibilityInfo), typeof(ConfigDb.ApiCompatibilityConfig)},
-                        {typeof(Core.Entities.ApiInfo), typeof(ConfigDb.ApiInfoConfig)},
-                        {typeof(Core.Entities.Attribute), typeof(ConfigDb.AttributeConfig)},
+                        {typeof(Core.Entities.App.ApplicationSettings), typeof(Definitions.ConfigDb.ApplicationConfig)},
+                        {typeof(Core.Entities.App.ApiCompatibilityInfo), typeof(Definitions.ConfigDb.ApiCompatibilityConfig)},
+                        {typeof(Core.Entities.ApiInfo), typeof(Definitions.ConfigDb.ApiInfoConfig)},
+                        {typeof(Core.Entities.Attribute), typeof(Definitions.ConfigDb.AttributeConfig)},
                     };
                 }
 

@@ -1,8 +1,6 @@
 using com.cyvonex.Client.Components.Breadcrumbs;
 using com.cyvonex.Client.Components.Inventory;
 using com.cyvonex.Client.Components.Shop;
-using com.cyvonex.Client.Definitions;
-using com.cyvonex.Client.Settings;
 using com.cyvonex.Shared.DTO.Player;
 
 namespace com.cyvonex.Client.Components.Abilities

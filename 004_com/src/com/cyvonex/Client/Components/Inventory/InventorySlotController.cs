@@ -7,7 +7,6 @@ using com.cyvonex.Client.ServerAPI;
 using com.cyvonex.Client.UI.Screens;
 using com.cyvonex.Shared.DTO.Equipment;
 using com.cyvonex.Shared.DTO.Inventory;
-using com.cyvonex.Shared.DTO.Items;
 using com.cyvonex.Shared.Types.Characters;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Utilities.Stats;

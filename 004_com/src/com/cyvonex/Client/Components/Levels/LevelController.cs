@@ -11,7 +11,6 @@ using com.cyvonex.Client.Components.Waypoints;
 using com.cyvonex.Shared.Events;
 using com.cyvonex.Client.Events.EventArgs.GamePlay;
 using com.cyvonex.Shared.Types.Wallet;
-using com.cyvonex.Client.Components.GamePlay;
 using com.cyvonex.Shared.UI;
 using com.cyvonex.Client.UI.Screens;
 using com.cyvonex.Shared.Utilities;

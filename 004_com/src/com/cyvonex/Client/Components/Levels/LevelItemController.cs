@@ -1,6 +1,4 @@
 using UnityEngine;
-using com.cyvonex.Shared.Types.Card;
-using com.cyvonex.Client.Utils;
 using com.cyvonex.Shared.DTO.Levels;
 
 namespace com.cyvonex.Client.Components.Levels

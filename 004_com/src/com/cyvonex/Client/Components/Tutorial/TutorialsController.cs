@@ -1,12 +1,9 @@
-using com.cyvonex.Client.Services;
 using com.cyvonex.Shared.Utilities;
 using System.Collections.Generic;
-using com.cyvonex.Client.ECFCore;
 using UnityEngine;
 using com.cyvonex.Client.ServerAPI;
 using com.cyvonex.Client.Events.EventArgs;
 using com.cyvonex.Shared.DTO.Tutorial;
-using com.cyvonex.Client.Entities;
 using com.cyvonex.Client.Events;
 using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Events.EventArgs.Tutorial;

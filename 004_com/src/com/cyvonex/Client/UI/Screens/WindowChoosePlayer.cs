@@ -1,9 +1,6 @@
 using UnityEngine;
 using com.cyvonex.Client.ServerAPI;
-using com.cyvonex.Provider.Application.Mock;
 using com.cyvonex.Client.UIComponents;
-using com.cyvonex.Client.Components.App;
-using com.cyvonex.Client.ServerAPI.PushNotifications;
 using com.cyvonex.Shared;
 using com.cyvonex.Shared.UI;
 

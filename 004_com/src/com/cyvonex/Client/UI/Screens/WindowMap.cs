@@ -6,8 +6,6 @@ namespace com.cyvonex.Client.UI.Screens
     using com.cyvonex.Client.Components.Levels;
     using com.cyvonex.Client.Events.EventArgs.GamePlay;
     using com.cyvonex.Client.ServerAPI;
-    using com.cyvonex.Client.UI.Components;
-    using com.cyvonex.Shared.DTO.Characters;
     using com.cyvonex.Shared.DTO.Levels;
     using com.cyvonex.Shared.Types.Characters;
     using com.cyvonex.Shared.Types.GamePlay;

@@ -1,11 +1,7 @@
 namespace com.cyvonex.Client.UI.Screens
 {
     using com.cyvonex.Client.Components.Levels;
-    using com.cyvonex.Shared.ConfigWrappers;
-    using com.cyvonex.Shared.DTO.Characters;
-    using com.cyvonex.Shared.DTO.Configurables;
     using com.cyvonex.Shared.DTO.GamePlay;
-    using com.cyvonex.Shared.Game.GamePlay.PvP;
     using com.cyvonex.Shared.Types.GamePlay;
     using com.cyvonex.Shared.UI;
     using UnityEngine;

@@ -1,6 +1,5 @@
 using com.cyvonex.Client.Events.EventArgs.Shop;
 using com.cyvonex.Client.Notifications;
-using com.cyvonex.Client.Utils;
 using com.cyvonex.Shared;
 using com.cyvonex.Shared.DTO;
 using com.cyvonex.Shared.RequestResults;

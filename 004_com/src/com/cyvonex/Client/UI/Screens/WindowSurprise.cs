@@ -1,6 +1,5 @@
 using com.cyvonex.Client.Events.EventArgs.Player;
 using com.cyvonex.Client.ServerAPI;
-using com.cyvonex.Client.Utils;
 using com.cyvonex.Client.Components.Inventory;
 using com.cyvonex.Shared;
 using com.cyvonex.Shared.DTO;

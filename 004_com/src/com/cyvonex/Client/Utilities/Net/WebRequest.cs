@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using UnityEngine;
-using com.cyvonex.Client.Utilities.Config;
 using com.cyvonex.Client.Promises;
 using Pathfinding.Serialization.JsonFx;
 

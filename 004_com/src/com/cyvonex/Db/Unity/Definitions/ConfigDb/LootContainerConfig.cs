@@ -1,6 +1,5 @@
 using System;
 using com.cyvonex.Core.Entities.GamePlay;
-using com.cyvonex.Core.Entities.SharedData;
 using com.cyvonex.Shared.DbManagement;
 using com.cyvonex.Shared.Types.GamePlay;
 using UnityEngine;

@@ -4,7 +4,6 @@ using com.cyvonex.Core.Entities.Characters.Player;
 using com.cyvonex.Shared.DbManagement;
 using com.cyvonex.Shared.Types.Player;
 using com.cyvonex.Shared.Types.Upgrades;
-using Config;
 using UnityEngine;
 
 namespace com.cyvonex.Db.Unity.Definitions.ConfigDb

@@ -1,7 +1,6 @@
 using System;
 using com.cyvonex.Core.Entities.Items;
 using com.cyvonex.Core.Entities.Shop;
-using com.cyvonex.Shared.Types.Shop;
 using System.Collections.Generic;
 using com.cyvonex.Shared.DbManagement;
 using com.cyvonex.Shared.Types.Upgrades;

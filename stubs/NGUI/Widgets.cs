@@ -1,0 +1,82 @@
+// Stand-in for NGUI's widgets and panels (UIRect, UIWidget, UILabel, UISprite, UI2DSprite, UITexture,
+// UIPanel, UIAtlas, UIFont, UIRoot): they keep the values set on them; nothing is drawn.
+using UnityEngine;
+
+public abstract class UIRect : MonoBehaviour
+{
+    public enum AnchorUpdate { OnEnable, OnStart }
+
+    public AnchorUpdate updateAnchors = AnchorUpdate.OnEnable;
+    internal Transform anchor;
+
+    public void SetAnchor(Transform t) { anchor = t; }
+}
+
+public class UIWidget : UIRect
+{
+    private Color mColor = Color.white;
+
+    public Color color { get { return mColor; } set { mColor = value; } }
+
+    /// <summary>The color's alpha.</summary>
+    public float alpha
+    {
+        get { return mColor.a; }
+        set { mColor = new Color(mColor.r, mColor.g, mColor.b, Mathf.Clamp(value, 0f, 1f)); }
+    }
+
+    public int width { get; set; } = 100;
+    public int height { get; set; } = 100;
+}
+
+public abstract class UIBasicSprite : UIWidget
+{
+    private float mFill = 1f;
+
+    public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp(value, 0f, 1f); } }
+}
+
+public class UISprite : UIBasicSprite
+{
+    public string spriteName { get; set; }
+
+    public void MakePixelPerfect() { }
+}
+
+public class UI2DSprite : UIBasicSprite
+{
+    public Sprite sprite2D { get; set; }
+}
+
+public class UITexture : UIBasicSprite
+{
+    public Texture mainTexture { get; set; }
+}
+
+public class UILabel : UIWidget
+{
+    public string text { get; set; }
+}
+
+public class UIPanel : UIRect
+{
+    private float mAlpha = 1f;
+
+    public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp(value, 0f, 1f); } }
+}
+
+public class UIAtlas : MonoBehaviour
+{
+    public UIAtlas replacement { get; set; }
+}
+
+public class UIFont : MonoBehaviour
+{
+    public UIFont replacement { get; set; }
+}
+
+public class UIRoot : MonoBehaviour
+{
+    /// <summary>Screen pixels per UI unit: always 1 here.</summary>
+    public static float GetPixelSizeAdjustment(GameObject go) { return 1f; }
+}
