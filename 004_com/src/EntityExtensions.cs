@@ -337,11 +337,12 @@ public static class EntityExtensions
     {
         List<ItemType> slotTypesToLookFor = new List<ItemType>()
         {
-            ItemType.CONSUMABLE,
-            ItemType.GEAR,
-            ItemType.TREASURE,
-            ItemType.TRINKET,
-            ItemType.WEAPON
+            ItemType.Potion,
+            ItemType.Helmet,
+            ItemType.Armor,
+            ItemType.Bracers,
+            ItemType.Boots,
+            ItemType.Weapon
         };
         IEnumerable<PlayerEquipmentSlotInstance> slots = player.Character.EquipmentSlots.Where(x =>
             slotTypesToLookFor.Contains(x.GetDefinitionData().ItemType)

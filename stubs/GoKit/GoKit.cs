@@ -8,7 +8,6 @@ using Object = UnityEngine.Object;
 
 public enum GoEaseType { Linear, ExpoIn, ExpoInOut, ElasticOut }
 
-/// <summary>How a tween of several iterations repeats; without PingPong each iteration restarts.</summary>
 public enum GoLoopType { PingPong = 1 }
 
 public enum GoShakeType { Position, Eulers }
@@ -32,7 +31,6 @@ public class GoTweenConfig
     public GoTweenConfig floatProp(string propertyName, float endValue, bool isRelative = false) { return Add(propertyName, endValue, isRelative); }
     public GoTweenConfig setDelay(float seconds) { delay = seconds; return this; }
     public GoTweenConfig setEaseType(GoEaseType easeType) { this.easeType = easeType; return this; }
-    /// <summary>Number of iterations; -1 repeats for ever.</summary>
     public GoTweenConfig setIterations(int iterations) { this.iterations = iterations; return this; }
     public GoTweenConfig onComplete(Action<AbstractGoTween> onComplete) { onCompleteHandler = onComplete; return this; }
 
@@ -49,12 +47,10 @@ public abstract class AbstractGoTween
     internal Action<AbstractGoTween> onComplete;
     internal bool finished;
 
-    /// <summary>Stops the tween where it is; onComplete is not called.</summary>
     public virtual void destroy() { finished = true; }
 
     public void setOnCompleteHandler(Action<AbstractGoTween> onComplete) { this.onComplete = onComplete; }
 
-    /// <summary>Moves the tween on by dt seconds; true once it is over.</summary>
     internal abstract bool Advance(float dt);
 }
 
@@ -81,6 +77,11 @@ public class GoTween : AbstractGoTween
         props = new List<GoTweenConfig.Prop>(config.props);
         delayLeft = config.delay;
         onComplete = config.onCompleteHandler;
+        if (isFrom && target != null)
+        {
+            Begin();
+            foreach (var channel in channels) channel(0f, false);
+        }
     }
 
     internal override bool Advance(float dt)
@@ -150,8 +151,15 @@ public class GoTween : AbstractGoTween
 
     private static MemberInfo Member(object host, string name)
     {
-        var type = host.GetType();
-        return (MemberInfo)type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance) ?? type.GetField(name, BindingFlags.Public | BindingFlags.Instance);
+        const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+        for (var type = host.GetType(); type != null; type = type.BaseType)
+        {
+            var prop = type.GetProperty(name, flags);
+            if (prop != null && prop.CanRead && prop.CanWrite && prop.GetIndexParameters().Length == 0) return prop;
+            var field = type.GetField(name, flags);
+            if (field != null && !field.IsInitOnly) return field;
+        }
+        return null;
     }
 
     private static object Sum(object a, object b)
@@ -163,13 +171,10 @@ public class GoTween : AbstractGoTween
 
     private static object Lerp(object a, object b, float t)
     {
+        if (t == 0f) return a;
+        if (t == 1f) return b;
         if (a is float && b is float) return (float)a + ((float)b - (float)a) * t;
         if (a is Vector3 && b is Vector3) return (Vector3)a + ((Vector3)b - (Vector3)a) * t;
-        if (a is Color && b is Color)
-        {
-            Color x = (Color)a, y = (Color)b;
-            return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-        }
         return t >= 1f ? b : a;
     }
 
@@ -195,13 +200,13 @@ public class Go : MonoBehaviour
 
     public static GoTween to(object target, float duration, GoTweenConfig config) { return Add(new GoTween(target, duration, config, false)); }
 
-    /// <summary>Tweens from the config's values to the target's current ones.</summary>
     public static GoTween from(object target, float duration, GoTweenConfig config) { return Add(new GoTween(target, duration, config, true)); }
 
     internal static GoTween Add(GoTween tween)
     {
         if (instance == null)
         {
+            tweens.Clear();
             var go = new GameObject();
             go.name = "GoKit";
             instance = go.AddComponent<Go>();
@@ -228,7 +233,6 @@ public static class GoKitTweenExtensions
         return Go.to(self, duration, new GoTweenConfig().position(endValue, isRelative));
     }
 
-    /// <summary>Shakes position or euler angles by up to shakeMagnitude, dying down, every frameMod frames; then puts them back.</summary>
     public static GoTween shake(this Transform self, float duration, Vector3 shakeMagnitude, GoShakeType shakeType = GoShakeType.Position, int frameMod = 1, bool useLocalProperties = false)
     {
         var name = shakeType == GoShakeType.Eulers ? "eulerAngles" : useLocalProperties ? "localPosition" : "position";

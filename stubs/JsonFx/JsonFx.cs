@@ -13,13 +13,11 @@ namespace Pathfinding.Serialization.JsonFx
 {
     public class JsonReaderSettings
     {
-        /// <summary>Member name that holds an object's type; null for none.</summary>
         public string TypeHintName { get; set; }
     }
 
     public class JsonWriterSettings
     {
-        /// <summary>Member name under which each object's type (its full name) is written; null for none.</summary>
         public string TypeHintName { get; set; }
     }
 
@@ -36,7 +34,6 @@ namespace Pathfinding.Serialization.JsonFx
             this.settings = settings ?? new JsonReaderSettings();
         }
 
-        /// <summary>Reads the whole input as expectedType (typeIsHint and skipConverters change nothing here).</summary>
         public object Read(Type expectedType, bool typeIsHint = false, bool skipConverters = false)
         {
             if (input.Trim().Length == 0) return null;
@@ -59,7 +56,6 @@ namespace Pathfinding.Serialization.JsonFx
             this.settings = settings ?? new JsonWriterSettings();
         }
 
-        /// <summary>Appends value as JSON to the output; public fields and properties are written.</summary>
         public void Write(object value)
         {
             using (var writer = new System.IO.StringWriter(output))
@@ -67,7 +63,21 @@ namespace Pathfinding.Serialization.JsonFx
         }
     }
 
-    /// <summary>Newtonsoft set-up; with a hint name, plain objects carry their type's full name under it.</summary>
+    // Public fields and properties; a struct's properties of its own type (Vector3.normalized and the like) are left out.
+    internal class Members : DefaultContractResolver
+    {
+        public static readonly Members Instance = new Members();
+
+        protected override IList<JsonProperty> CreateProperties(Type type, NJ.MemberSerialization memberSerialization)
+        {
+            var all = base.CreateProperties(type, memberSerialization);
+            if (!type.IsValueType) return all;
+            var kept = new List<JsonProperty>();
+            foreach (var p in all) if (p.PropertyType != type) kept.Add(p);
+            return kept;
+        }
+    }
+
     internal class TypeHints : NJ.JsonConverter
     {
         private static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
@@ -78,7 +88,7 @@ namespace Pathfinding.Serialization.JsonFx
 
         public static NJ.JsonSerializer Serializer(string hint)
         {
-            var s = new NJ.JsonSerializer { ObjectCreationHandling = NJ.ObjectCreationHandling.Replace };
+            var s = new NJ.JsonSerializer { ObjectCreationHandling = NJ.ObjectCreationHandling.Replace, ContractResolver = Members.Instance };
             if (!string.IsNullOrEmpty(hint)) s.Converters.Add(new TypeHints(hint, s.ContractResolver));
             return s;
         }
@@ -119,7 +129,8 @@ namespace Pathfinding.Serialization.JsonFx
                 if (hinted != null && objectType.IsAssignableFrom(hinted)) type = hinted;
             }
             if (type == typeof(object) || type.IsAbstract || type.IsInterface) return obj;
-            var contract = (JsonObjectContract)resolver.ResolveContract(type);
+            var contract = resolver.ResolveContract(type) as JsonObjectContract;
+            if (contract == null) return obj.ToObject(type, serializer);
             var result = contract.DefaultCreator != null ? contract.DefaultCreator() : RuntimeHelpers.GetUninitializedObject(type);
             using (var sub = obj.CreateReader()) serializer.Populate(sub, result);
             return result;

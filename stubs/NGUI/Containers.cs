@@ -1,6 +1,6 @@
 // Stand-in for NGUI's containers and controls (UIWidgetContainer, UIGrid, UITable, UIScrollView, UIProgressBar,
 // UISlider, UIPopupList, UIButtonColor, UIButton, UIEventTrigger): values kept, grids lay children out,
-// clicks and changes run the EventDelegate lists.
+// UIEventTrigger.OnClick runs its onClick list.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,7 +10,6 @@ public class UIGrid : UIWidgetContainer
 {
     private float cellWidth = 200f;
 
-    /// <summary>Places the active children in sibling order, one row, cellWidth apart.</summary>
     public virtual void Reposition() { NGUITools.LayOut(transform, cellWidth, 0f); }
 }
 
@@ -18,7 +17,6 @@ public class UITable : UIWidgetContainer
 {
     private float cellHeight = 100f;
 
-    /// <summary>Places the active children in sibling order, one column downwards, cellHeight apart.</summary>
     public virtual void Reposition() { NGUITools.LayOut(transform, 0f, -cellHeight); }
 }
 
@@ -41,26 +39,9 @@ public class UISlider : UIProgressBar { }
 
 public class UIPopupList : UIWidgetContainer
 {
-    /// <summary>The list whose onChange is running.</summary>
     public static UIPopupList current;
 
-    /// <summary>Run when value changes (wired by the scene in Unity).</summary>
-    public List<EventDelegate> onChange = new List<EventDelegate>();
-    private string mValue;
-
-    public string value
-    {
-        get { return mValue; }
-        set
-        {
-            if (mValue == value) return;
-            mValue = value;
-            var previous = current;
-            current = this;
-            try { EventDelegate.Execute(onChange); }
-            finally { current = previous; }
-        }
-    }
+    public string value { get; set; }
 }
 
 public class UIButtonColor : UIWidgetContainer
@@ -70,8 +51,6 @@ public class UIButtonColor : UIWidgetContainer
 
 public class UIButton : UIButtonColor
 {
-    /// <summary>Run by OnClick while the button is enabled (wired by the scene in Unity).</summary>
-    public List<EventDelegate> onClick = new List<EventDelegate>();
     private State state = State.Normal;
     private string mNormalSprite;
 
@@ -81,7 +60,7 @@ public class UIButton : UIButtonColor
         set { SetState(value ? State.Normal : State.Disabled, true); }
     }
 
-    /// <summary>The sprite shown in the normal state: set on this object's UISprite while normal.</summary>
+    // The sprite shown while normal: put on this object's UISprite, as the button would show it.
     public string normalSprite
     {
         get { return mNormalSprite; }
@@ -89,9 +68,6 @@ public class UIButton : UIButtonColor
     }
 
     public void SetState(State state, bool immediate) { this.state = state; ShowSprite(); }
-
-    /// <summary>The click notification: runs onClick when enabled.</summary>
-    public void OnClick() { if (isEnabled && enabled) EventDelegate.Execute(onClick); }
 
     private void ShowSprite()
     {
@@ -104,6 +80,6 @@ public class UIEventTrigger : MonoBehaviour
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
-    /// <summary>The click notification: runs onClick.</summary>
-    public void OnClick() { if (enabled) EventDelegate.Execute(onClick); }
+    // The click notification (UICamera would send it): runs onClick.
+    public void OnClick() { EventDelegate.Execute(onClick); }
 }

@@ -6,8 +6,10 @@ using System.Reflection;
 using System.Runtime.ExceptionServices;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
+    [Serializable]
     public class Parameter
     {
         public object value { get; set; }
@@ -16,7 +18,6 @@ public class EventDelegate
     private readonly MonoBehaviour target;
     private readonly MethodInfo method;
 
-    /// <summary>One per parameter of the named method.</summary>
     public Parameter[] parameters { get; private set; }
 
     public EventDelegate(MonoBehaviour target, string methodName)
@@ -38,12 +39,12 @@ public class EventDelegate
     internal static void Execute(List<EventDelegate> list)
     {
         if (list == null) return;
-        foreach (var ev in list.ToArray()) ev.Execute();
+        foreach (var ev in list.ToArray()) if (ev != null) ev.Execute();
     }
 
-    private void Execute()
+    internal bool Execute()
     {
-        if (method == null || target == null) return;
+        if (method == null || target == null) return false;
         var infos = method.GetParameters();
         var args = new object[infos.Length];
         for (var i = 0; i < args.Length; i++)
@@ -51,9 +52,11 @@ public class EventDelegate
             var type = infos[i].ParameterType;
             var v = parameters[i].value;
             if (v == null) args[i] = type.IsValueType ? Activator.CreateInstance(type) : null;
-            else args[i] = type.IsInstanceOfType(v) ? v : Convert.ChangeType(v, type);
+            else if (type.IsInstanceOfType(v)) args[i] = v;
+            else args[i] = type.IsEnum ? Enum.ToObject(type, v) : Convert.ChangeType(v, type);
         }
         try { method.Invoke(target, args); }
         catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        return true;
     }
 }

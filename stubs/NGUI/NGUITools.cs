@@ -4,7 +4,6 @@ using UnityEngine;
 
 public static class NGUITools
 {
-    /// <summary>Instantiates prefab under parent (local position zero, scale one, the parent's layer).</summary>
     public static GameObject AddChild(this GameObject parent, GameObject prefab)
     {
         GameObject go;
@@ -21,7 +20,6 @@ public static class NGUITools
         return go;
     }
 
-    /// <summary>Destroys obj; a GameObject first leaves its parent, so layouts skip it at once.</summary>
     public static void Destroy(Object obj)
     {
         if (obj == null) return;
@@ -35,10 +33,9 @@ public static class NGUITools
         for (var i = t.childCount - 1; i >= 0; i--) Destroy(t.GetChild(i).gameObject);
     }
 
-    /// <summary>A camera on that layer, else the main camera, else any.</summary>
     public static Camera FindCameraForLayer(int layer)
     {
-        var cameras = Camera.allCameras;
+        var cameras = Camera.allCameras ?? new Camera[0];
         foreach (var cam in cameras)
             if (cam != null && cam.gameObject.layer == layer) return cam;
         if (Camera.main != null) return Camera.main;

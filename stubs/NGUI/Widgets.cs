@@ -18,7 +18,6 @@ public class UIWidget : UIRect
 
     public Color color { get { return mColor; } set { mColor = value; } }
 
-    /// <summary>The color's alpha.</summary>
     public float alpha
     {
         get { return mColor.a; }
@@ -55,7 +54,7 @@ public class UITexture : UIBasicSprite
 
 public class UILabel : UIWidget
 {
-    public string text { get; set; }
+    public string text { get; set; } = "";
 }
 
 public class UIPanel : UIRect
@@ -77,6 +76,5 @@ public class UIFont : MonoBehaviour
 
 public class UIRoot : MonoBehaviour
 {
-    /// <summary>Screen pixels per UI unit: always 1 here.</summary>
     public static float GetPixelSizeAdjustment(GameObject go) { return 1f; }
 }

@@ -14,16 +14,16 @@ namespace com.cyvonex.Server
         protected override void DoResetShopItems(PlayerInstance player)
         {
             var items = new List<ItemInstance>();
-            var itemTypes = new ItemType[] { ItemType.Emote, ItemType.Emoticon };
+            var itemTypes = new ItemType[] { ItemType.Potion, ItemType.Booster };
 
-            var commonAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Equipable, ItemType.Standard, itemTypes, (ItemRarity)1);
-            var commonCostume = ItemServer.Instance.GetAllItems(ItemCategory.Consumable, ItemType.Costume, null, (ItemRarity)1);
+            var commonAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, (ItemRarity)1);
+            var commonCostume = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, (ItemRarity)1);
 
-            var rareAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Equipable, ItemType.Standard, itemTypes, (ItemRarity)2);
-            var rareCostume = ItemServer.Instance.GetAllItems(ItemCategory.Consumable, ItemType.Costume, null, (ItemRarity)2);
+            var rareAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, (ItemRarity)2);
+            var rareCostume = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, (ItemRarity)2);
 
-            var legendaryAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Equipable, ItemType.Standard, itemTypes, (ItemRarity)3);
-            var legendaryCostume = ItemServer.Instance.GetAllItems(ItemCategory.Consumable, ItemType.Costume, null, (ItemRarity)3);
+            var legendaryAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, (ItemRarity)3);
+            var legendaryCostume = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, (ItemRarity)3);
 
             var c_adorn = commonAccessories[RandomGenerator.Range(0, commonAccessories.Count)] as CollectableItem;
             var r_adorn = rareAccessories[RandomGenerator.Range(0, rareAccessories.Count)] as CollectableItem;
@@ -42,21 +42,21 @@ namespace com.cyvonex.Server
             items.Add(RewardServer.Instance.GenerateItemInstance(player, l_costum));
 
             ///Other items to add
-            var otherItems = ItemServer.Instance.GetAllItems(ItemCategory.Appearance);
+            var otherItems = ItemServer.Instance.GetAllItems(ItemCategory.Currency);
             foreach (AbstractItem item in otherItems)
             {
                 items.Add(RewardServer.Instance.GenerateItemInstance(player, item));
             }
 
             /// Emotes
-            otherItems = ItemServer.Instance.GetAllItems(ItemType.Emote);
+            otherItems = ItemServer.Instance.GetAllItems(ItemType.Potion);
             foreach (AbstractItem item in otherItems)
             {
                 items.Add(RewardServer.Instance.GenerateItemInstance(player, item));
             }
 
             /// Emoticons
-            otherItems = ItemServer.Instance.GetAllItems(ItemType.Emoticon);
+            otherItems = ItemServer.Instance.GetAllItems(ItemType.Booster);
             foreach (AbstractItem item in otherItems)
             {
                 items.Add(RewardServer.Instance.GenerateItemInstance(player, item));
@@ -68,7 +68,7 @@ namespace com.cyvonex.Server
                 if (!item.GetDefinitionData().AlwaysOnStock)
                 {
                     int min = 0;
-                    if(item.GetDefinitionData().Category == ItemCategory.Equipable)
+                    if(item.GetDefinitionData().Category == ItemCategory.Collectable)
                     {
                         min = 1;
                     }

@@ -87,7 +87,7 @@ namespace com.cyvonex.Server
             // Passing Any for category, type and rarity and null exclusions switches every
             // optional filter off. The result is every item whose CanBuy is true, not the whole
             // loaded list.
-            return GetAllItems(ItemCategory.Any, ItemType.Any, null, ItemRarity.Any);
+            return GetAllItems(ItemCategory.All, ItemType.All, null, ItemRarity.All);
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace com.cyvonex.Server
         /// <returns></returns>
         public List<AbstractOwnedObject> GetAllItems(ItemType type)
         {
-            return GetAllItems(ItemCategory.Any, type, null, ItemRarity.Any);
+            return GetAllItems(ItemCategory.All, type, null, ItemRarity.All);
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace com.cyvonex.Server
         /// <returns></returns>
         public List<AbstractOwnedObject> GetAllItems(ItemCategory category)
         {
-            return GetAllItems(category, ItemType.Any, null, ItemRarity.Any);
+            return GetAllItems(category, ItemType.All, null, ItemRarity.All);
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace com.cyvonex.Server
         public List<AbstractOwnedObject> GetAllItems(ItemCategory category,
             ItemType itemType)
         {
-            return GetAllItems(category, itemType, null, ItemRarity.Any);
+            return GetAllItems(category, itemType, null, ItemRarity.All);
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace com.cyvonex.Server
         public List<AbstractOwnedObject> GetAllItems(ItemCategory category, ItemType itemType, ItemType[] excludeTypes)
         {
             return GetAllItems(category, itemType, excludeTypes,
-                ItemRarity.Any);
+                ItemRarity.All);
         }
 
         /// <summary>
@@ -165,13 +165,13 @@ namespace com.cyvonex.Server
             IEnumerable<AbstractOwnedObject> items = Items.Where(itm => itm.CanBuy);
             
             // category
-            if (category != ItemCategory.Any)
+            if (category != ItemCategory.All)
             {
                 items = items.Where(x => x.Category == category);
             }
 
             // type
-            if (itemType != ItemType.Any)
+            if (itemType != ItemType.All)
             {
                 items = items.Where(x => x.Type == itemType);
             }
@@ -184,7 +184,7 @@ namespace com.cyvonex.Server
             }
 
             // rarity
-            if (itemRarity != ItemRarity.Any)
+            if (itemRarity != ItemRarity.All)
             {
                 items = items.Where(x => x.Rarity == itemRarity);
             }
@@ -212,7 +212,7 @@ namespace com.cyvonex.Server
         /// <returns></returns>
         public AbstractOwnedObject GetRandomItem(ItemCategory category, List<string> itemsToExclude = null)
         {
-            return GetRandomItem(category, ItemType.Any, null, ItemRarity.Any, null, 0, itemsToExclude);
+            return GetRandomItem(category, ItemType.All, null, ItemRarity.All, null, 0, itemsToExclude);
         }
 
         /// <summary>
@@ -222,7 +222,7 @@ namespace com.cyvonex.Server
         /// <returns></returns>
         public AbstractOwnedObject GetRandomItem(ItemType type, List<string> itemsToExclude = null)
         {
-            return GetRandomItem(ItemCategory.Any, type, null, ItemRarity.Any, null, 0,
+            return GetRandomItem(ItemCategory.All, type, null, ItemRarity.All, null, 0,
                 itemsToExclude);
         }
 
@@ -235,7 +235,7 @@ namespace com.cyvonex.Server
         /// <returns></returns>
         public AbstractOwnedObject GetRandomItem(ItemType type, ItemRarity rarity, List<string> itemsToExclude = null)
         {
-            return GetRandomItem(ItemCategory.Any, type, null, rarity, null, 0, itemsToExclude);
+            return GetRandomItem(ItemCategory.All, type, null, rarity, null, 0, itemsToExclude);
         }
 
         /// <summary>
@@ -251,7 +251,7 @@ namespace com.cyvonex.Server
         {
             // canReward is forwarded as given. Null leaves reward eligibility unchecked, while
             // true or false keeps only items whose CanReward equals it.
-            return GetRandomItem(ItemCategory.Any, type, null, rarity, null, 0, itemsToExclude, canReward);
+            return GetRandomItem(ItemCategory.All, type, null, rarity, null, 0, itemsToExclude, canReward);
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace com.cyvonex.Server
         /// <returns></returns>
         public AbstractOwnedObject GetRandomItem(ItemRarity rarity, List<string> itemsToExclude = null)
         {
-            return GetRandomItem(ItemCategory.Any, ItemType.Any, null, rarity, null, 0, itemsToExclude);
+            return GetRandomItem(ItemCategory.All, ItemType.All, null, rarity, null, 0, itemsToExclude);
         }
 
         /// <summary>
@@ -273,7 +273,7 @@ namespace com.cyvonex.Server
         /// <returns></returns>
         public AbstractOwnedObject GetRandomItem(ItemCategory category, ItemType type, List<string> itemsToExclude = null)
         {
-            return GetRandomItem(category, type, null, ItemRarity.Any, null, 0, itemsToExclude);
+            return GetRandomItem(category, type, null, ItemRarity.All, null, 0, itemsToExclude);
         }
 
         /// <summary>
@@ -294,19 +294,19 @@ namespace com.cyvonex.Server
             IEnumerable<AbstractOwnedObject> items = Items;
 
             // category
-            if (category != ItemCategory.Any)
+            if (category != ItemCategory.All)
             {
                 items = items.Where(x => x.Category == category);
             }
 
             // type
-            if (type != ItemType.Any)
+            if (type != ItemType.All)
             {
                 items = items.Where(x => x.Type == type);
             }
 
             // rarity
-            if (rarity != ItemRarity.Any)
+            if (rarity != ItemRarity.All)
             {
                 items = items.Where(x => x.Rarity == rarity);
             }

@@ -25,11 +25,11 @@ namespace com.cyvonex.Server
 
         private List<CostInfo> _reviveCosts = new List<CostInfo>()
         {
-                       new CostInfo { Currency = Currency.Gems, Amount = 1 },
-                       new CostInfo { Currency = Currency.Gems, Amount = 2 },
-                       new CostInfo { Currency = Currency.Gems, Amount = 3 },
-                       new CostInfo { Currency = Currency.Gems, Amount = 4 },
-                       new CostInfo { Currency = Currency.Gems, Amount = 5 }
+                       new CostInfo { Currency = Currency.Gem, Amount = 1 },
+                       new CostInfo { Currency = Currency.Gem, Amount = 2 },
+                       new CostInfo { Currency = Currency.Gem, Amount = 3 },
+                       new CostInfo { Currency = Currency.Gem, Amount = 4 },
+                       new CostInfo { Currency = Currency.Gem, Amount = 5 }
         };
 
         public PlayServer()
@@ -202,7 +202,7 @@ namespace com.cyvonex.Server
         {
             var player = PlayerServer.Instance.GetPlayer(playerId);
 
-            var playCost = new CostInfo(Currency.SharedPvPToken, 2);
+            var playCost = new CostInfo(Currency.Energy, 2);
 
             if (playCost != null)
             {
@@ -247,7 +247,7 @@ namespace com.cyvonex.Server
                     Id = Guid.NewGuid().ToString(),
                     LevelId = arena,
                     DayMode = DayMode.Day,
-                    Weather = WeatherType.Clear,
+                    Weather = WeatherType.Sunny,
                     SceneToLoad = arena,
                     DifficultyRewards = new List<LevelDifficultySettingDTO>()
                     {
@@ -255,9 +255,9 @@ namespace com.cyvonex.Server
                         {
                             CostToPlay = new List<CostInfo>()
                             {
-                                new CostInfo(Currency.SharedPvPToken,2),
+                                new CostInfo(Currency.Energy,2),
                             },
-                            PreferredCurrency = Currency.SharedPvPToken
+                            PreferredCurrency = Currency.Energy
                         }
                     },
                 }
@@ -307,17 +307,17 @@ namespace com.cyvonex.Server
             var lootItemBase = lootItem.GetDefinitionData();
 
             //Loot modifier
-            if (lootItemBase.Category == Shared.Types.Items.ItemCategory.Currency && (lootItemBase as CurrencyItem).Currency == Currency.Dono)
+            if (lootItemBase.Category == Shared.Types.Items.ItemCategory.Currency && (lootItemBase as CurrencyItem).Currency == Currency.Gold)
             {
                 float modifierValue = 0;
 
                 foreach (var sk in player.SkillsKnown)
                 {
-                    if(sk.SkillType == SkillType.Greed)
+                    if(sk.SkillType == SkillType.Lucky)
                     {
                         foreach(var mod in sk.GetDefinitionData().UpgradeData[sk.CurrentLevel].Modifiers)
                         {
-                            if(mod.Name == Shared.Types.Characters.AttributeType.DonoDropBonus)
+                            if(mod.Name == Shared.Types.Characters.AttributeType.GoldMultiplier)
                             {
                                 modifierValue = mod.Value;
                             }

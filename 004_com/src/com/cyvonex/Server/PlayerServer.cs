@@ -253,7 +253,7 @@ namespace com.cyvonex.Server
 			PlayerInstance player = GetPlayer(playerId);
 			PlayerAbilityInstance ability = GetAbility(player, abilityType);
 
-            AbilityUpgradeType upgradeType = AbilityUpgradeType.None;
+            AbilityUpgradeType upgradeType = AbilityUpgradeType.Unknown;
 
 			if (ability == null)
 			{
@@ -980,8 +980,8 @@ namespace com.cyvonex.Server
 		{
 			player.Wallet = new Dictionary<string, float>() {
 				{ Currency.Gold.ToString(), 100 },
-				{ Currency.Paint.ToString(), 30 },
-				{ Currency.Material.ToString(), 30 },
+				{ Currency.Energy.ToString(), 30 },
+				{ Currency.Life.ToString(), 30 },
 				{ Currency.Gem.ToString(), 5 }
 			};
 		}

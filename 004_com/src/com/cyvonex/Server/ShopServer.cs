@@ -35,14 +35,14 @@ namespace com.cyvonex.Server
                 Id = PaymentGatewayType.Internal,
                 Name = "Internal payments",
                 IconName = "svarog_logo",
-                SupportedCurrencies = new List<Currency>() { Currency.Gold, Currency.SilverPieces, Currency.CopperPieces, Currency.Credits }
+                SupportedCurrencies = new List<Currency>() { Currency.Gold, Currency.Gem, Currency.Energy, Currency.Life }
             },
             new PaymentGateway()
             {
                 Id = PaymentGatewayType.IMVU,
                 Name = "IMVU Credits",
                 IconName = "imvu_logo",
-                SupportedCurrencies = new List<Currency>() { Currency.Credits_Paid }
+                SupportedCurrencies = new List<Currency>() { Currency.ImvuCredit }
             }
         };
 
@@ -126,7 +126,7 @@ namespace com.cyvonex.Server
         /// <returns>A list of available items</returns>
         public List<ShopItemDTO> GetItemsInShop(PlayerInstance player, ApplicationType appId)
         {
-            return this.GetItemsInShop(player, appId, ItemCategory.Undefined, null, ItemRarity.Undefined, null);
+            return this.GetItemsInShop(player, appId, ItemCategory.All, null, ItemRarity.All, null);
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace com.cyvonex.Server
         /// <returns>A list of available items</returns>
         public List<ShopItemDTO> GetItemsInShop(PlayerInstance player, ApplicationType appId, bool? includeItemsOutOfStock)
         {
-            return this.GetItemsInShop(player, appId, ItemCategory.Undefined, null, ItemRarity.Undefined, includeItemsOutOfStock);
+            return this.GetItemsInShop(player, appId, ItemCategory.All, null, ItemRarity.All, includeItemsOutOfStock);
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace com.cyvonex.Server
         /// <returns>A list of available items matching the category filter</returns>
         public List<ShopItemDTO> GetItemsInShop(PlayerInstance player, ApplicationType appId, ItemCategory category, bool? includeItemsOutOfStock)
         {
-            return this.GetItemsInShop(player, appId, category, null, ItemRarity.Undefined, includeItemsOutOfStock);
+            return this.GetItemsInShop(player, appId, category, null, ItemRarity.All, includeItemsOutOfStock);
         }
 
         /// <summary>
@@ -157,12 +157,12 @@ namespace com.cyvonex.Server
         /// <returns>A list of available items matching the category filter</returns>
         public List<ShopItemDTO> GetItemsInShop(PlayerInstance player, ApplicationType appId, ItemCategory category, ItemType itemType)
         {
-            if (itemType == ItemType.Undefined)
+            if (itemType == ItemType.All)
             {
-                return this.GetItemsInShop(player, appId, category, null, ItemRarity.Undefined, null);
+                return this.GetItemsInShop(player, appId, category, null, ItemRarity.All, null);
             }
 
-            return this.GetItemsInShop(player, appId, category, new[] { itemType }, ItemRarity.Undefined, null);
+            return this.GetItemsInShop(player, appId, category, new[] { itemType }, ItemRarity.All, null);
         }
 
         /// <summary>
@@ -173,12 +173,12 @@ namespace com.cyvonex.Server
         /// <returns>A list of available items matching the category filter</returns>
         public List<ShopItemDTO> GetItemsInShop(PlayerInstance player, ApplicationType appId, ItemCategory category, ItemType itemType, bool? includeItemsOutOfStock)
         {
-            if (itemType == ItemType.Undefined)
+            if (itemType == ItemType.All)
             {
-                return this.GetItemsInShop(player, appId, category, null, ItemRarity.Undefined, includeItemsOutOfStock);
+                return this.GetItemsInShop(player, appId, category, null, ItemRarity.All, includeItemsOutOfStock);
             }
 
-            return this.GetItemsInShop(player, appId, category, new[] { itemType }, ItemRarity.Undefined, includeItemsOutOfStock);
+            return this.GetItemsInShop(player, appId, category, new[] { itemType }, ItemRarity.All, includeItemsOutOfStock);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace com.cyvonex.Server
         /// <returns>A list of available items matching the category and rarity filter</returns>
         public List<ShopItemDTO> GetItemsInShop(PlayerInstance player, ApplicationType appId, ItemCategory category, ItemType itemType, ItemRarity rarity)
         {
-            if (itemType == ItemType.Undefined)
+            if (itemType == ItemType.All)
             {
                 return this.GetItemsInShop(player, appId, category, null, rarity, null);
             }
@@ -206,7 +206,7 @@ namespace com.cyvonex.Server
         /// <returns>A list of available items matching the category filter</returns>
         public List<ShopItemDTO> GetItemsInShop(PlayerInstance player, ApplicationType appId, ItemCategory category, ItemType[] itemTypes)
         {
-            return this.GetItemsInShop(player, appId, category, itemTypes, ItemRarity.Undefined, null);
+            return this.GetItemsInShop(player, appId, category, itemTypes, ItemRarity.All, null);
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace com.cyvonex.Server
         /// <returns>A list of available items matching the category filter</returns>
         public List<ShopItemDTO> GetItemsInShop(PlayerInstance player, ApplicationType appId, ItemCategory category, ItemType[] itemTypes, bool? includeItemsOutOfStock)
         {
-            return this.GetItemsInShop(player, appId, category, itemTypes, ItemRarity.Undefined, includeItemsOutOfStock);
+            return this.GetItemsInShop(player, appId, category, itemTypes, ItemRarity.All, includeItemsOutOfStock);
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace com.cyvonex.Server
             var retVal = ItemServer.Instance.GetAllItems()
                 .Where(itm => player.ShopSession.ItemToInstanceMap.ContainsKey(itm.Id) && itm.CanBuy);
 
-            if (category != ItemCategory.Undefined)
+            if (category != ItemCategory.All)
             {
                 retVal = retVal.Where(x => x.Category == category);
             }
@@ -260,7 +260,7 @@ namespace com.cyvonex.Server
                 retVal = retVal.Where(x => itemTypes.Contains(x.Type));
             }
 
-            if (rarity != ItemRarity.Undefined)
+            if (rarity != ItemRarity.All)
             {
                 retVal = retVal.Where(x => x.Rarity == rarity);
             }

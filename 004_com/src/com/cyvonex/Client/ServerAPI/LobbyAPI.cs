@@ -140,7 +140,7 @@ namespace com.cyvonex.Client.ServerAPI {
 
                     foreach(RewardItemDTO reward in claimedRewards) {
                         CurrencyRewardItemDTO currReward = (CurrencyRewardItemDTO)reward; 
-                        EventManager.Broadcast(new BalanceChangeEventArgs(currReward.Currency, currReward.Amount, BalanceChangeType.Added, (RequestStatus)result.StatusCode));
+                        EventManager.Broadcast(new BalanceChangeEventArgs(currReward.Currency, currReward.Amount, BalanceChangeType.Credit, (RequestStatus)result.StatusCode));
                     }
                 }
 
@@ -160,13 +160,13 @@ namespace com.cyvonex.Client.ServerAPI {
                     gatewaySpecificItemId = itemToBuy.GatewaySpecificIds[gatewayKey];
                 }
                 else {
-                    EventManager.Broadcast(new ItemTryPurchaseEventArgs(itemToBuy, null, gateway, currency, 0f, RequestStatus.Failed_NotAvailable));
+                    EventManager.Broadcast(new ItemTryPurchaseEventArgs(itemToBuy, null, gateway, currency, 0f, RequestStatus.UnsupportedPaymentGateway));
                     return;
                 }
             }
 
             DoInitializePurchase(gatewaySpecificItemId, currency, gateway).Then(result => {
-                if(result.StatusCode != (int)RequestStatus.AlreadyProcessed && result.StatusCode != (int)RequestStatus.Approved) {
+                if(result.StatusCode != (int)RequestStatus.PurchaseAlreadyInProgress && result.StatusCode != (int)RequestStatus.Success) {
                     EventManager.Broadcast(new ItemTryPurchaseEventArgs(result.Item, null, gateway, (Currency)result.CurrencyCode, result.Amount, (RequestStatus)result.StatusCode));
                     return;
                 }
@@ -178,10 +178,10 @@ namespace com.cyvonex.Client.ServerAPI {
                 else if(gateway == PaymentGatewayType.Internal) {
                     paymentGateway = new InternalPaymentGateway();
                 }
-                else if(gateway == PaymentGatewayType.AppleAppStore) {
+                else if(gateway == PaymentGatewayType.AppleStore) {
                     paymentGateway = new AppleStorePaymentGateway();
                 }
-                else if(gateway == PaymentGatewayType.GooglePlayStore) {
+                else if(gateway == PaymentGatewayType.GooglePlay) {
 
                     paymentGateway = new GooglePlayPaymentGateway();
                 }
@@ -198,12 +198,12 @@ namespace com.cyvonex.Client.ServerAPI {
             DoFinalizePurchase(gateway, gatewaySpecificPurchaseId, internalSystemPurchaseId).Then(result => {
                 EventManager.Broadcast(new ItemTryPurchaseEventArgs(result.Item, result.InventorySlot, gateway, (Currency)result.CurrencyCode, result.Amount, (RequestStatus)result.StatusCode));
 
-                if(result.StatusCode == (int)RequestStatus.Approved) {
-                    EventManager.Broadcast(new BalanceChangeEventArgs((Currency)result.CurrencyCode, result.Amount, BalanceChangeType.Removed, (RequestStatus)result.StatusCode));
+                if(result.StatusCode == (int)RequestStatus.Success) {
+                    EventManager.Broadcast(new BalanceChangeEventArgs((Currency)result.CurrencyCode, result.Amount, BalanceChangeType.Debit, (RequestStatus)result.StatusCode));
 
                     if(result.Item.Category == ItemCategory.Currency) {
                         CurrencyShopItemDTO itemInfo = (CurrencyShopItemDTO)(result.Item as CurrencyShopItemDTO);
-                        EventManager.Broadcast(new BalanceChangeEventArgs(itemInfo.Currency, itemInfo.Amount, BalanceChangeType.Added, (RequestStatus)result.StatusCode));
+                        EventManager.Broadcast(new BalanceChangeEventArgs(itemInfo.Currency, itemInfo.Amount, BalanceChangeType.Credit, (RequestStatus)result.StatusCode));
                     }
                 }
             });
@@ -219,7 +219,7 @@ namespace com.cyvonex.Client.ServerAPI {
 
                 IEnumerable<SurpriseItemDTO> obtainedCurrencies = result.SurpriseItem.ObtainedItems.Where(x => x.Category == ItemCategory.Currency);
                 foreach(CurrencySurpriseItemDTO item in obtainedCurrencies) {
-                    EventManager.Broadcast(new BalanceChangeEventArgs(item.Currency, item.Amount, BalanceChangeType.Added, (RequestStatus)result.StatusCode));
+                    EventManager.Broadcast(new BalanceChangeEventArgs(item.Currency, item.Amount, BalanceChangeType.Credit, (RequestStatus)result.StatusCode));
                 }
             });
         }
@@ -232,8 +232,8 @@ namespace com.cyvonex.Client.ServerAPI {
             return DoSellItem(itemInstanceId, currency).Then(result => {
                 EventManager.Broadcast(new ItemTrySellEventArgs(result.SoldItemId, result.Slot, (Currency)result.CurrencyCode, result.CostAmount, (RequestStatus)result.StatusCode));
 
-                if(result.StatusCode == (int)RequestStatus.Approved) {
-                    EventManager.Broadcast(new BalanceChangeEventArgs((Currency)result.CurrencyCode, result.CostAmount, BalanceChangeType.Refunded, (RequestStatus)result.StatusCode));
+                if(result.StatusCode == (int)RequestStatus.Success) {
+                    EventManager.Broadcast(new BalanceChangeEventArgs((Currency)result.CurrencyCode, result.CostAmount, BalanceChangeType.Credit, (RequestStatus)result.StatusCode));
                 }
             });
         }
@@ -253,8 +253,8 @@ namespace com.cyvonex.Client.ServerAPI {
             return DoUpgradeSkill(skillType, currency).Then(result => {
                 EventManager.Broadcast(new SkillTryUpgradeEventArgs(result.Skill, (Currency)result.CurrencyCode, result.Amount, (RequestStatus)result.StatusCode));
 
-                if(result.StatusCode == (int)RequestStatus.Approved) {
-                    EventManager.Broadcast(new BalanceChangeEventArgs((Currency)result.CurrencyCode, result.Amount, BalanceChangeType.Removed, (RequestStatus)result.StatusCode));
+                if(result.StatusCode == (int)RequestStatus.Success) {
+                    EventManager.Broadcast(new BalanceChangeEventArgs((Currency)result.CurrencyCode, result.Amount, BalanceChangeType.Debit, (RequestStatus)result.StatusCode));
                 }
             });
         }
@@ -262,8 +262,8 @@ namespace com.cyvonex.Client.ServerAPI {
         public IPromise<AbilityUpgradeResult> UpgradeAbility(AbilityType abilityType, Currency currency) {
             return DoUpgradeAbility(abilityType, currency).Then(result => {
                 EventManager.Broadcast(new AbilityTryUpgradeEventArgs(result.Ability, (AbilityUpgradeType)result.UpgradeType, (Currency)result.CurrencyCode, result.Amount, (RequestStatus)result.StatusCode));
-                if(result.StatusCode == (int)RequestStatus.Approved) {
-                    EventManager.Broadcast(new BalanceChangeEventArgs((Currency)result.CurrencyCode, result.Amount, BalanceChangeType.Removed, (RequestStatus)result.StatusCode));
+                if(result.StatusCode == (int)RequestStatus.Success) {
+                    EventManager.Broadcast(new BalanceChangeEventArgs((Currency)result.CurrencyCode, result.Amount, BalanceChangeType.Debit, (RequestStatus)result.StatusCode));
                 }
             });
         }

@@ -177,7 +177,7 @@ namespace com.cyvonex.Client.ServerAPI
         {
             Promise<CanStartGameResult> promise = new Promise<CanStartGameResult>();
 
-            promise.Resolve(new CanStartGameResult(Shared.RequestResults.RequestStatus.Ok));
+            promise.Resolve(new CanStartGameResult(Shared.RequestResults.RequestStatus.Success));
             
             return promise;
         }

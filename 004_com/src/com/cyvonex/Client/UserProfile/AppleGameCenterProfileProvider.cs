@@ -9,7 +9,7 @@ namespace com.cyvonex.Client.UserProfile
 
         public override Shared.Types.UserProfile.ProfileProviderType ProviderType
         {
-            get { return Shared.Types.UserProfile.ProfileProviderType.GameCenter; }
+            get { return Shared.Types.UserProfile.ProfileProviderType.AppleGameCenter; }
         }
 
         protected override Promises.IPromise<UserProfileData> DoSignIn()

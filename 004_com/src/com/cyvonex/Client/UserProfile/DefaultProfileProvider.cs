@@ -10,7 +10,7 @@ namespace com.cyvonex.Client.UserProfile
 
         public override Shared.Types.UserProfile.ProfileProviderType ProviderType
         {
-            get { return Shared.Types.UserProfile.ProfileProviderType.DeviceDefault; }
+            get { return Shared.Types.UserProfile.ProfileProviderType.Default; }
         }
 
         protected override void DoSignOut() {

@@ -28,7 +28,7 @@ namespace com.cyvonex.Db.Unity
             if (DoIsDefined<T>())
             {
                 List<T> values = DoGetAll<T>();
-                return values.FirstOrDefault(value => value.Identifier == key) != default(T);
+                return values.FirstOrDefault(value => value.Identifier == key) != null;
             }
 
             return false;

@@ -14,7 +14,7 @@ namespace com.cyvonex.Client.Events.EventArgs.Player
     {
         public TryEquipmentSlotChangeEventArgs(EquipmentSlotDTO equippedSlot, InventorySlotDTO unequippedItemInventorySlot,
             SlotChangeType changeType, RequestStatus status)
-            : base(HookType.TryEquipmentSlotChange)
+            : base(HookType.TrySlotChange)
         {
             EquippedSlot = equippedSlot;
             UnequippedItemInventorySlot = unequippedItemInventorySlot;

@@ -1,0 +1,8 @@
+namespace com.cyvonex.Client.Utilities.Net
+{
+    public enum RequestFieldType
+    {
+        Basic,
+        Binary
+    }
+}

@@ -1,0 +1,362 @@
+// Stand-in for the Unity engine: built-in components and assets that keep their values but render or simulate nothing.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Camera : Behaviour
+    {
+        static readonly List<Camera> s_Cameras = new List<Camera>();
+        float m_Fov = 60f;
+        internal Camera() { lock (s_Cameras) { s_Cameras.RemoveAll(c => c.m_Destroyed); s_Cameras.Add(this); } }
+
+        public float fieldOfView { get { return m_Fov; } set { m_Fov = value; } }
+        public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
+
+        static List<Camera> Enabled()
+        {
+            lock (s_Cameras) return s_Cameras.FindAll(c => !c.m_Destroyed && c.m_Live);
+        }
+
+        public static Camera main { get { return Enabled().Find(c => c.CompareTag("MainCamera")); } }
+        public static Camera[] allCameras { get { return Enabled().ToArray(); } }
+
+        float HalfHeight(float z) { return (float)Math.Tan(m_Fov * 0.5f * Mathf.Deg2Rad) * z; }
+        static float Aspect { get { return (float)Screen.width / Screen.height; } }
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            var t = transform;
+            Vector3 l = Quaternion.Rotate(Quaternion.Inverse(t.rotation), position - t.position);
+            float h = HalfHeight(Math.Abs(l.z) < 1e-6f ? 1e-6f : l.z), w = h * Aspect;
+            return new Vector3(0.5f + l.x / (2f * w), 0.5f + l.y / (2f * h), l.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            var t = transform;
+            float h = HalfHeight(position.z), w = h * Aspect;
+            var l = new Vector3((position.x - 0.5f) * 2f * w, (position.y - 0.5f) * 2f * h, position.z);
+            return t.position + Quaternion.Rotate(t.rotation, l);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var v = WorldToViewportPoint(position);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            return ViewportToWorldPoint(new Vector3(position.x / Screen.width, position.y / Screen.height, position.z));
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            var p = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
+            return new Ray(transform.position, p - transform.position);
+        }
+    }
+
+    public class Texture : Object
+    {
+        int m_Width, m_Height;
+        internal Texture() { }
+        public virtual int width { get { return m_Width; } set { m_Width = value; } }
+        public virtual int height { get { return m_Height; } set { m_Height = value; } }
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        Color[] m_Pixels;
+        internal Texture2D() : this(2, 2) { }
+
+        public Texture2D(int width, int height)
+        {
+            base.width = Math.Max(1, width);
+            base.height = Math.Max(1, height);
+            m_Pixels = new Color[base.width * base.height];
+        }
+
+        int Index(int x, int y) { return Math.Max(0, Math.Min(height - 1, y)) * width + Math.Max(0, Math.Min(width - 1, x)); }
+        public Color GetPixel(int x, int y) { return m_Pixels[Index(x, y)]; }
+        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[Index(x, y)] = color; }
+
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            var r = new Color[Math.Max(0, blockWidth) * Math.Max(0, blockHeight)];
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = GetPixel(x + i, y + j);
+            return r;
+        }
+
+        public void Apply() { }
+    }
+
+    public sealed class Sprite : Object { internal Sprite() { } }
+    public sealed class AudioClip : Object { internal AudioClip() { } }
+
+    public class Material : Object
+    {
+        internal readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        internal readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
+        internal Material() { }
+
+        public Color color { get { Color c; return m_Colors.TryGetValue("_Color", out c) ? c : Color.white; } set { m_Colors["_Color"] = value; } }
+        public Vector2 mainTextureOffset { get; set; }
+        public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
+        public void SetColor(string name, Color color) { m_Colors[name] = color; }
+        public void SetFloat(string name, float value) { m_Floats[name] = value; }
+        public float GetFloat(string name) { float f; return m_Floats.TryGetValue(name, out f) ? f : 0f; }
+    }
+
+    public class Renderer : Component
+    {
+        Material[] m_Materials;
+        internal Renderer() { }
+
+        public Material material
+        {
+            get { if (m_Materials == null || m_Materials.Length == 0) m_Materials = new[] { new Material { name = name } }; return m_Materials[0]; }
+            set { if (m_Materials == null || m_Materials.Length == 0) m_Materials = new[] { value }; else m_Materials[0] = value; }
+        }
+
+        public Material[] materials
+        {
+            get { if (m_Materials == null || m_Materials.Length == 0) { var m = material; } return (Material[])m_Materials.Clone(); }
+            set { m_Materials = value == null ? null : (Material[])value.Clone(); }
+        }
+    }
+
+    public sealed class LineRenderer : Renderer
+    {
+        internal Vector3[] m_Positions = new Vector3[0];
+        public void SetVertexCount(int count) { Array.Resize(ref m_Positions, Math.Max(0, count)); }
+        public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < m_Positions.Length) m_Positions[index] = position; }
+    }
+
+    public class SkinnedMeshRenderer : Renderer { }
+    public sealed class ParticleSystem : Component { internal ParticleSystem() { } }
+
+    public sealed class Mesh : Object
+    {
+        internal Mesh() { }
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public void RecalculateNormals() { }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        Mesh m_Mesh;
+        internal MeshFilter() { }
+        public Mesh mesh { get { return m_Mesh ?? (m_Mesh = new Mesh { name = name }); } set { m_Mesh = value; } }
+    }
+
+    public class Motion : Object { internal Motion() { } }
+
+    public sealed class AnimationClip : Motion
+    {
+        internal float m_Length = 1f;
+        internal AnimationClip() { }
+        public float length { get { return m_Length; } }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        internal AnimationClip[] m_Clips = new AnimationClip[0];
+        internal RuntimeAnimatorController() { }
+        public AnimationClip[] animationClips { get { return (AnimationClip[])m_Clips.Clone(); } }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal int m_FullPath;
+        internal string m_Tag;
+        public int fullPathHash { get { return m_FullPath; } }
+        public bool IsTag(string tag) { return m_Tag != null && m_Tag == tag; }
+    }
+
+    public class Animator : Behaviour
+    {
+        internal readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
+        float m_Speed = 1f;
+        internal Animator() { }
+
+        internal static int StringToHash(string name)
+        {
+            unchecked
+            {
+                uint h = 2166136261;
+                foreach (char c in name ?? "") h = (h ^ c) * 16777619;
+                return (int)h;
+            }
+        }
+
+        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get { return m_Speed; } set { m_Speed = value; } }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+        public bool IsInTransition(int layerIndex) { return false; }
+        public void SetBool(int id, bool value) { m_Params[id] = value; }
+        public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
+        public void SetFloat(int id, float value) { m_Params[id] = value; }
+        public void SetInteger(int id, int value) { m_Params[id] = value; }
+        public void SetTrigger(int id) { m_Params[id] = true; }
+        public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
+        public void ResetTrigger(int id) { m_Params.Remove(id); }
+
+        internal T Get<T>(int id) { object v; return m_Params.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
+        internal bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
+        internal bool GetBool(int id) { return Get<bool>(id); }
+        internal float GetFloat(int id) { return Get<float>(id); }
+        internal int GetInteger(int id) { return Get<int>(id); }
+
+        internal override void EngineUpdate()
+        {
+            foreach (var c in m_GameObject.m_Components.ToArray())
+                if (c is MonoBehaviour && c.m_Live && !c.m_Destroyed) Messages.Send(c, Msg.OnAnimatorMove);
+        }
+    }
+
+    public sealed class Animation : Behaviour
+    {
+        internal bool m_Playing;
+        internal string m_Current;
+        internal Animation() { }
+        public AnimationClip clip { get; set; }
+        public bool Play(string animation) { m_Current = animation; m_Playing = true; return true; }
+        public void Stop() { m_Playing = false; }
+    }
+
+    public sealed class AudioSource : Behaviour
+    {
+        bool m_Playing;
+        float m_Volume = 1f;
+        internal AudioSource() { }
+        public AudioClip clip { get; set; }
+        public bool loop { get; set; }
+        public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp(value, 0f, 1f); } }
+        public bool isPlaying { get { return m_Playing && m_Live; } }
+        public void Play() { m_Playing = true; }
+        public void Stop() { m_Playing = false; }
+    }
+
+    public class Collider : Component
+    {
+        bool m_Enabled = true;
+        internal Collider() { }
+        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+    }
+
+    public class BoxCollider : Collider
+    {
+        Vector3 m_Size = Vector3.one;
+        public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+    }
+
+    public class SphereCollider : Collider
+    {
+        float m_Radius = 0.5f;
+        public float radius { get { return m_Radius; } set { m_Radius = value; } }
+    }
+
+    public class CapsuleCollider : Collider { }
+
+    public class Collision
+    {
+        internal GameObject m_GameObject;
+        internal Collision() { }
+        public GameObject gameObject { get { return m_GameObject; } }
+    }
+
+    public class Rigidbody : Component
+    {
+        internal Vector3 m_Velocity;
+        internal Rigidbody() { }
+        public RigidbodyConstraints constraints { get; set; }
+        public bool useGravity { get; set; } = true;
+        public void AddRelativeForce(Vector3 force, ForceMode mode)
+        {
+            if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange) m_Velocity += transform.TransformDirection(force);
+        }
+    }
+
+    public class Physics
+    {
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask) { return 0; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+        public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+    }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition };
+            return true;
+        }
+    }
+
+    public class NavMeshAgent : Behaviour
+    {
+        Vector3 m_Destination, m_Velocity;
+        bool m_HasPath;
+        float m_Remaining;
+        internal NavMeshAgent() { }
+
+        public float speed { get; set; } = 3.5f;
+        public float angularSpeed { get; set; } = 120f;
+        public float stoppingDistance { get; set; }
+        public float baseOffset { get; set; }
+        public int avoidancePriority { get; set; } = 50;
+        public Vector3 destination { get { return m_HasPath ? m_Destination : transform.position; } set { SetDestination(value); } }
+        public bool hasPath { get { return m_HasPath; } }
+        public float remainingDistance { get { return m_Remaining; } }
+        public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+
+        public Vector3 desiredVelocity
+        {
+            get
+            {
+                if (!m_HasPath) return Vector3.zero;
+                Vector3 d = m_Destination - transform.position;
+                return d.magnitude <= Math.Max(stoppingDistance, 1e-3f) ? Vector3.zero : d.normalized * speed;
+            }
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            m_Destination = target;
+            m_HasPath = true;
+            m_Remaining = Vector3.Distance(transform.position, target);
+            return true;
+        }
+
+        public void ResetPath() { m_HasPath = false; m_Remaining = 0f; m_Velocity = Vector3.zero; }
+
+        internal override void EngineUpdate()
+        {
+            if (!m_HasPath) { m_Velocity = Vector3.zero; return; }
+            var t = transform;
+            Vector3 d = m_Destination - t.position;
+            float dist = d.magnitude;
+            if (dist <= Math.Max(stoppingDistance, 1e-3f)) { m_Velocity = Vector3.zero; m_Remaining = dist; return; }
+            float step = speed * Time.deltaTime;
+            t.position = Vector3.MoveTowards(t.position, m_Destination, step);
+            m_Velocity = Time.deltaTime > 0f ? d / dist * speed : Vector3.zero;
+            var flat = new Vector3(d.x, 0f, d.z);
+            if (flat.sqrMagnitude > 1e-6f) t.rotation = Quaternion.RotateTowards(t.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
+            m_Remaining = Vector3.Distance(t.position, m_Destination);
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using com.cyvonex.Client.Events;
+using com.cyvonex.Client.ServerAPI;
+using com.cyvonex.Client.UserProfile;
+using com.cyvonex.Shared.DTO.GamePlay;
+using com.cyvonex.Shared.Events;
+using com.cyvonex.Shared.Types.App;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace com.cyvonex.Tests.Lobby
+{
+    /// <summary>
+    /// Starts the lobby as the program joins it: a GameController in the scene, the local API, a
+    /// temporary PlayerPrefs folder; Restart drops every cached server and database as a new run would
+    /// </summary>
+    public class LobbyFixture : IDisposable
+    {
+        public readonly string PrefsDir = Path.Combine(Path.GetTempPath(), "lobby-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly List<BaseEventArgs> Events = new List<BaseEventArgs>();
+
+        public LobbyFixture()
+        {
+            Directory.CreateDirectory(PrefsDir);
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", PrefsDir);
+            Restart();
+            foreach (HookType hook in Enum.GetValues(typeof(HookType)))
+                EventManager.Subscribe(hook, Events.Add);
+        }
+
+        public LobbyAPI Lobby { get { return LobbyAPI.Instance; } }
+
+        public void Restart()
+        {
+            EngineLoop.Reset();
+            Assembly game = typeof(LobbyAPI).Assembly;
+            foreach (Type type in game.GetTypes())
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                    if (!type.IsGenericTypeDefinition && (field.Name == "_instance" || field.Name.EndsWith("Db") || field.Name == "_dbInstance"))
+                        field.SetValue(null, null);
+            BaseAPI.Mode = APIMode.Local;
+            GameObject host = new GameObject("GameController");
+            host.AddComponent<GameController>().App = (ApplicationType)3; // the standalone desktop app
+        }
+
+        public InGamePlayerDTO SignInAndRegister()
+        {
+            UserProfileData profile = null;
+            new DefaultProfileProvider().SignIn().Then(p => { profile = p; });
+            InGamePlayerDTO session = null;
+            Lobby.Register(profile).Then(s => { session = s; });
+            return session;
+        }
+
+        public T Last<T>() where T : BaseEventArgs
+        {
+            for (int i = Events.Count - 1; i >= 0; i--)
+                if (Events[i] is T) return (T)Events[i];
+            return null;
+        }
+
+        public void Dispose()
+        {
+            foreach (HookType hook in Enum.GetValues(typeof(HookType)))
+                EventManager.Unsubscribe(hook, Events.Add);
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", null);
+            try { Directory.Delete(PrefsDir, true); } catch (IOException) { }
+        }
+    }
+}
