@@ -1,5 +1,6 @@
 using System.Collections;
 using com.cyvonex.Client.Pooling;
+using com.cyvonex.Shared.Types.Player;
 using UnityEngine;
 
 public class CycloneAbilityController : AbstractAbilityController
@@ -17,7 +18,7 @@ public class CycloneAbilityController : AbstractAbilityController
 
     public override void Cast()
     {
-        GameController.Instance.Player.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.Cyclone);
+        GameController.Instance.Player.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.Cyclone);
         StartCoroutine(InputController());
         SummonWindStorm();
     }

@@ -32,7 +32,7 @@ public class DefaultPlayerController : PlayerController
         
         InitializeInput();
 
-        EventManager.Broadcast(HookType.OnCharacterInitialized);
+        EventManager.Broadcast(HookType.AvatarLoaded);
     }
 
 }

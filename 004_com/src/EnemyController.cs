@@ -395,7 +395,7 @@ public class EnemyController : BaseCharacterController
 					this.Agent.ResetPath();
 					SetState(Hashes.Run, false);
 					this.Animator.SetInteger(Hashes.Attack, attackToExecute.AttackIndex + 1);
-					if (attackToExecute.Type == AIAttackType.Ranged_Artillery)
+					if (attackToExecute.Type == AIAttackType.Ranged)
 						CurrentEnemyState = CharacterStates.Flying;
 					else
 						CurrentEnemyState = CharacterStates.Attacking;
@@ -409,7 +409,7 @@ public class EnemyController : BaseCharacterController
 				this.Agent.ResetPath();
 				SetState(Hashes.Run, false);
 				this.Animator.SetInteger(Hashes.Attack, attackToExecute.AttackIndex + 1);
-				if (attackToExecute.Type == AIAttackType.Ranged_Artillery)
+				if (attackToExecute.Type == AIAttackType.Ranged)
 					CurrentEnemyState = CharacterStates.Flying;
 				else
 					CurrentEnemyState = CharacterStates.Attacking;
@@ -606,7 +606,7 @@ public class EnemyController : BaseCharacterController
 					{
 						for (int j = i + 1; j < AIConfig.AttackList.Count; j++)
 						{
-							if (AIConfig.AttackList[i].Type == AIAttackType.Melee_Normal)
+							if (AIConfig.AttackList[i].Type == AIAttackType.Melee)
 							{
 								if (AIConfig.AttackList[i].TriggerDistance + MeleeRangeOffset < DistanceBetweenPlayerAndEnemy && DistanceBetweenPlayerAndEnemy < AIConfig.AttackList[j].TriggerDistance)
 									AttackToExecute = AIConfig.AttackList[j];

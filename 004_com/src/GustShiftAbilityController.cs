@@ -1,5 +1,6 @@
 using System.Collections;
 using com.cyvonex.Client.Pooling;
+using com.cyvonex.Shared.Types.Player;
 using UnityEngine;
 
 public class GustShiftAbilityController : AbstractAbilityController
@@ -29,7 +30,7 @@ public class GustShiftAbilityController : AbstractAbilityController
 
     public override void Cast()
     {
-        GameController.Instance.Player.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.GustShift);
+        GameController.Instance.Player.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.GustShift);
         StartCoroutine(DelayTrail());
         DamageCollider.enabled = true;
         GameController.Instance.Player.Agent.avoidancePriority = 1;

@@ -203,7 +203,7 @@ public class HUDController : MonoBehaviour
     {
         var dto = LobbyAPI.Instance.SessionData;
 
-        var livesCount = dto.Wallet[Currency.Hearts.ToString()];
+        var livesCount = dto.Wallet[Currency.Life.ToString()];
         Lives.text = livesCount.ToString(CultureInfo.InvariantCulture);
     }
 }

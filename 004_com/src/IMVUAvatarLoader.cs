@@ -60,7 +60,7 @@ public class IMVUAvatarLoader : LocalAssetLoader
                     weaponPlaceholderComponent.Initialize(slots.First());
                 }
 
-                EventManager.Broadcast(HookType.OnCharacterInitialized);
+                EventManager.Broadcast(HookType.AvatarLoaded);
             }, err => {
                 Debug.LogError(err);
             });

@@ -12,7 +12,7 @@ public class IMVUProfileProvider : BaseProfileProvider
 {
     public override ProfileProviderType ProviderType
     {
-        get { return com.cyvonex.Shared.Types.UserProfile.ProfileProviderType.IMVU; }
+        get { return com.cyvonex.Shared.Types.UserProfile.ProfileProviderType.Imvu; }
     }
 
     protected override IPromise<UserProfileData> DoSignIn()

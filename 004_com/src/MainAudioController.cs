@@ -107,6 +107,27 @@ public class MainAudioController : MonoBehaviour {
         _fadeState = FadeState.None;
     }
 
+    /// <summary>
+    /// The music's volume, also the level that the next fade-in reaches
+    /// </summary>
+    public void SetMusicVolume(float volume)
+    {
+        _nextClipVolume = volume;
+        _audioSource.volume = volume;
+    }
+
+    /// <summary>
+    /// The volume of every sound that is not music
+    /// </summary>
+    public void SetSoundVolume(float volume)
+    {
+        foreach (var sounds in new[] { EnvironmentSounds, AmbientSounds, UISounds, AbilityEffectsSounds })
+        {
+            if (sounds != null && sounds.Source != null)
+                sounds.Source.volume = volume;
+        }
+    }
+
     void Awake()
     {
         _audioSource = BackgroundMusic.Source;
@@ -190,14 +211,14 @@ public class MainAudioController : MonoBehaviour {
     {
         switch (audioGroup)
         {
-            case LevelBackgroundAudio.VilaSong:
+            case LevelBackgroundAudio.Forest:
                 Fade(BackgroundMusic.Clips[1], 1.0f, true);
                 break;
-            case LevelBackgroundAudio.ChooseSong:
+            case LevelBackgroundAudio.Mountain:
                 int roll = Random.Range(2, 4);
                 Fade(BackgroundMusic.Clips[roll], 1.0f, true);
                 break;
-            case LevelBackgroundAudio.BanditSong:
+            case LevelBackgroundAudio.Dungeon:
                 Fade(BackgroundMusic.Clips[4], 1.0f, true);
                 break;
         }
@@ -233,7 +254,7 @@ public class MainAudioController : MonoBehaviour {
 
         switch (weather)
         {
-            case WeatherType.RAIN:
+            case WeatherType.Raining:
                 AmbientSounds.PlayAudioClip(0);
                 break;
         }

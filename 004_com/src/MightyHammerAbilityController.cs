@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using com.cyvonex.Client.Pooling;
+using com.cyvonex.Shared.Types.Player;
 using UnityEngine;
 
 public class MightyHammerAbilityController : AbstractAbilityController
@@ -28,7 +29,7 @@ public class MightyHammerAbilityController : AbstractAbilityController
         mallet.transform.localPosition = Vector3.zero + new Vector3(0f, 0f, 0.3f);
         mallet.transform.localRotation = Quaternion.identity;
 
-        playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.MightyHammer);
+        playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.MightyHammer);
 
         Go.to(mallet.transform, timeToScaleUp,
             new GoTweenConfig()

@@ -39,6 +39,30 @@ public class NeutralController : BaseCharacterController
         }
     }
 
+    public override float OpponentSlowdown
+    {
+        get
+        {
+            return this._neutralCharacter.OpponentSlowdown;
+        }
+    }
+
+    public override float TotalAttackPoints
+    {
+        get
+        {
+            return this._neutralCharacter.TotalAttackPoints;
+        }
+    }
+
+    public override float TotalDefensePoints
+    {
+        get
+        {
+            return this._neutralCharacter.TotalDefensePoints;
+        }
+    }
+
     protected override void DoInitialize(InGameCharacterDTO neutral)
     {
         _neutralCharacter = neutral as InGameNeutralDTO;

@@ -1,5 +1,6 @@
 using System.Collections;
 using com.cyvonex.Client.Pooling;
+using com.cyvonex.Shared.Types.Player;
 using UnityEngine;
 
 public class PerunAxeAbilityController : AbstractAbilityController
@@ -36,7 +37,7 @@ public class PerunAxeAbilityController : AbstractAbilityController
 
     private IEnumerator DoCast()
     {
-        _player.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.PerunAxe);
+        _player.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.PerunsAxe);
 
         yield return new WaitForSeconds(EffectStartDelay);
         ThrowingAxe1 = PoolController.Instance.Pools[PoolType.Player]

@@ -1,4 +1,5 @@
 using com.cyvonex.Client.Pooling;
+using com.cyvonex.Shared.Types.Player;
 using UnityEngine;
 
 public class PerunsApplesAbilityController : AbstractAbilityController
@@ -16,7 +17,7 @@ public class PerunsApplesAbilityController : AbstractAbilityController
 
     public override void Cast()
     {
-        GameController.Instance.Player.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.PerunsApples);
+        GameController.Instance.Player.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.PerunsApples);
         _isCast = true;
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using com.cyvonex.Client.Pooling;
+using com.cyvonex.Shared.Types.Player;
 using UnityEngine;
 
 public class TanglingTrapAbilityController : AbstractAbilityController
@@ -19,7 +20,7 @@ public class TanglingTrapAbilityController : AbstractAbilityController
 
     public override void Enable()
     {
-        GameController.Instance.Player.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.TanglingTrap);
+        GameController.Instance.Player.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.TanglingTrap);
         GameController.Instance.GameAudio.PlayTanglingTrapSound();
     }
 

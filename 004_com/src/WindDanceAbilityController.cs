@@ -1,4 +1,5 @@
 using com.cyvonex.Client.Pooling;
+using com.cyvonex.Shared.Types.Player;
 using UnityEngine;
 
 public class WindDanceAbilityController : AbstractAbilityController
@@ -20,14 +21,14 @@ public class WindDanceAbilityController : AbstractAbilityController
         WindEffect = PoolController.Instance.Pools[PoolType.SharedEffects].Spawn(WindEffect, _playerCtrl.transform,
             _playerCtrl.transform.position + new Vector3(0f, 1.1f, 0f), Quaternion.identity);
         GameController.Instance.GameAudio.PlayWindDanceSound();
-        _playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.WindDance);
+        _playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.WindDance);
         _playerCtrl.EnableDamageCollider();
     }
 
     private void StopSpin()
     {
         GameController.Instance.GameAudio.StopPlayWindDanceSound();
-        _playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)Abilities.None);
+        _playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.NotDefined);
         PoolController.Instance.Pools[PoolType.SharedEffects].Despawn(WindEffect);
         _playerCtrl.DisableDamageCollider();
     }

@@ -13,7 +13,7 @@ public class WindowLoadingAssetBundles : BaseWindow
     {
         get
         {
-            return WindowType.LOADING_ASSET_BUNDLES;
+            return WindowType.WindowLoadingAssetBundles;
         }
     }
 

@@ -7,7 +7,7 @@ public class WindowReloadSceneSpecificBundles : BasePopupWindow
     {
         get
         {
-            return WindowType.RELOAD_SCENE_SPECIFIC_BUNDLES;
+            return WindowType.WindowReloadSceneSpecificBundles;
         }
     }
 }

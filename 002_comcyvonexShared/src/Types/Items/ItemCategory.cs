@@ -3,6 +3,7 @@ namespace com.cyvonex.Shared.Types.Items {
         Collectable,
         Currency,
         Surprise,
-        All
+        All,
+        ItemProduct_Custom
     }
 }

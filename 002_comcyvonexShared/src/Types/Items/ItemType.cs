@@ -10,6 +10,7 @@ namespace com.cyvonex.Shared.Types.Items {
         SoftCurrency,
         HardCurrency,
         Chest,
-        All
+        All,
+        Quest
     }
 }

@@ -75,77 +75,77 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             if (TrackLevelStart)
             {
-                EventManager.Subscribe(HookType.TRY_START_GAMEPLAY, OnLevelStarted);
+                EventManager.Subscribe(HookType.TryInitializePlay, OnLevelStarted);
             }
 
             if (TrackLevelComplete)
             {
-                EventManager.Subscribe(HookType.LEVEL_COMPLETED, OnLevelCompleted);
+                EventManager.Subscribe(HookType.LevelCompleted, OnLevelCompleted);
             }
 
             if (TrackPlayerXpAdvance)
             {
-                EventManager.Subscribe(HookType.CHARACTER_XP_LEVEL_ADVANCED, OnCharacterXPLevelAdvanced);
+                EventManager.Subscribe(HookType.PlayerXpLevelAdvanced, OnCharacterXPLevelAdvanced);
             }
 
             if (TrackItemPurchase)
             {
-                EventManager.Subscribe(HookType.ITEM_TRY_PURCHASE_END, OnItemTryPurchase);
+                EventManager.Subscribe(HookType.ItemTryPurchase, OnItemTryPurchase);
             }
 
             if (TrackTutorialSkip)
             {
-                EventManager.Subscribe(HookType.TUTORIALS_SKIPPED, OnTutorialsSkipped);
+                EventManager.Subscribe(HookType.TutorialsSkipped, OnTutorialsSkipped);
             }
 
             if (TrackTutorialComplete)
             {
-                EventManager.Subscribe(HookType.TUTORIAL_COMPLETED, OnTutorialCompleted);
+                EventManager.Subscribe(HookType.TutorialCompleted, OnTutorialCompleted);
             }
 
             if (TrackTutorialStart)
             {
-                EventManager.Subscribe(HookType.TUTORIAL_STARTED, OnTutorialStarted);
+                EventManager.Subscribe(HookType.TutorialStarted, OnTutorialStarted);
             }
 
             if (TrackAbilityUpgrade)
             {
-                EventManager.Subscribe(HookType.ABILITY_TRY_UPGRADE_END, OnAbilityTryUpgrade);
+                EventManager.Subscribe(HookType.AbilityTryUpgrade, OnAbilityTryUpgrade);
             }
 
             if (TrackSkillUpgrade)
             {
-                EventManager.Subscribe(HookType.SKILL_TRY_UPGRADE_END, OnSkillTryUpgrade);
+                EventManager.Subscribe(HookType.SkillTryUpgrade, OnSkillTryUpgrade);
             }
 
             if (TrackSurpriseItemOpen)
             {
-                EventManager.Subscribe(HookType.SURPRISE_ITEM_OPENED, OnSurpriseItemOpened);
+                EventManager.Subscribe(HookType.SurpriseItemOpened, OnSurpriseItemOpened);
             }
 
             if (TrackRevive)
             {
-                EventManager.Subscribe(HookType.REVIVE_REQUESTED, OnReviveRequested);
+                EventManager.Subscribe(HookType.ReviveRequested, OnReviveRequested);
             }
 
             if (TrackItemUse)
             {
-                EventManager.Subscribe(HookType.ITEM_TRY_USE_END, OnPotionUsed);
+                EventManager.Subscribe(HookType.TryUseItem, OnPotionUsed);
             }
 
             if (TrackAbilityCast)
             {
-                EventManager.Subscribe(HookType.ABILITY_TRY_CAST_END, OnAbilityTryCast);
+                EventManager.Subscribe(HookType.AbilityTryCast, OnAbilityTryCast);
             }
 
             if (TrackLootContainerHit)
             {
-                EventManager.Subscribe(HookType.LOOT_CONTAINER_HIT, OnLootContainerHit);
+                EventManager.Subscribe(HookType.LootContainerHit, OnLootContainerHit);
             }
 
             if (TrackItemSell)
             {
-                EventManager.Subscribe(HookType.ITEM_TRY_SELL_END, OnItemTrySell);
+                EventManager.Subscribe(HookType.ItemTrySell, OnItemTrySell);
             }
 
             if (TrackBugs)
@@ -158,77 +158,77 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             if (TrackLevelStart)
             {
-                EventManager.Unsubscribe(HookType.TRY_START_GAMEPLAY, OnLevelStarted);
+                EventManager.Unsubscribe(HookType.TryInitializePlay, OnLevelStarted);
             }
 
             if (TrackLevelComplete)
             {
-                EventManager.Unsubscribe(HookType.LEVEL_COMPLETED, OnLevelCompleted);
+                EventManager.Unsubscribe(HookType.LevelCompleted, OnLevelCompleted);
             }
 
             if (TrackPlayerXpAdvance)
             {
-                EventManager.Unsubscribe(HookType.CHARACTER_XP_LEVEL_ADVANCED, OnCharacterXPLevelAdvanced);
+                EventManager.Unsubscribe(HookType.PlayerXpLevelAdvanced, OnCharacterXPLevelAdvanced);
             }
 
             if (TrackItemPurchase)
             {
-                EventManager.Unsubscribe(HookType.ITEM_TRY_PURCHASE_END, OnItemTryPurchase);
+                EventManager.Unsubscribe(HookType.ItemTryPurchase, OnItemTryPurchase);
             }
 
             if (TrackTutorialSkip)
             {
-                EventManager.Unsubscribe(HookType.TUTORIALS_SKIPPED, OnTutorialsSkipped);
+                EventManager.Unsubscribe(HookType.TutorialsSkipped, OnTutorialsSkipped);
             }
 
             if (TrackTutorialComplete)
             {
-                EventManager.Unsubscribe(HookType.TUTORIAL_COMPLETED, OnTutorialCompleted);
+                EventManager.Unsubscribe(HookType.TutorialCompleted, OnTutorialCompleted);
             }
 
             if (TrackTutorialStart)
             {
-                EventManager.Unsubscribe(HookType.TUTORIAL_STARTED, OnTutorialStarted);
+                EventManager.Unsubscribe(HookType.TutorialStarted, OnTutorialStarted);
             }
 
             if (TrackAbilityUpgrade)
             {
-                EventManager.Unsubscribe(HookType.ABILITY_TRY_UPGRADE_END, OnAbilityTryUpgrade);
+                EventManager.Unsubscribe(HookType.AbilityTryUpgrade, OnAbilityTryUpgrade);
             }
 
             if (TrackSkillUpgrade)
             {
-                EventManager.Unsubscribe(HookType.SKILL_TRY_UPGRADE_END, OnSkillTryUpgrade);
+                EventManager.Unsubscribe(HookType.SkillTryUpgrade, OnSkillTryUpgrade);
             }
 
             if (TrackSurpriseItemOpen)
             {
-                EventManager.Unsubscribe(HookType.SURPRISE_ITEM_OPENED, OnSurpriseItemOpened);
+                EventManager.Unsubscribe(HookType.SurpriseItemOpened, OnSurpriseItemOpened);
             }
 
             if (TrackRevive)
             {
-                EventManager.Unsubscribe(HookType.REVIVE_REQUESTED, OnReviveRequested);
+                EventManager.Unsubscribe(HookType.ReviveRequested, OnReviveRequested);
             }
 
             if (TrackItemUse)
             {
-                EventManager.Unsubscribe(HookType.ITEM_TRY_USE_END, OnPotionUsed);
+                EventManager.Unsubscribe(HookType.TryUseItem, OnPotionUsed);
             }
 
             if (TrackAbilityCast)
             {
-                EventManager.Unsubscribe(HookType.ABILITY_TRY_CAST_END, OnAbilityTryCast);
+                EventManager.Unsubscribe(HookType.AbilityTryCast, OnAbilityTryCast);
             }
 
             if (TrackLootContainerHit)
             {
-                EventManager.Unsubscribe(HookType.LOOT_CONTAINER_HIT, OnLootContainerHit);
+                EventManager.Unsubscribe(HookType.LootContainerHit, OnLootContainerHit);
             }
 
             if (TrackItemSell)
             {
-                EventManager.Unsubscribe(HookType.ITEM_TRY_SELL_END, OnItemTrySell);
+                EventManager.Unsubscribe(HookType.ItemTrySell, OnItemTrySell);
             }
 
             if (TrackBugs)
@@ -253,7 +253,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             var eventArgs = args as TryInitializePlayEventArgs;
 
-            if (eventArgs.Status == RequestStatus.SUCCESS)
+            if (eventArgs.Status == RequestStatus.Success)
             {
                 var weaponSlot = LobbyAPI.Instance.SessionData.EquipmentSlots.FirstOrDefault(x => x.SlotId == "EQ1");
 
@@ -286,7 +286,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             var eventArgs = args as ItemTryPurchaseEventArgs;
 
-            if (eventArgs.Status == RequestStatus.SUCCESS)
+            if (eventArgs.Status == RequestStatus.Success)
             {
                 _analyticsProvider.ItemPurchased(eventArgs.Item.Id, eventArgs.Item.Type, eventArgs.Currency, eventArgs.Amount);
             }
@@ -303,7 +303,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             var eventArgs = args as AbilityTryCastEventArgs;
 
-            if (eventArgs.Status == RequestStatus.SUCCESS)
+            if (eventArgs.Status == RequestStatus.Success)
             {
                 var slot = LobbyAPI.Instance.SessionData.AbilitySlots.FirstOrDefault(x => x.Id == eventArgs.SlotInstanceId);
                 if (slot != null && slot.Ability != null)
@@ -317,7 +317,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             var eventArgs = args as SkillTryUpgradeEventArgs;
 
-            if (eventArgs.Status == RequestStatus.SUCCESS)
+            if (eventArgs.Status == RequestStatus.Success)
             {
                 _analyticsProvider.SkillUpgrade(eventArgs.Skill.Type, eventArgs.Skill.CurrentLevel);
             }
@@ -327,7 +327,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             var eventArgs = args as AbilityTryUpgradeEventArgs;
 
-            if (eventArgs.Status == RequestStatus.SUCCESS)
+            if (eventArgs.Status == RequestStatus.Success)
             {
                 _analyticsProvider.AbilityUpgrade(eventArgs.Ability.Type, eventArgs.Ability.CurrentLevel, eventArgs.UpgradeType);
             }
@@ -337,7 +337,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             var eventArgs = args as ItemTrySellEventArgs;
 
-            if (eventArgs.Status == RequestStatus.SUCCESS)
+            if (eventArgs.Status == RequestStatus.Success)
             {
                 _analyticsProvider.ItemSold(eventArgs.SoldItemId);
             }
@@ -375,7 +375,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             var eventArgs = args as ReviveRequestedEventArgs;
 
-            if (eventArgs.Status == ReviveRequestStatus.APPROVED)
+            if (eventArgs.Status == ReviveRequestStatus.Approved)
             {
                 _analyticsProvider.ReviveRequested(LobbyAPI.Instance.SessionData.ExperienceLevel, BaseGameMode.Instance.CurrentLevel.Level.LevelId);
             }
@@ -385,7 +385,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         {
             var eventArgs = args as TryUseItemEventArgs;
 
-            if ((eventArgs.Status == ItemUsageStatus.SUCCESS) && (eventArgs.UsedItem.Type == ItemType.USABLE))
+            if ((eventArgs.Status == ItemUsageStatus.Success) && (eventArgs.UsedItem.Type == ItemType.Potion))
             {
                 _analyticsProvider.PotionUsed(eventArgs.UsedItem.ItemId, BaseGameMode.Instance.CurrentLevel.Level.LevelId);
             }

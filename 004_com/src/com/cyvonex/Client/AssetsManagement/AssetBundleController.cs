@@ -44,6 +44,12 @@ namespace com.cyvonex.Client.AssetsManagement
         public readonly string BundlesServerBaseUrl = "https://cdn.example/game/bundles/{BUNDLES_VERSION}/";
 
         /// <summary>
+        /// Environment variable that, when set, replaces the bundle server base URL above (e.g. "http://localhost:5081/"
+        /// for the stand-in BundleServer); "{BUNDLES_VERSION}/" is appended unless the value contains it
+        /// </summary>
+        public const string BundlesServerUrlVariable = "CYVONEX_BUNDLES_URL";
+
+        /// <summary>
         /// Dictionary which holds information about hierarchy of a certain bundle (dependencies)
         /// </summary>
         public Dictionary<string, string[]> SceneBundlesDependencyHierarchy;
@@ -76,6 +82,11 @@ namespace com.cyvonex.Client.AssetsManagement
         {
             StoredAssetBundles = new Dictionary<string, AssetBundleReference>();
             SceneBundlesDependencyHierarchy = new Dictionary<string, string[]>();
+            string tmpServerUrl = Environment.GetEnvironmentVariable(BundlesServerUrlVariable);
+            if (!string.IsNullOrEmpty(tmpServerUrl))
+            {
+                BundlesServerBaseUrl = tmpServerUrl.Contains("{BUNDLES_VERSION}") ? tmpServerUrl : tmpServerUrl.TrimEnd('/') + "/{BUNDLES_VERSION}/";
+            }
             BundlesServerBaseUrl = BundlesServerBaseUrl.Replace("{BUNDLES_VERSION}", "v" + GameController.Instance.Config.AssetBundlesVersion);
             _bundleHashes = new Dictionary<string, string>();
             _mandatoryBundleNames = new List<string>();
@@ -102,7 +113,8 @@ namespace com.cyvonex.Client.AssetsManagement
             for (int i = 0; i < _mandatoryBundleNames.Count; ++i)
             {
 
-                if (i == 0)
+                // The first one ships with the build; from the server when the build has none
+                if (i == 0 && File.Exists(Application.streamingAssetsPath + "/" + _mandatoryBundleNames[i]))
                 {
                     url = Application.streamingAssetsPath + "/" + _mandatoryBundleNames[i];
                 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using com.cyvonex.Core.Entities;
 using com.cyvonex.Shared.DTO;
+using com.cyvonex.Shared.DTO.Inventory;
 using com.cyvonex.Shared.Types;
 
 namespace com.cyvonex.Client.AssetsManagement
@@ -27,7 +28,7 @@ namespace com.cyvonex.Client.AssetsManagement
             return returning;
         }
 
-        public static Sprite LoadSpriteForProfilePlatform(UserProfile.ProfileProviderType provider)
+        public static Sprite LoadSpriteForProfilePlatform(Shared.Types.UserProfile.ProfileProviderType provider)
         {
             Sprite returning = null;
             string path = "ProfileProviders/" + provider.ToString();

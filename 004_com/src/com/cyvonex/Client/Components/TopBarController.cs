@@ -72,9 +72,9 @@ namespace com.cyvonex.Client.Components
             InGamePlayerDTO playerData = LobbyAPI.Instance.SessionData;
 
             GoldLabel.text = playerData.Wallet[Currency.Gold.ToString()].ToString(CultureInfo.InvariantCulture);
-            SoulsLabel.text = playerData.Wallet[Currency.Souls.ToString()].ToString(CultureInfo.InvariantCulture);
+            SoulsLabel.text = playerData.Wallet[Currency.Gem.ToString()].ToString(CultureInfo.InvariantCulture);
             EnergyLabel.text = playerData.Wallet[Currency.Energy.ToString()].ToString(CultureInfo.InvariantCulture);
-            LivesLabel.text = playerData.Wallet[Currency.Lives.ToString()].ToString(CultureInfo.InvariantCulture);
+            LivesLabel.text = playerData.Wallet[Currency.Life.ToString()].ToString(CultureInfo.InvariantCulture);
         }
         
         public void ProcessSessionDataLoaded(SessionLoadedEventArgs args)
@@ -82,9 +82,9 @@ namespace com.cyvonex.Client.Components
             InGamePlayerDTO playerData = args.SessionData;
 
             GoldLabel.text = playerData.Wallet[Currency.Gold.ToString()].ToString(CultureInfo.InvariantCulture);
-            SoulsLabel.text = playerData.Wallet[Currency.Souls.ToString()].ToString(CultureInfo.InvariantCulture);
+            SoulsLabel.text = playerData.Wallet[Currency.Gem.ToString()].ToString(CultureInfo.InvariantCulture);
             EnergyLabel.text = playerData.Wallet[Currency.Energy.ToString()].ToString(CultureInfo.InvariantCulture);
-            LivesLabel.text = playerData.Wallet[Currency.Lives.ToString()].ToString(CultureInfo.InvariantCulture);
+            LivesLabel.text = playerData.Wallet[Currency.Life.ToString()].ToString(CultureInfo.InvariantCulture);
         }
         
 
@@ -108,20 +108,19 @@ namespace com.cyvonex.Client.Components
                     float gold = LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()];
                     GoldLabel.text = gold.ToString(CultureInfo.InvariantCulture);
                     break;
-                case Currency.Souls:
-                    float souls = LobbyAPI.Instance.SessionData.Wallet[Currency.Souls.ToString()];
+                case Currency.Gem:
+                    float souls = LobbyAPI.Instance.SessionData.Wallet[Currency.Gem.ToString()];
                     SoulsLabel.text = souls.ToString(CultureInfo.InvariantCulture);
                     break;
                 case Currency.Energy:
                     float energy = LobbyAPI.Instance.SessionData.Wallet[Currency.Energy.ToString()];
                     EnergyLabel.text = energy.ToString(CultureInfo.InvariantCulture);
                     break;
-                case Currency.Lives:
-                    float lives = LobbyAPI.Instance.SessionData.Wallet[Currency.Lives.ToString()];
+                case Currency.Life:
+                    float lives = LobbyAPI.Instance.SessionData.Wallet[Currency.Life.ToString()];
                     LivesLabel.text = lives.ToString(CultureInfo.InvariantCulture);
                     break;
-                // Default and any other currency have no label, so nothing is refreshed.
-                case Currency.Default:
+                // Any other currency has no label, so nothing is refreshed.
                 default:
                     break;
             }

@@ -74,7 +74,7 @@ namespace com.cyvonex.Client.ServerAPI
 
                     EventManager.Broadcast(
                         new BalanceChangeEventArgs(costToPlay.Currency, costToPlay.Amount,
-                          BalanceChangeType.Subtract, (RequestStatus)result.StatusCode));
+                          BalanceChangeType.Debit, (RequestStatus)result.StatusCode));
                 }
             });
         }
@@ -102,19 +102,19 @@ namespace com.cyvonex.Client.ServerAPI
 
             if (abilitySlot == null)
             {
-                EventManager.Broadcast(new AbilityTryCastEventArgs(abilitySlotInstanceId, RequestStatus.NotFound));
+                EventManager.Broadcast(new AbilityTryCastEventArgs(abilitySlotInstanceId, RequestStatus.UnknownObject));
                 return;
             }
 
-            if (abilitySlot.Ability.Type == AbilityType.None)
+            if (abilitySlot.Ability.Type == AbilityType.NotDefined)
             {
-                EventManager.Broadcast(new AbilityTryCastEventArgs(abilitySlotInstanceId, RequestStatus.NotFound));
+                EventManager.Broadcast(new AbilityTryCastEventArgs(abilitySlotInstanceId, RequestStatus.UnknownObject));
                 return;
             }
 
             if (GameController.Instance.Player.IsAbilityInLockdown())
             {
-                EventManager.Broadcast(new AbilityTryCastEventArgs(abilitySlotInstanceId, RequestStatus.AbilityLockdownRemainingTime));
+                EventManager.Broadcast(new AbilityTryCastEventArgs(abilitySlotInstanceId, RequestStatus.AbilityInLockdown));
                 return;
             }
 
@@ -180,14 +180,14 @@ namespace com.cyvonex.Client.ServerAPI
 
             List<InGameLootItemDTO> rewardItems = null;
             CostInfo reviveCost = null;
-            CharacterHitResult hitResult = CharacterHitResult.LiveRemains;
+            CharacterHitResult hitResult = CharacterHitResult.Damage;
 
             float xp = 0.0f;
             receiver.HP -= finalDamage;
 
             if (receiver.HP <= 0.0f)
             {
-                hitResult = CharacterHitResult.Death;
+                hitResult = CharacterHitResult.Kill;
             }
 
             // Receiver is the player
@@ -255,7 +255,7 @@ namespace com.cyvonex.Client.ServerAPI
             EventManager.Broadcast(new CharacterHitEventArgs(attacker.InstanceId, receiver.InstanceId, finalDamage,
               hitResult, xp, rewardItems, reviveCost));
 
-            if (receiver.GetType() == typeof(InGameEnemyDTO) && hitResult == CharacterHitResult.Death)
+            if (receiver.GetType() == typeof(InGameEnemyDTO) && hitResult == CharacterHitResult.Kill)
             {
                 if (((InGameEnemyDTO)receiver).IsSpawnee)
                 {
@@ -299,13 +299,13 @@ namespace com.cyvonex.Client.ServerAPI
 
             if (usedSlot == null)
             {
-                EventManager.Broadcast(new TryUseItemEventArgs(null, null, ItemUsageStatus.NotExist, null));
+                EventManager.Broadcast(new TryUseItemEventArgs(null, null, ItemUsageStatus.SlotNotFound, null));
                 return;
             }
 
             if (usedSlot.CurrentItem == null)
             {
-                EventManager.Broadcast(new TryUseItemEventArgs(usedSlot, null, ItemUsageStatus.NoItem, null));
+                EventManager.Broadcast(new TryUseItemEventArgs(usedSlot, null, ItemUsageStatus.ItemInSlotNotFound, null));
                 return;
             }
 
@@ -313,7 +313,7 @@ namespace com.cyvonex.Client.ServerAPI
 
             if (GameController.Instance.Player.IsSlotInCooldown(usedSlot))
             {
-                EventManager.Broadcast(new TryUseItemEventArgs(usedSlot, null, ItemUsageStatus.Cooldown, null));
+                EventManager.Broadcast(new TryUseItemEventArgs(usedSlot, null, ItemUsageStatus.StillInCooldown, null));
             }
             else
             {
@@ -354,7 +354,7 @@ namespace com.cyvonex.Client.ServerAPI
             // Check player balance first
             if (LobbyAPI.Instance.SessionData.Wallet[reviveCost.Currency.ToString()] < reviveCost.Amount)
             {
-                EventManager.Broadcast(new ReviveRequestedEventArgs(ReviveRequestStatus.NotEnoughCurrency));
+                EventManager.Broadcast(new ReviveRequestedEventArgs(ReviveRequestStatus.NotEnoughMoney));
                 return;
             }
 
@@ -364,7 +364,7 @@ namespace com.cyvonex.Client.ServerAPI
 
             CurrentLevelPlayData.TotalRevives++;
 
-            EventManager.Broadcast(new ReviveRequestedEventArgs(ReviveRequestStatus.Success));
+            EventManager.Broadcast(new ReviveRequestedEventArgs(ReviveRequestStatus.Approved));
         }
 
         private float CalculateXPGain(InGamePlayerDTO player, InGameEnemyDTO killedEnemy)
@@ -420,7 +420,7 @@ namespace com.cyvonex.Client.ServerAPI
             {
                 InGameLootItemDTO lootItem = (InGameLootItemDTO)collectedItem;
                 EventManager.Broadcast(new BalanceChangeEventArgs(lootItem.Currency, collectedItem.AmountToCollect,
-                  BalanceChangeType.Add, RequestStatus.Success));
+                  BalanceChangeType.Credit, RequestStatus.Success));
             }
         }
     }

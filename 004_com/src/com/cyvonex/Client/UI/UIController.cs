@@ -61,39 +61,39 @@ namespace com.cyvonex.Client.UI
         public void ProcessSessionUpdated(SessionUpdatedEventArgs args)
         {
             _topBar.ProcessSessionDataUpdated(args);
-            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessSessionDataUpdated(args);
+            ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessSessionDataUpdated(args);
         }
 
         public void ProcessSessionLoaded(SessionLoadedEventArgs args)
         {
             _topBar.ProcessSessionDataLoaded(args);
             _tutorialsController.ProcessSessionDataLoaded(args);
-            ((WindowShopMenu)this.UIs[WindowType.ShopMenuWindow]).ProcessSessionDataLoaded(args);
-            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessSessionDataLoaded(args);
-            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessSessionDataLoaded(args);
-            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessSessionDataLoaded(args);
-            ((WindowMap)this.UIs[WindowType.MapWindow]).ProcessSessionDataLoaded(args);
+            ((WindowShopMenu)this.UIs[WindowType.WindowShop]).ProcessSessionDataLoaded(args);
+            ((WindowSkills)this.UIs[WindowType.WindowAbilities]).ProcessSessionDataLoaded(args);
+            ((WindowInGame)this.UIs[WindowType.WindowInGame]).Hud.ProcessSessionDataLoaded(args);
+            ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessSessionDataLoaded(args);
+            ((WindowMap)this.UIs[WindowType.WindowMap]).ProcessSessionDataLoaded(args);
         }
 
         public void ProcessAbilityCast(AbilityTryCastEventArgs args)
         {
-            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessAbilityCast(args);
+            ((WindowInGame)this.UIs[WindowType.WindowInGame]).Hud.ProcessAbilityCast(args);
         }
 
         public void ProcessAbilityAssign(AbilityTryAssignEventArgs args)
         {
-            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessAbilityAssign(args);
-            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessAbilityAssign(args);
+            ((WindowSkills)this.UIs[WindowType.WindowAbilities]).ProcessAbilityAssign(args);
+            ((WindowInGame)this.UIs[WindowType.WindowInGame]).Hud.ProcessAbilityAssign(args);
         }
 
         public void ProcessAbilityUpgrade(AbilityTryUpgradeEventArgs args)
         {
-            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessAbilityUpgrade(args);
+            ((WindowSkills)this.UIs[WindowType.WindowAbilities]).ProcessAbilityUpgrade(args);
         }
 
         public void ProcessSkillUpgrade(SkillTryUpgradeEventArgs args)
         {
-            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessSkillUpgrade(args);
+            ((WindowSkills)this.UIs[WindowType.WindowAbilities]).ProcessSkillUpgrade(args);
         }
 
         public void ProcessBalanceChanged(Events.EventArgs.Wallet.BalanceChangeEventArgs args)
@@ -103,24 +103,24 @@ namespace com.cyvonex.Client.UI
 
         public void ProcessItemTryPurchase(Events.EventArgs.Shop.ItemTryPurchaseEventArgs args)
         {
-            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessItemTryPurchase(args);
-			((WindowCheckpoint)this.UIs[WindowType.PurchaseWindow]).ProcessItemTryPurchase(args);
-			((WindowShopMenu)this.UIs[WindowType.ShopMenuWindow]).ProcessItemTryPurchase(args);
+            ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessItemTryPurchase(args);
+			((WindowCheckpoint)this.UIs[WindowType.WindowCheckpoint]).ProcessItemTryPurchase(args);
+			((WindowShopMenu)this.UIs[WindowType.WindowShop]).ProcessItemTryPurchase(args);
         }
 
         public void ProcessItemTrySell(ItemTrySellEventArgs args)
         {
-            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessItemTrySell(args);
+            ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessItemTrySell(args);
         }
 
         public void ProcessSurpriseItemOpened(SurpriseItemOpenedEventArgs args)
         {
-            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessSurpriseItemOpened(args);
+            ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessSurpriseItemOpened(args);
         }
 
         public void ProcessTryInitializePlay(Events.EventArgs.GamePlay.TryInitializePlayEventArgs args)
         {
-            ((WindowCheckpoint)this.UIs[WindowType.PurchaseWindow]).ProcessTryInitializePlay(args);
+            ((WindowCheckpoint)this.UIs[WindowType.WindowCheckpoint]).ProcessTryInitializePlay(args);
         }
 
         public void ProcessRewardsClaimed(Events.EventArgs.Rewards.RewardsClaimedEventArgs args)
@@ -130,20 +130,20 @@ namespace com.cyvonex.Client.UI
 
             if (_avatarLoaded)
             {
-                ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessRewardsClaimed(args);
+                ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessRewardsClaimed(args);
             }
         }
 
         public void ProcessAvatarLoaded()
         {
             _avatarLoaded = true;
-            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessAvatarLoaded();
-            ((WindowChoosePlayer)this.UIs[WindowType.ChoosePlayerWindow]).ProcessAvatarLoaded();
+            ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessAvatarLoaded();
+            ((WindowChoosePlayer)this.UIs[WindowType.WindowChoosePlayer]).ProcessAvatarLoaded();
         }
 
         public void ProcessLevelCompleted(Events.EventArgs.GamePlay.LevelCompletedEventArgs args)
         {
-            ((WindowMap)this.UIs[WindowType.MapWindow]).ProcessLevelCompleted(args);
+            ((WindowMap)this.UIs[WindowType.WindowMap]).ProcessLevelCompleted(args);
         }
 
         public void ProcessLootItemCollected(Events.EventArgs.GamePlay.LootItemCollectedEventArgs args)
@@ -152,26 +152,26 @@ namespace com.cyvonex.Client.UI
 
         public void ProcessEquipmentSlotChange(TryEquipmentSlotChangeEventArgs args)
         {
-			((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessSlotChange(args);
-            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessEquipmentSlotChange(args);
-            ((WindowCheckpoint)this.UIs[WindowType.PurchaseWindow]).ProcessEquipmentSlotChange(args);
+			((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessSlotChange(args);
+            ((WindowInGame)this.UIs[WindowType.WindowInGame]).Hud.ProcessEquipmentSlotChange(args);
+            ((WindowCheckpoint)this.UIs[WindowType.WindowCheckpoint]).ProcessEquipmentSlotChange(args);
         }
 
         public void ProcessUseItem(Events.EventArgs.GamePlay.TryUseItemEventArgs args)
         {
-            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessUseItem(args);
-            ((WindowInGame)this.UIs[WindowType.InGameWindow]).Hud.ProcessUseItem(args);
+            ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessUseItem(args);
+            ((WindowInGame)this.UIs[WindowType.WindowInGame]).Hud.ProcessUseItem(args);
         }
 
         public void ProcessPlayerXpLevelAdvanced(Events.EventArgs.GamePlay.PlayerXpLevelAdvancedEventArgs args)
         {
-            ((WindowInventory)this.UIs[WindowType.InventoryWindow]).ProcessPlayerXpLevelAdvanced(args);
-            ((WindowSkills)this.UIs[WindowType.ClassWindow]).ProcessPlayerXpLevelAdvanced(args);
+            ((WindowInventory)this.UIs[WindowType.WindowInventory]).ProcessPlayerXpLevelAdvanced(args);
+            ((WindowSkills)this.UIs[WindowType.WindowAbilities]).ProcessPlayerXpLevelAdvanced(args);
         }
 
         public void ProcessReviveRequested(Events.EventArgs.GamePlay.ReviveRequestedEventArgs args)
         {
-            ((WindowPlayerRevive)this.UIs[WindowType.ReviveWindow]).ProcessReviveRequested(args);
+            ((WindowPlayerRevive)this.UIs[WindowType.WindowPlayerRevive]).ProcessReviveRequested(args);
         }
 
         public virtual void Initialize()
@@ -207,7 +207,7 @@ namespace com.cyvonex.Client.UI
             _tutorialsController = GetComponentInChildren<TutorialsController>();
         }
 
-        public void Show(WindowType windowType, Action onComplete)
+        public void Show(WindowType windowType, Action onComplete = null)
         {
             var showingWindow = this.UIs[windowType];
             showingWindow.gameObject.SetActive(true);
@@ -274,7 +274,7 @@ namespace com.cyvonex.Client.UI
             }
         }
 
-        public void Hide(WindowType windowType, Action onComplete)
+        public void Hide(WindowType windowType, Action onComplete = null)
         {
             _inHide = true;
 

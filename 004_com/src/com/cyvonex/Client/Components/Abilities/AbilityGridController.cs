@@ -317,22 +317,22 @@ namespace com.cyvonex.Client.Components.Abilities
 		public void ProcessAbilityUpgrade(AbilityTryUpgradeEventArgs args)
 		{
 			GameController.Instance.UIMask.Hide();
-			if (args.Status == RequestStatus.AbilityMaxLevelReached)
+			if (args.Status == RequestStatus.MaxUpgradeReached)
 			{
 				UIStatus.Show(UIStatusType.Error, "Max upgrade level reached!");
 				return;
 			}
-			if (args.Status == RequestStatus.AbilityNotEnoughExperience)
+			if (args.Status == RequestStatus.NotEnoughExperience)
 			{
 				UIStatus.Show(UIStatusType.Error, "Not enough experience. Required: lvl " + args.Ability.NextHeroRequirementLevel);
 				return;
 			}
-			if (args.Status == RequestStatus.InventoryNotEnoughMoney)
+			if (args.Status == RequestStatus.NotEnoughMoney)
 			{
 				UIStatus.Show(UIStatusType.Error, "Not enough money.");
 				return;
 			}
-			if (args.Status != RequestStatus.OK)
+			if (args.Status != RequestStatus.Success)
 			{
 				return;
 			}
@@ -355,12 +355,12 @@ namespace com.cyvonex.Client.Components.Abilities
 		public void ProcessAbilityAssign(AbilityTryAssignEventArgs args)
 		{
 			GameController.Instance.UIMask.Hide();
-			if (args.Status == RequestStatus.AbilityNotLearned)
+			if (args.Status == RequestStatus.NotLearned)
 			{
 				UIStatus.Show(UIStatusType.Error, "Ability not learned, so it cannot be assigned.");
 				return;
 			}
-			if (args.Status != RequestStatus.OK)
+			if (args.Status != RequestStatus.Success)
 			{
 				return;
 			}

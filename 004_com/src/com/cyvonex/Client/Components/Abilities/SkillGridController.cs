@@ -120,19 +120,19 @@ namespace com.cyvonex.Client.Components.Abilities
         {
             GameController.Instance.UIMask.Hide();
 
-            if (args.Status == RequestStatus.MaxReached)
+            if (args.Status == RequestStatus.MaxUpgradeReached)
             {
                 UIStatus.Show(UIStatusType.Error, "Max upgrade level reached!");
                 return;
             }
 
-            if (args.Status == RequestStatus.NotEnoughExperienceToUpgrade)
+            if (args.Status == RequestStatus.NotEnoughExperience)
             {
                 UIStatus.Show(UIStatusType.Error, "Not enough experience. Required: lvl " + args.Skill.NextHeroRequirementLevel);
                 return;
             }
 
-            if (args.Status == RequestStatus.NoBalance)
+            if (args.Status == RequestStatus.NotEnoughMoney)
             {
                 UIStatus.Show(UIStatusType.Error, "Not enough money.");
                 return;
@@ -217,7 +217,7 @@ namespace com.cyvonex.Client.Components.Abilities
             if (SelectedSkill.Skill.NextLevelCostInfo != null)
             {
                 var costInfoGold = SelectedSkill.Skill.NextLevelCostInfo.FirstOrDefault(x => x.Currency == Currency.Gold);
-                var costInfoSoul = SelectedSkill.Skill.NextLevelCostInfo.FirstOrDefault(x => x.Currency == Currency.Soul);
+                var costInfoSoul = SelectedSkill.Skill.NextLevelCostInfo.FirstOrDefault(x => x.Currency == Currency.Gem);
 
                 if (SelectedSkill.Skill.NextHeroRequirementLevel > LobbyAPI.Instance.SessionData.ExperienceLevel)
                 {
@@ -306,7 +306,7 @@ namespace com.cyvonex.Client.Components.Abilities
             }
 
             ShowSkillUpgradeMask();
-            LobbyAPI.Instance.UpgradeSkill(SelectedSkill.Skill.Type, Currency.Soul);
+            LobbyAPI.Instance.UpgradeSkill(SelectedSkill.Skill.Type, Currency.Gem);
         }
 
         private void EnableButton(UIButton btn)

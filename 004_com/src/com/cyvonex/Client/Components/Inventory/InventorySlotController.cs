@@ -140,7 +140,7 @@ namespace com.cyvonex.Client.Components.Inventory
                     ItemName.color = Color.white;
                     break;
             }
-            if (Slot.CurrentItem.Type == ItemType.Consumable || Slot.CurrentItem.Type == ItemType.Reward)
+            if (Slot.CurrentItem.Type == ItemType.Potion || Slot.CurrentItem.Type == ItemType.Chest)
             {
                 ItemName.color = Color.white;
                 BackgroundSprite.spriteName = PotionBackgroundSpriteName;
@@ -148,7 +148,7 @@ namespace com.cyvonex.Client.Components.Inventory
                 ButtonSprite.spriteName = PotionButtonSpriteName;
             }
             //only show item counter box if item supports stack
-            if (Slot.CurrentItem.Type == ItemType.Consumable || Slot.CurrentItem.Type == ItemType.Reward)
+            if (Slot.CurrentItem.Type == ItemType.Potion || Slot.CurrentItem.Type == ItemType.Chest)
             {
                 CounterBox.gameObject.SetActive(true);
 
@@ -189,7 +189,7 @@ namespace com.cyvonex.Client.Components.Inventory
         /// </summary>
         public void ReCalculateItemScore()
         {
-            var key = AttributeManager.AttributeNamesIndex[AttributeType.WeaponDamage];
+            var key = AttributeManager.AttributeNamesIndex[AttributeType.Attack];
             if (Slot.CurrentItem.Modifiers.ContainsKey(key))
             {
                 var player = LobbyAPI.Instance.SessionData;

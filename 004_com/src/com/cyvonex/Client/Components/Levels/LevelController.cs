@@ -118,23 +118,23 @@ namespace com.cyvonex.Client.Components.Levels
         {
             switch (Level.Weather)
             {
-                case WeatherType.Snow:
+                case WeatherType.Snowing:
                     _weatherEffect = PoolController.Instance.Pools[PoolType.LevelSpecificEffects].Spawn("Snowfall", Camera.main.transform);
                     _weatherEffect.transform.localPosition = new Vector3(0, 3, 3);
                     _weatherEffect.transform.localRotation = Quaternion.Euler(-85, 0, 0);
                     break;
 
-                case WeatherType.Rain:
+                case WeatherType.Raining:
                     _weatherEffect = PoolController.Instance.Pools[PoolType.LevelSpecificEffects].Spawn("Rain", Camera.main.transform);
                     _weatherEffect.transform.localPosition = new Vector3(0, 5, 3);
                     _weatherEffect.transform.localRotation = Quaternion.Euler(-60, 0, 0);
                     break;
 
-                case WeatherType.ClearSky:
+                case WeatherType.Sunny:
                     //Nothing to do
                     break;
 
-                case WeatherType.Undetermined:
+                case WeatherType.Cloudy:
                     //Nothing to do
                     break;
             }
@@ -149,25 +149,25 @@ namespace com.cyvonex.Client.Components.Levels
                 GameController.Instance.GameAudio.StopWeatherAmbientSound();
                 switch (Level.Weather)
                 {
-                    case WeatherType.Snow:
+                    case WeatherType.Snowing:
                         if (_weatherEffect != null)
                         {
                             PoolController.Instance.Pools[PoolType.LevelSpecificEffects].Despawn(_weatherEffect);
                         }
                         break;
 
-                    case WeatherType.Rain:
+                    case WeatherType.Raining:
                         if(_weatherEffect != null)
                         {
                             PoolController.Instance.Pools[PoolType.LevelSpecificEffects].Despawn(_weatherEffect);
                         }
                         break;
 
-                    case WeatherType.ClearSky:
+                    case WeatherType.Sunny:
                         //Nothing to do
                         break;
 
-                    case WeatherType.Undetermined:
+                    case WeatherType.Cloudy:
                         //Nothing to do
                         break;
                 }
@@ -414,20 +414,20 @@ namespace com.cyvonex.Client.Components.Levels
 
         private void OnEnable()
         {
-            EventManager.Subscribe (HookType.CHARACTER_HIT, OnCharacterHit);
-            EventManager.Subscribe (HookType.LOOT_CONTAINER_HIT, OnLootContainerHit);
-            EventManager.Subscribe (HookType.LOOT_COLLECTED, OnLootItemCollected);
-            EventManager.Subscribe(HookType.LEVEL_COMPLETED, OnLevelCompleted);
-            EventManager.Subscribe(HookType.PLAYER_XP_LEVEL_ADVANCED, OnPlayerXpLevelAdvanced);
+            EventManager.Subscribe (HookType.CharacterHit, OnCharacterHit);
+            EventManager.Subscribe (HookType.LootContainerHit, OnLootContainerHit);
+            EventManager.Subscribe (HookType.LootItemCollected, OnLootItemCollected);
+            EventManager.Subscribe(HookType.LevelCompleted, OnLevelCompleted);
+            EventManager.Subscribe(HookType.PlayerXpLevelAdvanced, OnPlayerXpLevelAdvanced);
         }
 
         private void OnDisable()
         {
-            EventManager.Unsubscribe (HookType.CHARACTER_HIT, OnCharacterHit);
-            EventManager.Unsubscribe (HookType.LOOT_CONTAINER_HIT, OnLootContainerHit);
-            EventManager.Unsubscribe (HookType.LOOT_COLLECTED, OnLootItemCollected);
-            EventManager.Unsubscribe(HookType.LEVEL_COMPLETED, OnLevelCompleted);
-            EventManager.Unsubscribe(HookType.PLAYER_XP_LEVEL_ADVANCED, OnPlayerXpLevelAdvanced);
+            EventManager.Unsubscribe (HookType.CharacterHit, OnCharacterHit);
+            EventManager.Unsubscribe (HookType.LootContainerHit, OnLootContainerHit);
+            EventManager.Unsubscribe (HookType.LootItemCollected, OnLootItemCollected);
+            EventManager.Unsubscribe(HookType.LevelCompleted, OnLevelCompleted);
+            EventManager.Unsubscribe(HookType.PlayerXpLevelAdvanced, OnPlayerXpLevelAdvanced);
         }
 
         IEnumerator ReviveExhausted()
@@ -471,7 +471,7 @@ namespace com.cyvonex.Client.Components.Levels
                 hitted.ReceiveDamage(sender, characterArgs.DamageAmount);
 
                 //Character has died
-                if (characterArgs.ReceiverId != _playerInfo.InstanceId && characterArgs.Result == CharacterHitResult.Died)
+                if (characterArgs.ReceiverId != _playerInfo.InstanceId && characterArgs.Result == CharacterHitResult.Kill)
                 {
                     EnemyController hittedEnemy = _charactersOnLevel[characterArgs.ReceiverId] as EnemyController;
                     if (hittedEnemy != null && !hittedEnemy.IsSpawnee)
@@ -481,12 +481,12 @@ namespace com.cyvonex.Client.Components.Levels
 
                     GameController.Instance.Player.UpdatePlayerGuiXP();
                 }
-                else if (characterArgs.ReceiverId == _playerInfo.InstanceId && characterArgs.Result == CharacterHitResult.Died)
+                else if (characterArgs.ReceiverId == _playerInfo.InstanceId && characterArgs.Result == CharacterHitResult.Kill)
                 {
                     if (characterArgs.ReviveCost != null)
                     {
                         //If player revive cost parameter isn't null it means that he still has revives
-                        if (GameController.Instance.GUI.CurrentWindow.WindowType != Shared.UI.WindowType.ReviveWindow)
+                        if (GameController.Instance.GUI.CurrentWindow.WindowType != Shared.UI.WindowType.WindowPlayerRevive)
                         {
                             GameController.Instance.WindowReviveShow();
                         }
@@ -579,7 +579,7 @@ namespace com.cyvonex.Client.Components.Levels
 
             DisableAfterCompletionCountdownMessage();
 
-            GameController.Instance.GUI.Hide(WindowType.InGameWindow, null);
+            GameController.Instance.GUI.Hide(WindowType.WindowInGame, null);
             WindowLevelResults.Instance.Show(args.CompletedLevelData);
         }
 

@@ -13,7 +13,7 @@ namespace com.cyvonex.Client.Components.Rewards
         public void Initialize(RewardItemDTO rwdItem)
         {
             ItemIcon.sprite2D = SpriteLoader.LoadSpriteForObject(rwdItem);
-            if (rwdItem.Category == ItemCategory.Booster || rwdItem.Category == ItemCategory.Avatar)
+            if (rwdItem.Category == ItemCategory.Collectable || rwdItem.Category == ItemCategory.Surprise)
             {
                 AmountLabel.text = "x1";
             }

@@ -75,9 +75,9 @@ namespace com.cyvonex.Client.Components.Shop
             {
                 ItemName.text = Item.Name;
 
-                // Energy, Lives, Souls and Gold items keep the label's existing colour; every
+                // Currency items keep the label's existing colour; every
                 // other type is coloured by rarity below.
-                if (Item.Type != ItemType.Energy && Item.Type != ItemType.Lives &&  Item.Type != ItemType.Souls && Item.Type != ItemType.Gold)
+                if (Item.Type != ItemType.SoftCurrency && Item.Type != ItemType.HardCurrency)
                 {
                     // Rarity coloring
                     switch (Item.Rarity)
@@ -88,19 +88,19 @@ namespace com.cyvonex.Client.Components.Shop
                                 UnityEngine.Color.cyan,
                                 UnityEngine.Color.blue, 0.2f);
                             break;
-                        case ItemRarity.Epic:
+                        case ItemRarity.Rare:
                             ItemName.text = Item.Name;
                             ItemName.color = UnityEngine.Color.Lerp(
                                 UnityEngine.Color.yellow,
                                 UnityEngine.Color.red, 0.5f);
                             break;
-                        case ItemRarity.Legendary:
+                        case ItemRarity.Epic:
                             ItemName.text = Item.Name;
                             ItemName.color = UnityEngine.Color.Lerp(
                                 UnityEngine.Color.magenta,
                                 UnityEngine.Color.yellow, 0.25f);
                             break;
-                        // Any rarity other than Common, Epic or Legendary falls back to white and
+                        // Any rarity other than Common, Rare or Epic falls back to white and
                         // logs a message.
                         default:
                             ItemName.text = Item.Name;

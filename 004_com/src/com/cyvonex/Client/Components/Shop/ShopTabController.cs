@@ -58,8 +58,8 @@ namespace com.cyvonex.Client.Components.Shop
         {
             IEnumerable<ShopItemDTO> items = playerData.ShopSession.Items;
 
-            // ItemCategory.Default means no category filter.
-            if (Category != ItemCategory.Default)
+            // ItemCategory.All means no category filter.
+            if (Category != ItemCategory.All)
             {
                 items = items.Where(x => x.Category == Category);
             }

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Vector3 = UnityEngine.Vector3;
 using com.cyvonex.Client.ServerAPI;
 using System.Collections.Generic;
 using com.cyvonex.Client.Events.EventArgs;
@@ -377,35 +378,35 @@ namespace com.cyvonex.Client.Components.Tutorial
             _pointerDisplacementEnd = Vector3.zero;
             switch (this.Step.AlignmentWithObject)
             {
-                case MessageAlignment.Bottom:
+                case Shared.Types.Tutorial.PointerDirection.BottomCenter:
                     _pointerDisplacementStart = new Vector3(0.0f, -_pointerOffset - objectScaleSizeT.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(0, _pointerDisplacementStart.y - _pointerTweenDistance, 0);
                     break;
-                case MessageAlignment.BottomRight:
+                case Shared.Types.Tutorial.PointerDirection.BottomRight:
                     _pointerDisplacementStart = new Vector3(-_pointerOffset - objectScaleSizeT.x, -_pointerOffset - objectScaleSizeT.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x - _pointerTweenDistance, _pointerDisplacementStart.y - _pointerTweenDistance, 0);
                     break;
-                case MessageAlignment.BottomLeft:
+                case Shared.Types.Tutorial.PointerDirection.BottomLeft:
                     _pointerDisplacementStart = new Vector3(_pointerOffset + objectScaleSizeT.x, -_pointerOffset - objectScaleSizeT.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x + _pointerTweenDistance, _pointerDisplacementStart.y - _pointerTweenDistance, 0);
                     break;
-                case MessageAlignment.Right:
+                case Shared.Types.Tutorial.PointerDirection.MiddleRight:
                     _pointerDisplacementStart = new Vector3(-_pointerOffset - objectScaleSizeT.x, 0.0f, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x - _pointerTweenDistance, 0.0f, 0);
                     break;
-                case MessageAlignment.Left:
+                case Shared.Types.Tutorial.PointerDirection.MiddleLeft:
                     _pointerDisplacementStart = new Vector3(_pointerOffset + objectScaleSizeT.x, 0.0f, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x + _pointerTweenDistance, 0.0f, 0.0f);
                     break;
-                case MessageAlignment.Top:
+                case Shared.Types.Tutorial.PointerDirection.TopCenter:
                     _pointerDisplacementStart = new Vector3(0.0f, _pointerOffset + objectScaleSizeT.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(0, _pointerDisplacementStart.y + _pointerTweenDistance, 0);
                     break;
-                case MessageAlignment.TopRight:
+                case Shared.Types.Tutorial.PointerDirection.TopRight:
                     _pointerDisplacementStart = new Vector3(-_pointerOffset - objectScaleSizeT.x, _pointerOffset + objectScaleSizeT.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x - _pointerTweenDistance, _pointerDisplacementStart.y + _pointerTweenDistance, 0);
                     break;
-                case MessageAlignment.TopLeft:
+                case Shared.Types.Tutorial.PointerDirection.TopLeft:
                     _pointerDisplacementStart = new Vector3(_pointerOffset + objectScaleSizeT.x, _pointerOffset + objectScaleSizeT.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x + _pointerTweenDistance, _pointerDisplacementStart.y + _pointerTweenDistance, 0);
                     break;

@@ -34,7 +34,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return WindowType.AbilityUpgradeDetails;
+                return WindowType.WindowAbilityUpgradeDetails;
             }
         }
 
@@ -65,7 +65,7 @@ namespace com.cyvonex.Client.UI.Screens
 
         public void Show(Shared.DTO.Player.AbilityDTO ability)
         {
-            GameController.Instance.GUI.Show(WindowType.AbilityUpgradeDetails);
+            GameController.Instance.GUI.Show(WindowType.WindowAbilityUpgradeDetails);
 
             SelectedAbilityForUpgradeIcon.spriteName = ability.IconName;
             SelectedAbilityForUpgradeName.text = ability.Name;

@@ -18,6 +18,7 @@ using com.cyvonex.Shared.RequestResults;
 using com.cyvonex.Client.UIComponents;
 using com.cyvonex.Shared;
 using com.cyvonex.Client.UI;
+using UnityEngine;
 
 namespace com.cyvonex.Client.UI.Screens
 {
@@ -57,7 +58,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return WindowType.Checkpoint;
+                return WindowType.WindowCheckpoint;
             }
         }
 
@@ -125,15 +126,15 @@ namespace com.cyvonex.Client.UI.Screens
                     barSubMessage = "\"" + args.Item.Name + "\" purchased for " + args.Item.Pricelist[args.Gateway.ToString()].Amount + " " + args.Item.Pricelist[args.Gateway.ToString()].Currency;
                     barSubMessageType = UIStatusType.Success;
                     break;
-                case RequestStatus.Failed_ItemIsOut:
+                case RequestStatus.OutOfStock:
                     barSubMessage = "Item out of stock.";
                     barSubMessageType = UIStatusType.Error;
                     break;
-                case RequestStatus.Failed_Gold_NotEnough:
+                case RequestStatus.NotEnoughMoney:
                     barSubMessage = "Not enough credit to buy this item.";
                     barSubMessageType = UIStatusType.Error;
                     break;
-                case RequestStatus.Failed_SlotsAreFull:
+                case RequestStatus.ItemLimitReached:
                     barSubMessage = "Slots are full!";
                     barSubMessageType = UIStatusType.Error;
                     break;
@@ -233,7 +234,7 @@ namespace com.cyvonex.Client.UI.Screens
             LevelNamePopup.text = level.Level.Name;
             LevelDescriptionPopup.text = level.Level.Description;            
             PrepareShopSidebar();
-            GameController.Instance.GUI.Show(WindowType.Checkpoint);            
+            GameController.Instance.GUI.Show(WindowType.WindowCheckpoint);            
         }
 
         public override void OnShowBegin()
@@ -315,7 +316,7 @@ namespace com.cyvonex.Client.UI.Screens
 
         public void ProcessTryInitializePlay(TryInitializePlayEventArgs args)
         {
-            if (args.Status == RequestStatus.Failed_LevelLocked)
+            if (args.Status == RequestStatus.LockedFeature)
             {
                 GameController.Instance.GameAudio.PlayUIErrorSound();                
                 UIStatus.Show(UIStatusType.Error, "Level is locked.");                

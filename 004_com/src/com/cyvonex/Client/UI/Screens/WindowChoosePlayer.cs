@@ -15,7 +15,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return WindowType.ChoosePlayer;
+                return WindowType.WindowChoosePlayer;
             }
         }
 

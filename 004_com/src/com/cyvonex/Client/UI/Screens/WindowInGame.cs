@@ -16,7 +16,7 @@ namespace com.cyvonex.Client.UI.Screens
         
         public override WindowType WindowType
         {
-            get { return WindowType.InGame; }
+            get { return WindowType.WindowInGame; }
         }
 
         public override bool? ShowTopMenuBar
@@ -48,14 +48,14 @@ namespace com.cyvonex.Client.UI.Screens
 
         private void OnEnable()
         {
-            EventManager.Subscribe(Shared.Events.HookType.OnRageStarted, RageStarted);
-            EventManager.Subscribe(Shared.Events.HookType.OnLootItemCollected, LootItemCollected);
+            EventManager.Subscribe(Shared.Events.HookType.RageStarted, RageStarted);
+            EventManager.Subscribe(Shared.Events.HookType.LootItemCollected, LootItemCollected);
         }
 
         private void OnDisable()
         {
-            EventManager.Unsubscribe(Shared.Events.HookType.OnRageStarted, RageStarted);
-            EventManager.Unsubscribe(Shared.Events.HookType.OnLootItemCollected, LootItemCollected);
+            EventManager.Unsubscribe(Shared.Events.HookType.RageStarted, RageStarted);
+            EventManager.Unsubscribe(Shared.Events.HookType.LootItemCollected, LootItemCollected);
         }
 
         public override void OnFocused()
@@ -63,7 +63,7 @@ namespace com.cyvonex.Client.UI.Screens
             base.OnFocused();
             
             Hud.GoldAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()].ToString();
-            Hud.GemsAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gems.ToString()].ToString();
+            Hud.GemsAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gem.ToString()].ToString();
 
         }
 
@@ -74,7 +74,7 @@ namespace com.cyvonex.Client.UI.Screens
             Hud.LowHealthTweener.enabled = false;
             
             Hud.GoldAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()].ToString();
-            Hud.GemsAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gems.ToString()].ToString();
+            Hud.GemsAmountLabel.text = LobbyAPI.Instance.SessionData.Wallet[Currency.Gem.ToString()].ToString();
         
         }
         
@@ -87,14 +87,14 @@ namespace com.cyvonex.Client.UI.Screens
         {
             var item = args as LootItemCollectedEventArgs;
 
-            if (item.Item.Category == Shared.Types.Items.ItemCategory.COIN && item.Item.Currency == Currency.Gold)
+            if (item.Item.Category == Shared.Types.Items.ItemCategory.Currency && item.Item.Currency == Currency.Gold)
             {
                 Hud.GoldAmountLabel.text =  (LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()] + item.Item.AmountToCollect).ToString();
 
             }
-            else if (item.Item.Category == Shared.Types.Items.ItemCategory.COIN && item.Item.Currency == Currency.Gems)
+            else if (item.Item.Category == Shared.Types.Items.ItemCategory.Currency && item.Item.Currency == Currency.Gem)
             {
-                Hud.GemsAmountLabel.text = (LobbyAPI.Instance.SessionData.Wallet[Currency.Gems.ToString()] + item.Item.AmountToCollect).ToString();
+                Hud.GemsAmountLabel.text = (LobbyAPI.Instance.SessionData.Wallet[Currency.Gem.ToString()] + item.Item.AmountToCollect).ToString();
             }
         }
         

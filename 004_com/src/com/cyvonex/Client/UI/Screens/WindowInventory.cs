@@ -117,7 +117,7 @@ namespace com.cyvonex.Client.UI.Screens {
 		/// </summary>
 		public override WindowType WindowType {
 			get {
-				return WindowType.PlayerInventory;
+				return WindowType.WindowInventory;
 			}
 		}
 
@@ -306,7 +306,7 @@ namespace com.cyvonex.Client.UI.Screens {
 		/// </summary>
 		/// <param name="args">Event Args.</param>
 		public void ProcessItemTryPurchase (ItemTryPurchaseEventArgs args) {
-			if (args.Status == RequestStatus.Ok) {
+			if (args.Status == RequestStatus.Success) {
 				// custom item from product, requires additional logic
 				if (args.Item.Category == Shared.Types.Items.ItemCategory.ItemProduct_Custom) {
 					// this scenario/item requires further treatment from a custom controller
@@ -370,7 +370,7 @@ namespace com.cyvonex.Client.UI.Screens {
 			// check if window is visible
 			if (IsDisplayed) {
 				// process if there was an error while equipping
-				if (args.Status == RequestStatus.ItemEquipLimitReached) {
+				if (args.Status == RequestStatus.ItemLimitReached) {
 					GameController.Instance.GameAudio.PlayUIErrorSound();
 					UIStatus.Show(UIStatusType.Error, "Equip limit for this item reached.");
 
@@ -378,7 +378,7 @@ namespace com.cyvonex.Client.UI.Screens {
 					GameController.Instance.UIMask.Hide();
 
 					return;
-				} else if (args.Status != RequestStatus.Ok) {
+				} else if (args.Status != RequestStatus.Success) {
 					GameController.Instance.GameAudio.PlayUIErrorSound();
 					UIStatus.Show(UIStatusType.Error, "Error while purchasing item. Try again later.");
 
@@ -462,9 +462,9 @@ namespace com.cyvonex.Client.UI.Screens {
 			// update inventory items score
 			foreach (InventorySlotController item in _inventorySlotControllers) {
 				// we don't calculate for consumables or any quest related items
-				if (item.Slot.CurrentItem.Type != Shared.Types.Items.ItemType.Usable &&
+				if (item.Slot.CurrentItem.Type != Shared.Types.Items.ItemType.Potion &&
 					item.Slot.CurrentItem.Type != Shared.Types.Items.ItemType.Quest &&
-					item.Slot.CurrentItem.Type != Shared.Types.Items.ItemType.RNG) {
+					item.Slot.CurrentItem.Type != Shared.Types.Items.ItemType.Chest) {
 					item.ReCalculateItemScore();
 				}
 			}
@@ -609,7 +609,7 @@ namespace com.cyvonex.Client.UI.Screens {
 					return;
 				}
 				if (SelectedItem.Slot.CurrentItem.SellData != null) {
-					CostInfo sellCost = SelectedItem.Slot.CurrentItem.SellData.FirstOrDefault(x => x.Currency == Currency.Coin);
+					CostInfo sellCost = SelectedItem.Slot.CurrentItem.SellData.FirstOrDefault(x => x.Currency == Currency.Gold);
 					if (sellCost != null) {
 						ItemSellPriceLabel.text = sellCost.Amount.ToString(CultureInfo.InvariantCulture);
 					}
@@ -667,7 +667,7 @@ namespace com.cyvonex.Client.UI.Screens {
 
 				// value reflecting how much coins the player will receive
 				if (SelectedItem.Slot.CurrentItem.SellData != null) {
-					CostInfo sellCost = SelectedItem.Slot.CurrentItem.SellData.FirstOrDefault(x => x.Currency == Currency.Coin);
+					CostInfo sellCost = SelectedItem.Slot.CurrentItem.SellData.FirstOrDefault(x => x.Currency == Currency.Gold);
 					if (sellCost != null && sellCost.Amount > 0) {
 						ItemPrice.gameObject.SetActive(true);
 						string displayValue = sellCost.Amount.ToString(CultureInfo.InvariantCulture);
@@ -797,10 +797,10 @@ namespace com.cyvonex.Client.UI.Screens {
 			string displayFormat = "+#;-#;+0";
 
 			// Attributes
-			string attrHP = AttributeManager.AttributeNamesIndex[AttributeType.CurrentHP];
-			string attrMP = AttributeManager.AttributeNamesIndex[AttributeType.CurrentMP];
-			string attrAttk = AttributeManager.AttributeNamesIndex[AttributeType.AttackPoints];
-			string attrDef = AttributeManager.AttributeNamesIndex[AttributeType.DefensePoints];
+			string attrHP = AttributeManager.AttributeNamesIndex[AttributeType.HealthInGame];
+			string attrMP = AttributeManager.AttributeNamesIndex[AttributeType.ManaInGame];
+			string attrAttk = AttributeManager.AttributeNamesIndex[AttributeType.Attack];
+			string attrDef = AttributeManager.AttributeNamesIndex[AttributeType.Defense];
 
 			// check if we got information for slot to be equipped
 			if (SelectedItem == null || SelectedItem.Slot == null || SelectedItem.Slot.CurrentItem == null || SelectedItem.Slot.CurrentItem.Modifiers == null) {
@@ -975,7 +975,7 @@ namespace com.cyvonex.Client.UI.Screens {
 				GameController.Instance.UIMask.Show("Selling " + SelectedItem.Slot.CurrentItem.Name + "...");
 
 				// dispatch request to sell command
-				LobbyAPI.Instance.SellItem(SelectedItem.Slot.ItemInstances.Last(), Currency.Coin);
+				LobbyAPI.Instance.SellItem(SelectedItem.Slot.ItemInstances.Last(), Currency.Gold);
 			}
 		}
 		#endregion Button Commands

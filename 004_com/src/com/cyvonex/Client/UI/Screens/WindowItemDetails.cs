@@ -90,7 +90,7 @@ namespace com.cyvonex.Client.UI.Screens
         /// <value>The type.</value>
         public override WindowType WindowType
         {
-            get { return WindowType.ItemDetails; }
+            get { return WindowType.WindowItemDetails; }
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace com.cyvonex.Client.UI.Screens
 
             // The info label is visible only for crafting recipes; its data text is chosen below
             // independently of this.
-            if (itemSlot.CurrentItem.Type != ItemType.CraftingRecipe)
+            if (itemSlot.CurrentItem.Type != ItemType.Chest)
             {
                 ItemInfo.gameObject.SetActive(false);
             }
@@ -157,7 +157,7 @@ namespace com.cyvonex.Client.UI.Screens
             // Common items of type Mine, ProductionItem or GoldBasic skip this branch and, being
             // neither Rare nor Epic, reach the white branch. Lerp from cyan (0,1,1) to blue
             // (0,0,1) at 0.20 gives about (0, 0.8, 1).
-            if (itemSlot.CurrentItem.Rarity == ItemRarity.Common && itemSlot.CurrentItem.Type != ItemType.Mine && itemSlot.CurrentItem.Type != ItemType.ProductionItem && itemSlot.CurrentItem.Type != ItemType.GoldBasic)
+            if (itemSlot.CurrentItem.Rarity == ItemRarity.Common && itemSlot.CurrentItem.Type != ItemType.SoftCurrency && itemSlot.CurrentItem.Type != ItemType.HardCurrency && itemSlot.CurrentItem.Type != ItemType.SoftCurrency)
             {
                 ItemInfoData.text = "You can get 1 common item!";
                 ItemInfoData.color = UnityEngine.Color.Lerp(UnityEngine.Color.cyan, UnityEngine.Color.blue, 0.20f);
@@ -258,7 +258,7 @@ namespace com.cyvonex.Client.UI.Screens
             }
 
             // The window is opened through the GUI only after all widgets are filled.
-            GameController.Instance.GUI.Show(WindowType.ItemDetails, null);
+            GameController.Instance.GUI.Show(WindowType.WindowItemDetails, null);
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return WindowType.WIN;
+                return WindowType.WindowLevelResults;
             }
         }
 
@@ -118,7 +118,7 @@ namespace com.cyvonex.Client.UI.Screens
             this.NextLvlXP.text = playerData.NextLevelTargetPoints.ToString();
 
             GameController.Instance.Player.DisableInput();
-            GameController.Instance.GUI.Show(WindowType.WIN);
+            GameController.Instance.GUI.Show(WindowType.WindowLevelResults);
         }
 
         private void WaitAndShowStars(float time, int starsWon)

@@ -26,7 +26,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return WindowType.MAP;
+                return WindowType.WindowMap;
             }
         }
         

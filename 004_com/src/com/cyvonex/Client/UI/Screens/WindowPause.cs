@@ -18,7 +18,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return Shared.UI.WindowType.PAUSE;
+                return Shared.UI.WindowType.WindowPause;
             }
         }
 

@@ -29,7 +29,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return WindowType.PLAYER_REVIVE;
+                return WindowType.WindowPlayerRevive;
             }
         }
         
@@ -86,18 +86,18 @@ namespace com.cyvonex.Client.UI.Screens
 
         public void ProcessReviveRequested(ReviveRequestedEventArgs args)
         {
-            if (args.Status == ReviveRequestStatus.Succeeded)
+            if (args.Status == ReviveRequestStatus.Approved)
             {
                 GameController.Instance.WindowInGameShow();
                 GameController.Instance.WindowReviveHide();
                 GameController.Instance.Player.Revive();
             }
-            else if (args.Status == ReviveRequestStatus.ReviveLimitReached)
+            else if (args.Status == ReviveRequestStatus.MaxRevivesUsed)
             {
                 UIStatus.Show(UIStatusType.Error, "You have reached revive limit.");
                 this._startTimer = true;
             }
-            else if (args.Status == ReviveRequestStatus.NotEnoughFunds)
+            else if (args.Status == ReviveRequestStatus.NotEnoughMoney)
             {
                 UIStatus.Show(UIStatusType.Error, "Not enough lives to revive.");
                 this._startTimer = true;

@@ -16,7 +16,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return WindowType.PVP_OPTIONS;
+                return WindowType.WindowPvPMode;
             }
         }
 

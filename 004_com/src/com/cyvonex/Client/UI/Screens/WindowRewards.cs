@@ -27,7 +27,7 @@ namespace com.cyvonex.Client.UI.Screens
         #endregion
 
         #region BaseWindow
-        public override WindowType WindowType => WindowType.PopupRewards;
+        public override WindowType WindowType => WindowType.WindowRewards;
         #endregion
 
         #region Instance

@@ -10,7 +10,7 @@ namespace com.cyvonex.Client.UI.Screens
         #region  Properties
         public override WindowType WindowType
         {
-            get { return WindowType.Settings; }
+            get { return WindowType.WindowSettings; }
         }
         public override bool? ShowTopMenuBar
         {

@@ -20,7 +20,7 @@ namespace com.cyvonex.Client.UI.Screens
         #region Properties
         public override WindowType WindowType
         {
-            get { return WindowType.Shop; }
+            get { return WindowType.WindowShop; }
         }
 
         public override bool? ShowTopMenuBar
@@ -165,12 +165,12 @@ namespace com.cyvonex.Client.UI.Screens
                     messageStatusType = UIStatusType.Error;
                     GameController.Instance.GameAudio.PlayUIErrorSound();
                     break;
-                case RequestStatus.InsufficientCredit:
+                case RequestStatus.NotEnoughMoney:
                     message = "Not enough credit to buy this item.";
                     messageStatusType = UIStatusType.Error;
                     GameController.Instance.GameAudio.PlayUIErrorSound();
                     break;
-                case RequestStatus.ProcessorNotFound:
+                case RequestStatus.UnsupportedPaymentGateway:
                     message = "Payment processor not supported.";
                     messageStatusType = UIStatusType.Error;
                     GameController.Instance.GameAudio.PlayUIErrorSound();

@@ -16,7 +16,7 @@ namespace com.cyvonex.Client.UI.Screens
 
         public override WindowType WindowType
         {
-            get { return WindowType.SkillUpgradeDetails; }
+            get { return WindowType.WindowSkillUpgradeDetails; }
         }
 
         #region Members
@@ -55,7 +55,7 @@ namespace com.cyvonex.Client.UI.Screens
 
         public void Show(SkillDTO skill)
         {
-            GameController.Instance.GUI.Show(WindowType.SkillUpgradeDetails);
+            GameController.Instance.GUI.Show(WindowType.WindowSkillUpgradeDetails);
             SelectedSkillForUpgradeIcon.spriteName = skill.IconName;
             SelectedSkillForUpgradeName.text = skill.Name;
             SelectedSkillForUpgradeLevel.text = skill.CurrentLevel.ToString();

@@ -23,7 +23,7 @@ namespace com.cyvonex.Client.UI.Screens
         {
             get
             {
-                return WindowType.Skills;
+                return WindowType.WindowAbilities;
             }
         }
 

@@ -41,7 +41,7 @@ namespace com.cyvonex.Client.UI.Screens
         #region Properties
         public override WindowType WindowType
         {
-            get { return WindowType.Surprise; }
+            get { return WindowType.WindowSurprise; }
         }
         public override bool? ShowTopMenuBar
         {
@@ -91,7 +91,7 @@ namespace com.cyvonex.Client.UI.Screens
                     break;
             }
 
-            GameController.Instance.GUI.Show(WindowType.Surprise, () =>
+            GameController.Instance.GUI.Show(WindowType.WindowSurprise, () =>
             {
                 if (_item.ObtainedItems != null && _item.ObtainedItems.Count > 0)
                 {

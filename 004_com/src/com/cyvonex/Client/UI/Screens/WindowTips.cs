@@ -49,7 +49,7 @@ namespace com.cyvonex.Client.UI.Screens
         #endregion
 
         #region BaseWindow
-        public override WindowType WindowType => WindowType.Tips;
+        public override WindowType WindowType => WindowType.WindowTips;
         public override bool? ShowTopMenuBar => false;
         #endregion
 

@@ -8,7 +8,7 @@ namespace com.cyvonex.Client.UI.Transitions
     {
         public GoEaseType Type = GoEaseType.ExpoInOut;
 
-        public abstract void Show(Transform t, Action<AbstractGoTween> onComplete);
+        public abstract void Show(Transform t, Action<AbstractGoTween> onComplete = null);
         public abstract void Hide(Transform t, Action<AbstractGoTween> onComplete);
     }
 }

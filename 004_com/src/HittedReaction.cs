@@ -1,0 +1,12 @@
+/// <summary>
+/// Animator int values of Hashes.Reactions.
+/// </summary>
+public enum HittedReaction
+{
+    None = 0,
+    Hit = 1,
+    ShortKnockback = 2,
+    Knockback = 3,
+    Stun = 4,
+    Electric = 5
+}

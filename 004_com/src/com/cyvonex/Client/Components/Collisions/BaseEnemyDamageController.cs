@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace com.cyvonex.Client.Components.Collisions
+{
+    /// <summary>
+    /// Damage trigger owned by an enemy: hits the player with the enemy's attack, then plays the reaction
+    /// (hit or knockback) its current attack asks for.
+    /// </summary>
+    public abstract class BaseEnemyDamageController : BaseDamageController
+    {
+        protected EnemyController _eCtrl;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            _eCtrl = GetComponentInParent<EnemyController>();
+        }
+
+        protected override void DamagePlayer(PlayerController player)
+        {
+            if (_eCtrl == null)
+                _eCtrl = GetComponentInParent<EnemyController>();
+
+            if (_eCtrl == null || _eCtrl.IsDied)
+                return;
+
+            _eCtrl.MakeDamage(player.CharacterInstanceId);
+
+            if (_eCtrl.CurrentAttack == null)
+                return;
+
+            if (_eCtrl.CurrentAttack.HitReaction)
+                PlayerHitReaction();
+            else if (_eCtrl.CurrentAttack.Knockback)
+                KnockbackPlayer();
+        }
+    }
+}

@@ -1,0 +1,70 @@
+/*
+ * One reward entry of the checkpoint, level-results and surprise windows: the item's icon, its name
+ * (coloured by rarity for loot) and the amount obtained.
+ */
+using com.cyvonex.Client.AssetsManagement;
+using com.cyvonex.Shared.DTO.GamePlay;
+using com.cyvonex.Shared.DTO.Inventory;
+using com.cyvonex.Shared.DTO.Shop;
+using com.cyvonex.Shared.Types.Items;
+using UnityEngine;
+
+namespace com.cyvonex.Client.UI.Screens
+{
+    public class RewardItemController : MonoBehaviour
+    {
+        public UI2DSprite Icon;
+        public UILabel NameLabel;
+        public UILabel AmountLabel;
+
+        public BasicItemDTO Item { get; private set; }
+
+        public int Amount { get; private set; }
+
+        public void Initialize(InGameLootItemDTO reward)
+        {
+            Show(reward, reward.AmountToCollect);
+            if (NameLabel != null)
+            {
+                NameLabel.color = RarityColor(reward.Rarity);
+            }
+        }
+
+        public void Initialize(SurpriseItemDTO reward)
+        {
+            Show(reward, reward.ObtainedAmount);
+        }
+
+        private void Show(BasicItemDTO item, int amount)
+        {
+            Item = item;
+            // Items that are not counted (a weapon, an armor) are obtained once.
+            Amount = amount > 0 ? amount : 1;
+            if (Icon != null)
+            {
+                Icon.sprite2D = SpriteLoader.LoadSpriteForObject(item);
+            }
+            if (NameLabel != null)
+            {
+                NameLabel.text = item.Name;
+            }
+            if (AmountLabel != null)
+            {
+                AmountLabel.text = "x" + Amount;
+            }
+        }
+
+        private static Color RarityColor(ItemRarity rarity)
+        {
+            switch (rarity)
+            {
+                case ItemRarity.Rare:
+                    return Color.Lerp(Color.yellow, Color.red, 0.5f);
+                case ItemRarity.Epic:
+                    return Color.Lerp(Color.magenta, Color.yellow, 0.25f);
+                default:
+                    return Color.Lerp(Color.cyan, Color.blue, 0.2f);
+            }
+        }
+    }
+}

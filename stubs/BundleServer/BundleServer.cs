@@ -1,0 +1,133 @@
+// Stand-in for the game's asset-bundle CDN (https://cdn.example/game/bundles/v{N}/{Platform}/...): over HTTP it answers
+// "{Platform}AssetBundlesInfo.txt" (bundle name -> hash), "{Platform}AssetBundlesHierarchy.txt" (scene bundle -> its
+// dependencies) and, for any other path, a blank bundle in the engine stand-in's form {"name": <file name>, "assets": []}.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+
+public sealed class BundleServer : IDisposable
+{
+    /// <summary>The bundles the client needs before the game starts (AssetBundleController.SetMandatoryBundles)</summary>
+    public static readonly string[] MandatoryBundles = { "materials.unity3d", "environment.unity3d", "characters.unity3d", "items.unity3d" };
+
+    readonly HttpListener _listener = new HttpListener();
+    readonly List<string> _sceneBundles;
+
+    public int Port { get; private set; }
+
+    /// <summary>The base URL to give the client (its CYVONEX_BUNDLES_URL)</summary>
+    public string Url { get { return "http://localhost:" + Port + "/"; } }
+
+    BundleServer(int port, IEnumerable<string> sceneBundles)
+    {
+        Port = port;
+        _sceneBundles = sceneBundles.Where(b => !string.IsNullOrEmpty(b) && !MandatoryBundles.Contains(b)).Distinct().ToList();
+        _listener.Prefixes.Add(Url);
+        _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+    }
+
+    /// <summary>
+    /// Starts serving on the port; the manifest lists the mandatory bundles and the scene bundles given or, when none are
+    /// given, those named by the level configs next to the running program (Resources/Configs/Levels/*.json)
+    /// </summary>
+    public static BundleServer Start(int port, params string[] sceneBundles)
+    {
+        var server = new BundleServer(port, sceneBundles != null && sceneBundles.Length > 0 ? sceneBundles : SceneBundlesFromLevelConfigs());
+        server._listener.Start();
+        Task.Run(server.Serve);
+        return server;
+    }
+
+    public void Dispose()
+    {
+        if (_listener.IsListening) _listener.Stop();
+        _listener.Close();
+    }
+
+    async Task Serve()
+    {
+        while (_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = await _listener.GetContextAsync().ConfigureAwait(false); }
+            catch (Exception) { return; }
+            try { Answer(context); }
+            catch (Exception) { }
+        }
+    }
+
+    void Answer(HttpListenerContext context)
+    {
+        string fileName = Path.GetFileName(Uri.UnescapeDataString(context.Request.Url.AbsolutePath));
+        string body;
+        if (fileName.EndsWith("AssetBundlesInfo.txt", StringComparison.OrdinalIgnoreCase))
+            body = JsonSerializer.Serialize(AllBundles().ToDictionary(b => b, Hash));
+        else if (fileName.EndsWith("AssetBundlesHierarchy.txt", StringComparison.OrdinalIgnoreCase))
+            body = JsonSerializer.Serialize(_sceneBundles.ToDictionary(b => b, b => new string[0]));
+        else
+            body = JsonSerializer.Serialize(new Dictionary<string, object> { { "name", fileName }, { "assets", new string[0] } });
+
+        byte[] bytes = Encoding.UTF8.GetBytes(body);
+        context.Response.StatusCode = 200;
+        context.Response.ContentType = fileName.EndsWith(".txt", StringComparison.OrdinalIgnoreCase) ? "text/plain; charset=utf-8" : "application/octet-stream";
+        context.Response.ContentLength64 = bytes.Length;
+        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        context.Response.Close();
+    }
+
+    IEnumerable<string> AllBundles() { return MandatoryBundles.Concat(_sceneBundles); }
+
+    static string Hash(string bundleName)
+    {
+        using (var md5 = MD5.Create())
+            return string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(bundleName)).Select(b => b.ToString("x2")));
+    }
+
+    static IEnumerable<string> SceneBundlesFromLevelConfigs()
+    {
+        var names = new List<string>();
+        var dir = Path.Combine(AppContext.BaseDirectory, "Resources", "Configs", "Levels");
+        if (!Directory.Exists(dir)) return names;
+        foreach (var file in Directory.GetFiles(dir, "*.json"))
+        {
+            try
+            {
+                using (var doc = JsonDocument.Parse(File.ReadAllText(file)))
+                {
+                    JsonElement name;
+                    if (doc.RootElement.TryGetProperty("SceneBundleName", out name) && name.ValueKind == JsonValueKind.String)
+                        names.Add(name.GetString());
+                }
+            }
+            catch (Exception) { }
+        }
+        return names;
+    }
+
+    /// <summary>BundleServer PORT [SCENE_BUNDLE ...] — serves until Ctrl+C</summary>
+    public static int Main(string[] args)
+    {
+        int port;
+        if (args.Length < 1 || !int.TryParse(args[0], out port))
+        {
+            Console.Error.WriteLine("usage: BundleServer PORT [SCENE_BUNDLE ...]");
+            return 2;
+        }
+
+        using (var server = Start(port, args.Skip(1).ToArray()))
+        {
+            var stop = new ManualResetEventSlim();
+            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+            Console.WriteLine("Serving blank bundles on " + server.Url + " (set CYVONEX_BUNDLES_URL=" + server.Url + ")");
+            stop.Wait();
+        }
+        return 0;
+    }
+}
