@@ -10,11 +10,20 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using com.cyvonex.Client.AnalyticsManagement;
+using com.cyvonex.Client.Events;
+using com.cyvonex.Client.Events.EventArgs.UI;
+using com.cyvonex.Client.AssetsManagement;
 using com.cyvonex.Client.Components;
+using com.cyvonex.Client.Components.Abilities;
+using com.cyvonex.Client.Components.Inventory;
 using com.cyvonex.Client.Components.Levels;
+using com.cyvonex.Client.Components.Rewards;
+using com.cyvonex.Client.Components.Shop;
 using com.cyvonex.Client.Components.Tutorial;
 using com.cyvonex.Client.UI;
 using com.cyvonex.Client.UI.Screens;
+using com.cyvonex.Shared.Types.Items;
+using com.cyvonex.Shared.Events;
 using com.cyvonex.Shared.Types.App;
 using UnityEngine;
 
@@ -28,10 +37,40 @@ public static class Program
     public static int Main(string[] args)
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 3000;
-        GameController game = FirstScene.Build();
-        EngineLoop.Run(frames, () => game.GUI.CurrentWindow is WindowMap);
-        Debug.Log("Window shown: " + (game.GUI.CurrentWindow == null ? "none" : game.GUI.CurrentWindow.WindowType.ToString()));
-        return game.GUI.CurrentWindow is WindowMap ? 0 : 1;
+        BundleServer bundles = null;
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable)))
+        {
+            // The bundle server can't be had: its stand-in runs on this machine and the setting points the game at it
+            bundles = BundleServer.Start(FreePort());
+            Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, bundles.Url);
+        }
+
+        using (bundles)
+        {
+            EventManager.Subscribe(HookType.WindowAppereanceChanged, e =>
+            {
+                var window = (WindowAppereanceChangedEventArgs)e;
+                Debug.Log(window.WindowType + (window.IsDisplayed ? " shown" : " hidden"));
+            });
+            EventManager.Subscribe(HookType.SessionLoaded, e =>
+            {
+                var session = ((SessionLoadedEventArgs)e).SessionData;
+                Debug.Log("Player " + session.PlayerId + " registered; levels " + string.Join(", ", session.Levels.Select(l => l.LevelId + (l.IsUnlocked ? "" : " (locked)"))));
+            });
+            GameController game = FirstScene.Build();
+            EngineLoop.Run(frames, () => game.GUI.CurrentWindow is WindowMap);
+            Debug.Log("Window shown: " + (game.GUI.CurrentWindow == null ? "none" : game.GUI.CurrentWindow.WindowType.ToString()));
+            return game.GUI.CurrentWindow is WindowMap ? 0 : 1;
+        }
+    }
+
+    private static int FreePort()
+    {
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
     }
 
     /// <summary>
@@ -44,7 +83,9 @@ public static class Program
             var scene = new GameObject("Scene");
             scene.SetActive(false);
 
-            var game = Add<GameController>(scene, "GameController");
+            var gameObject = new GameObject("GameController");
+            gameObject.transform.parent = scene.transform;
+            var game = gameObject.AddComponent<GameController>();
             game.App = (ApplicationType)3; // the standalone desktop app
             game.Version = "1.0";
             Add<AnalyticsController>(game.gameObject, "Analytics");
@@ -57,10 +98,27 @@ public static class Program
                 windowObject.AddComponent<UIPanel>();
                 Wire(AddComponent(windowObject, window), 0);
             }
-            var map = game.GUI.gameObject.GetComponentInChildren<WindowMap>(true);
+            foreach (var reference in WindowReferences)
+            {
+                reference.Value.SetValue(reference.Key, game.GUI.GetComponentsInChildren<BaseWindow>(true).First(reference.Value.FieldType.IsInstanceOfType));
+            }
+            var shop = game.GUI.GetComponentsInChildren<WindowShopMenu>(true)[0];
+            foreach (ItemCategory category in new[] { ItemCategory.Collectable, ItemCategory.Surprise, ItemCategory.Currency })
+            {
+                Add<ShopTabController>(shop.gameObject, category + "Tab").Category = category;
+                Add<TabButton>(shop.gameObject, category + "Button");
+            }
+            var map = game.GUI.GetComponentsInChildren<WindowMap>(true)[0];
             foreach (string level in MapLevels)
             {
-                Add<LevelItemController>(map.gameObject, level).LevelId = level;
+                var item = Add<LevelItemController>(map.gameObject, level);
+                item.LevelId = level;
+                item.gameObject.AddComponent<UISprite>();
+                item.gameObject.AddComponent<UIButton>();
+                for (int star = 0; star < 3; star++)
+                {
+                    Add<UISprite>(item.Stars.gameObject, "Star");
+                }
             }
             Add<TopBarController>(game.GUI.gameObject, "TopBar");
             Add<TutorialsController>(game.GUI.gameObject, "Tutorials");
@@ -88,9 +146,15 @@ public static class Program
             game.Player.gameObject.AddComponent<NavMeshAgent>();
             Add<EquipmentSlot3DController>(game.Player.gameObject, "Weapon").SlotId = "EQ1";
 
+            Wire(game, 0);
             scene.SetActive(true);
             return game;
         }
+
+        /// <summary>
+        /// Fields that point at a window: the scene points them at the one window of that type
+        /// </summary>
+        private static readonly List<KeyValuePair<Component, FieldInfo>> WindowReferences = new List<KeyValuePair<Component, FieldInfo>>();
 
         private static T Add<T>(GameObject parent, string name) where T : Component
         {
@@ -125,7 +189,11 @@ public static class Program
                         continue;
                     }
 
-                    if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.FieldType != typeof(Transform))
+                    if (typeof(BaseWindow).IsAssignableFrom(field.FieldType))
+                    {
+                        WindowReferences.Add(new KeyValuePair<Component, FieldInfo>(component, field));
+                    }
+                    else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.FieldType != typeof(Transform))
                     {
                         var child = new GameObject(field.Name);
                         child.transform.parent = component.transform;
@@ -141,8 +209,7 @@ public static class Program
                     {
                         var child = new GameObject(field.Name);
                         child.transform.parent = component.transform;
-                        Type carried = PrefabComponent(field.Name);
-                        if (carried != null)
+                        foreach (Type carried in PrefabComponents(field.Name))
                         {
                             Wire(AddComponent(child, carried), depth + 1);
                         }
@@ -150,17 +217,66 @@ public static class Program
                     }
                 }
             }
+
+            Type[] children;
+            if (Children.TryGetValue(component.GetType(), out children))
+            {
+                foreach (Type type in children)
+                {
+                    var child = new GameObject(type.Name);
+                    child.transform.parent = component.transform;
+                    Wire(AddComponent(child, type), depth + 1);
+                }
+            }
             return component;
         }
 
         /// <summary>
-        /// The component a prefab field names: "ShopItemPrefab" carries a ShopItemController, "LoginButtonPrefab" a LoginButton
+        /// The components a prefab carries: the ones its callers take from it after they instantiate it
         /// </summary>
-        private static Type PrefabComponent(string fieldName)
+        private static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
         {
+            { "HudMobile", new[] { typeof(HUDController) } },
+            { "HudDesktop", new[] { typeof(HUDController) } },
+            { "DynamicModPrefab", new[] { typeof(ModifierDisplayController) } },
+            { "ModifierDisplayPrefab", new[] { typeof(ModifierDisplayController) } },
+            { "RewardItemPrefab", new[] { typeof(ItemInRewardPackageController), typeof(RewardItemController) } },
+            { "RewardPrefab", new[] { typeof(RewardItemController) } },
+            { "ItemPrefab", new[] { typeof(RewardItemController) } },
+            { "InventoryItemPrefab", new[] { typeof(InventorySlotController) } },
+            { "LowHealth", new[] { typeof(UITexture), typeof(TweenAlpha) } },
+        };
+
+        /// <summary>
+        /// The objects a scene holds under a component that finds them among its children
+        /// </summary>
+        private static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>
+        {
+            { typeof(WindowSkills), new[] { typeof(AbilityGridController), typeof(SkillGridController), typeof(TabButton), typeof(TabButton) } },
+            { typeof(HUDController), new[] { typeof(InGameAbilitySlotsController), typeof(InGameEquipmentController) } },
+            { typeof(InGameAbilitySlotsController), new[] { typeof(InGameSingleAbilitySlotController), typeof(InGameSingleAbilitySlotController), typeof(InGameSingleAbilitySlotController) } },
+            { typeof(TabButton), new[] { typeof(UILabel) } },
+            { typeof(UIButton), new[] { typeof(UILabel) } },
+            { typeof(ShopTabController), new[] { typeof(UIGrid), typeof(UIScrollView) } },
+            { typeof(AbilityGridController), new[] { typeof(UITable) } },
+            { typeof(SkillGridController), new[] { typeof(UITable) } },
+        };
+
+        /// <summary>
+        /// The components of a prefab field: the listed ones, else the one its name tells of ("ShopItemPrefab" carries a
+        /// ShopItemController, "LoginButtonPrefab" a LoginButton)
+        /// </summary>
+        private static Type[] PrefabComponents(string fieldName)
+        {
+            Type[] listed;
+            if (Prefabs.TryGetValue(fieldName, out listed))
+            {
+                return listed;
+            }
+
             string name = fieldName.Replace("Prefab", string.Empty);
             var types = typeof(GameController).Assembly.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract).ToList();
-            return types.FirstOrDefault(t => t.Name == name) ?? types.FirstOrDefault(t => t.Name == name + "Controller");
+            return types.Where(t => t.Name == name || t.Name == name + "Controller").Take(1).ToArray();
         }
     }
 }

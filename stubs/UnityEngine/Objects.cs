@@ -114,7 +114,7 @@ namespace UnityEngine
 
         internal void CollectInChildren(Type type, bool includeInactive, List<Component> result, bool firstOnly)
         {
-            if (!includeInactive && !activeInHierarchy) return;
+            if (!includeInactive && !m_ActiveSelf) return;
             foreach (var c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) { result.Add(c); if (firstOnly) return; }
             foreach (var ch in m_Transform.m_Children.ToArray())
