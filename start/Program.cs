@@ -15,6 +15,7 @@ using com.cyvonex.Client.Events.EventArgs.UI;
 using com.cyvonex.Client.AssetsManagement;
 using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Components.Abilities;
+using com.cyvonex.Client.Components.Breadcrumbs;
 using com.cyvonex.Client.Components.Inventory;
 using com.cyvonex.Client.Components.Levels;
 using com.cyvonex.Client.Components.Rewards;
@@ -80,6 +81,7 @@ public static class Program
     {
         public static GameController Build()
         {
+            WindowReferences.Clear();
             var scene = new GameObject("Scene");
             scene.SetActive(false);
 
@@ -243,7 +245,9 @@ public static class Program
             { "RewardItemPrefab", new[] { typeof(ItemInRewardPackageController), typeof(RewardItemController) } },
             { "RewardPrefab", new[] { typeof(RewardItemController) } },
             { "ItemPrefab", new[] { typeof(RewardItemController) } },
-            { "InventoryItemPrefab", new[] { typeof(InventorySlotController) } },
+            { "InventoryItemPrefab", new[] { typeof(InventorySlotController), typeof(BreadcrumbController) } },
+            { "AvailableAbilityPrefab", new[] { typeof(AvailableAbilityController), typeof(BreadcrumbController) } },
+            { "SkillGridItemPrefab", new[] { typeof(SkillGridItemController), typeof(BreadcrumbController) } },
             { "LowHealth", new[] { typeof(UITexture), typeof(TweenAlpha) } },
         };
 

@@ -28,13 +28,23 @@ namespace com.cyvonex.Tests.Lobby
             Directory.CreateDirectory(PrefsDir);
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", PrefsDir);
             Restart();
-            foreach (HookType hook in Enum.GetValues(typeof(HookType)))
-                EventManager.Subscribe(hook, Events.Add);
         }
 
         public LobbyAPI Lobby { get { return LobbyAPI.Instance; } }
 
         public void Restart()
+        {
+            ResetStatics();
+            GameObject host = new GameObject("GameController");
+            host.AddComponent<GameController>().App = (ApplicationType)3; // the standalone desktop app
+            foreach (HookType hook in Enum.GetValues(typeof(HookType)))
+                EventManager.Subscribe(hook, Events.Add);
+        }
+
+        /// <summary>
+        /// Drops the engine's objects and every cached server, database and API, as a new run starts
+        /// </summary>
+        public static void ResetStatics()
         {
             EngineLoop.Reset();
             Assembly game = typeof(LobbyAPI).Assembly;
@@ -42,9 +52,8 @@ namespace com.cyvonex.Tests.Lobby
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
                     if (!type.IsGenericTypeDefinition && (field.Name == "_instance" || field.Name.EndsWith("Db") || field.Name == "_dbInstance"))
                         field.SetValue(null, null);
+            ((System.Collections.IDictionary)typeof(EventManager).GetField("_handlers", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
             BaseAPI.Mode = APIMode.Local;
-            GameObject host = new GameObject("GameController");
-            host.AddComponent<GameController>().App = (ApplicationType)3; // the standalone desktop app
         }
 
         public InGamePlayerDTO SignInAndRegister()
@@ -65,8 +74,7 @@ namespace com.cyvonex.Tests.Lobby
 
         public void Dispose()
         {
-            foreach (HookType hook in Enum.GetValues(typeof(HookType)))
-                EventManager.Unsubscribe(hook, Events.Add);
+            ResetStatics();
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", null);
             try { Directory.Delete(PrefsDir, true); } catch (IOException) { }
         }

@@ -51,7 +51,7 @@ namespace com.cyvonex.Client.UI.Screens
         LevelDTO _level;
         UILabel _normalButtonTitle;
         UILabel _hardButtonTitle;
-        List<ShopItemController> _itemsInShop;
+        List<ShopItemController> _itemsInShop = new List<ShopItemController>();
 
         bool _requestingInProgress = false;
         public override WindowType WindowType

@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using com.cyvonex.Client.AssetsManagement;
+using com.cyvonex.Client.ServerAPI;
+using com.cyvonex.Client.UI.Screens;
+using com.cyvonex.Tests.Lobby;
+using UnityEngine;
+
+namespace com.cyvonex.Tests.Game
+{
+    /// <summary>
+    /// The game as the start runs it: the first scene built by the start program, a bundle-server stand-in on this
+    /// machine, a temporary PlayerPrefs folder, and the frame loop run until the map shows
+    /// </summary>
+    public class StartedGame : IDisposable
+    {
+        private readonly string _prefsDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly BundleServer _bundles;
+
+        public readonly GameController Game;
+
+        public StartedGame()
+        {
+            Directory.CreateDirectory(_prefsDir);
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", _prefsDir);
+            _bundles = BundleServer.Start(FreePort());
+            Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, _bundles.Url);
+            LobbyFixture.ResetStatics();
+            Game = Program.FirstScene.Build();
+            Run(3000, () => Game.GUI.CurrentWindow is WindowMap);
+        }
+
+        public LobbyAPI Lobby { get { return LobbyAPI.Instance; } }
+
+        public int Run(int frames, Func<bool> until = null)
+        {
+            return EngineLoop.Run(frames, until);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            _bundles.Dispose();
+            Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, null);
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", null);
+            try { Directory.Delete(_prefsDir, true); } catch (IOException) { }
+        }
+    }
+}
