@@ -147,6 +147,7 @@ namespace UnityEngine
         }
 
         public static void SetString(string key, string value) { lock (s_Lock) { var o = Read(); o[key] = value ?? ""; Write(o); } }
+        public static void SetFloat(string key, float value) { lock (s_Lock) { var o = Read(); o[key] = value; Write(o); } }
     }
 
     public sealed class SystemInfo

@@ -7,6 +7,7 @@ namespace com.cyvonex.Client.UI.Screens
     public class WindowPause : BasePopupWindow
     {
         public UISlider MusicVolume;
+        public UISlider SoundVolume;
 
         public Dictionary<string, int> _qualityMap = new Dictionary<string, int>();
 
@@ -58,12 +59,14 @@ namespace com.cyvonex.Client.UI.Screens
 
         public void OnMusicVolumeChange()
         {
-
+            PlayerPrefs.SetFloat("MusicVolume", MusicVolume.value);
+            GameController.Instance.GameAudio.SetMusicVolume(MusicVolume.value);
         }
 
         public void OnSoundVolumeChange()
         {
-
+            PlayerPrefs.SetFloat("SoundVolume", SoundVolume.value);
+            GameController.Instance.GameAudio.SetSoundVolume(SoundVolume.value);
         }
 
         public override void OnFocused()

@@ -64,11 +64,14 @@ namespace com.cyvonex.Client.UI.Screens
 
         public void OnMusicVolumeChange()
         {
-
+            PlayerPrefs.SetFloat("MusicVolume", MusicVolume.value);
+            GameController.Instance.GameAudio.SetMusicVolume(MusicVolume.value);
         }
 
         public void OnSoundVolumeChange()
         {
+            PlayerPrefs.SetFloat("SoundVolume", SoundVolume.value);
+            GameController.Instance.GameAudio.SetSoundVolume(SoundVolume.value);
         }
         #endregion
     }
