@@ -1,40 +1,11 @@
 /*
- * Loot text (amount and currency) shown over the player on a pickup: it keeps its spawn offset from
- * the target's place on the UI, rises by RiseDistance and fades out over Duration, then goes back
- * to the UI pool.
+ * Loot text (amount and currency) shown over the player on a pickup: it rises and fades as a damage
+ * number does, then goes back to the UI pool.
  */
-using com.cyvonex.Client.Pooling;
 using UnityEngine;
 
-public class FloatingLootInfo : BaseFloatingUI
+public class FloatingLootInfo : FloatingDamageInfo
 {
-    public UILabel ValueLabel;
-    public float Duration = 1.5f;
-    public float RiseDistance = 0.3f;
-
-    private Vector3 _offset;
-    private Vector3 _anchor;
-    private float _elapsed;
-    private bool _running;
-
-    public override void Initialize(Transform followTarget)
-    {
-        base.Initialize(followTarget);
-        if (ValueLabel == null)
-        {
-            ValueLabel = GetComponentInChildren<UILabel>();
-        }
-
-        _elapsed = 0f;
-        _running = true;
-        _anchor = UIPosition(followTarget, transform.position);
-        _offset = transform.position - _anchor;
-        if (ValueLabel != null)
-        {
-            ValueLabel.alpha = 1f;
-        }
-    }
-
     public void UpdateValue(string value)
     {
         if (ValueLabel == null)
@@ -45,46 +16,5 @@ public class FloatingLootInfo : BaseFloatingUI
         {
             ValueLabel.text = value;
         }
-    }
-
-    private void LateUpdate()
-    {
-        if (!_running)
-        {
-            return;
-        }
-
-        _elapsed += Time.deltaTime;
-        float progress = Mathf.Clamp(_elapsed / Duration, 0f, 1f);
-
-        _anchor = UIPosition(Target, _anchor);
-        transform.position = _anchor + _offset + Vector3.up * (RiseDistance * progress);
-        if (ValueLabel != null)
-        {
-            ValueLabel.alpha = 1f - progress;
-        }
-
-        if (progress >= 1f)
-        {
-            Target = null;
-            _running = false;
-            PoolController.Instance.Pools[PoolType.UI].Despawn(gameObject);
-        }
-    }
-
-    /// <summary>
-    /// The target's place on the UI (z = 0), or the fallback once the target is gone
-    /// </summary>
-    private static Vector3 UIPosition(Transform target, Vector3 fallback)
-    {
-        GameController game = GameController.Instance;
-        if (target == null || game == null || game.GameCamera == null || game.UiCamera == null)
-        {
-            return fallback;
-        }
-
-        Vector3 position = game.UiCamera.ViewportToWorldPoint(game.GameCamera.WorldToViewportPoint(target.position));
-        position.z = 0f;
-        return position;
     }
 }

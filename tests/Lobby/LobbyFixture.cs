@@ -1,13 +1,20 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using com.cyvonex.Client.Events;
+using com.cyvonex.Client.Events.EventArgs.Shop;
 using com.cyvonex.Client.ServerAPI;
 using com.cyvonex.Client.UserProfile;
+using com.cyvonex.Core.Entities.Characters.Player;
+using com.cyvonex.Server;
 using com.cyvonex.Shared.DTO.GamePlay;
+using com.cyvonex.Shared.RequestResults;
 using com.cyvonex.Shared.Events;
 using com.cyvonex.Shared.Types.App;
+using com.cyvonex.Shared.Types.PaymentGateways;
+using com.cyvonex.Shared.Types.Wallet;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -63,6 +70,23 @@ namespace com.cyvonex.Tests.Lobby
             InGamePlayerDTO session = null;
             Lobby.Register(profile).Then(s => { session = s; });
             return session;
+        }
+
+        /// <summary>
+        /// The signed-in player as the server keeps it
+        /// </summary>
+        public PlayerInstance Player()
+        {
+            return PlayerServer.Instance.GetPlayer(Lobby.SessionData.PlayerId);
+        }
+
+        /// <summary>
+        /// Buys a shop item through the Internal gateway; the status the purchase event reports
+        /// </summary>
+        public RequestStatus Buy(string itemId, Currency currency)
+        {
+            Lobby.InitializePurchase(Lobby.SessionData.ShopSession.Items.Single(i => i.Id == itemId), currency, PaymentGatewayType.Internal);
+            return Last<ItemTryPurchaseEventArgs>().Status;
         }
 
         public T Last<T>() where T : BaseEventArgs

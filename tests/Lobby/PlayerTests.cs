@@ -14,15 +14,10 @@ namespace com.cyvonex.Tests.Lobby
 {
     public class PlayerTests
     {
-        private static PlayerInstance Player(InGamePlayerDTO session)
+        private static string Buy(LobbyFixture lobby, string itemId, Currency currency)
         {
-            return PlayerServer.Instance.GetPlayer(session.PlayerId);
-        }
-
-        private static string Buy(LobbyFixture lobby, InGamePlayerDTO session, string itemId, Currency currency)
-        {
-            lobby.Lobby.InitializePurchase(session.ShopSession.Items.Single(i => i.Id == itemId), currency, PaymentGatewayType.Internal);
-            return Player(session).InventorySlots.Last(s => s.CurrentItemId == itemId).ItemInstances.Last().Id;
+            lobby.Buy(itemId, currency);
+            return lobby.Player().InventorySlots.Last(s => s.CurrentItemId == itemId).ItemInstances.Last().Id;
         }
 
         [Fact]
@@ -31,13 +26,13 @@ namespace com.cyvonex.Tests.Lobby
             using (var lobby = new LobbyFixture())
             {
                 InGamePlayerDTO session = lobby.SignInAndRegister();
-                string sword = Buy(lobby, session, "RustySword", Currency.Gold);
+                string sword = Buy(lobby, "RustySword", Currency.Gold);
 
                 lobby.Lobby.SellItem(sword, Currency.Gold);
 
                 Assert.Equal(RequestStatus.Success, lobby.Last<ItemTrySellEventArgs>().Status);
-                Assert.Equal(60, Player(session).Wallet["Gold"]);
-                Assert.DoesNotContain(Player(session).InventorySlots, s => s.ItemInstances.Any(i => i.Id == sword));
+                Assert.Equal(60, lobby.Player().Wallet["Gold"]);
+                Assert.DoesNotContain(lobby.Player().InventorySlots, s => s.ItemInstances.Any(i => i.Id == sword));
             }
         }
 
@@ -47,7 +42,7 @@ namespace com.cyvonex.Tests.Lobby
             using (var lobby = new LobbyFixture())
             {
                 InGamePlayerDTO session = lobby.SignInAndRegister();
-                string armor = Buy(lobby, session, "LeatherArmor", Currency.Gem);
+                string armor = Buy(lobby, "LeatherArmor", Currency.Gem);
                 bool limitBefore = true, limitAfter = false;
                 lobby.Lobby.EquipLimitReached("LeatherArmor").Then(r => { limitBefore = r; });
 
@@ -55,7 +50,7 @@ namespace com.cyvonex.Tests.Lobby
                 lobby.Lobby.EquipLimitReached("LeatherArmor").Then(r => { limitAfter = r; });
 
                 Assert.Equal(RequestStatus.Success, lobby.Last<TryEquipmentSlotChangeEventArgs>().Status);
-                Assert.Equal("LeatherArmor", Player(session).EquipmentSlots.Single(s => s.GetDefinitionData().ItemType == ItemType.Armor).CurrentItemId);
+                Assert.Equal("LeatherArmor", lobby.Player().EquipmentSlots.Single(s => s.GetDefinitionData().ItemType == ItemType.Armor).CurrentItemId);
                 Assert.False(limitBefore);
                 Assert.True(limitAfter);
             }
@@ -67,12 +62,12 @@ namespace com.cyvonex.Tests.Lobby
             using (var lobby = new LobbyFixture())
             {
                 InGamePlayerDTO session = lobby.SignInAndRegister();
-                string chest = Buy(lobby, session, "ChestCommon", Currency.Gem);
-                int slotsBefore = Player(session).InventorySlots.Sum(s => s.OccupiedCapacity);
+                string chest = Buy(lobby, "ChestCommon", Currency.Gem);
+                int slotsBefore = lobby.Player().InventorySlots.Sum(s => s.OccupiedCapacity);
 
                 lobby.Lobby.OpenSurpriseContainer(chest);
 
-                PlayerInstance player = Player(session);
+                PlayerInstance player = lobby.Player();
                 Assert.DoesNotContain(player.InventorySlots, s => s.CurrentItemId == "ChestCommon");
                 Assert.Equal(slotsBefore, player.InventorySlots.Sum(s => s.OccupiedCapacity));
                 Assert.Single(lobby.Last<SurpriseItemOpenedEventArgs>().InventorySlotsAffected);
@@ -111,11 +106,11 @@ namespace com.cyvonex.Tests.Lobby
 
                 lobby.Lobby.UpgradeSkill(SkillType.Defender, Currency.Gold);
                 Assert.Equal(RequestStatus.Success, lobby.Last<SkillTryUpgradeEventArgs>().Status);
-                Assert.Equal(0, Player(session).Wallet["Gold"]);
+                Assert.Equal(0, lobby.Player().Wallet["Gold"]);
 
                 lobby.Lobby.UpgradeSkill(SkillType.Defender, Currency.Gold);
                 Assert.Equal(RequestStatus.NotEnoughMoney, lobby.Last<SkillTryUpgradeEventArgs>().Status);
-                Assert.Equal(1, Player(session).SkillsKnown.Single(s => s.SkillType == SkillType.Defender).CurrentLevel);
+                Assert.Equal(1, lobby.Player().SkillsKnown.Single(s => s.SkillType == SkillType.Defender).CurrentLevel);
             }
         }
     }

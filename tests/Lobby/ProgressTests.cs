@@ -15,11 +15,6 @@ namespace com.cyvonex.Tests.Lobby
 {
     public class ProgressTests
     {
-        private static PlayerInstance Player(InGamePlayerDTO session)
-        {
-            return PlayerServer.Instance.GetPlayer(session.PlayerId);
-        }
-
         [Fact]
         public void RewardsAreClaimedOncePerCycle()
         {
@@ -30,18 +25,18 @@ namespace com.cyvonex.Tests.Lobby
                 lobby.Lobby.ClaimAllRewards();
                 RewardsClaimedEventArgs first = lobby.Last<RewardsClaimedEventArgs>();
                 Assert.Equal(0, first.RewardSession.CurrentRewardCycleIndex);
-                Assert.Contains(Player(session).InventorySlots, s => s.CurrentItemId == "HealthPotion");
+                Assert.Contains(lobby.Player().InventorySlots, s => s.CurrentItemId == "HealthPotion");
 
                 lobby.Lobby.ClaimAllRewards();
                 Assert.Same(first, lobby.Last<RewardsClaimedEventArgs>());
 
-                PlayerInstance player = Player(session);
+                PlayerInstance player = lobby.Player();
                 player.RewardsSession.LastRewardTime = DateTime.Now.AddHours(-25);
                 PlayerServer.Instance.SavePlayer(player);
                 lobby.Lobby.ClaimAllRewards();
 
                 Assert.Equal(1, lobby.Last<RewardsClaimedEventArgs>().RewardSession.CurrentRewardCycleIndex);
-                Assert.Equal(40, Player(session).Wallet["Energy"]);
+                Assert.Equal(40, lobby.Player().Wallet["Energy"]);
                 Assert.Equal(BalanceChangeType.Credit, lobby.Last<BalanceChangeEventArgs>().ChangeType);
             }
         }
@@ -52,7 +47,7 @@ namespace com.cyvonex.Tests.Lobby
             using (var lobby = new LobbyFixture())
             {
                 InGamePlayerDTO session = lobby.SignInAndRegister();
-                PlayerTutorialInstance tutorial = Player(session).TutorialsSession.Single();
+                PlayerTutorialInstance tutorial = lobby.Player().TutorialsSession.Single();
                 string first = tutorial.Steps[0].Id, second = tutorial.Steps[1].Id;
 
                 lobby.Lobby.StartTutorial(tutorial.Id);
@@ -63,13 +58,13 @@ namespace com.cyvonex.Tests.Lobby
                 lobby.Restart();
                 lobby.SignInAndRegister();
 
-                tutorial = Player(session).TutorialsSession.Single();
+                tutorial = lobby.Player().TutorialsSession.Single();
                 Assert.True(tutorial.IsStarted && tutorial.IsCompleted);
                 Assert.True(tutorial.Steps[0].IsCompleted && !tutorial.Steps[0].IsCurrent);
                 Assert.True(tutorial.Steps[1].IsCurrent && !tutorial.Steps[1].IsCompleted);
 
                 lobby.Lobby.SkipTutorials();
-                Assert.True(Player(session).TutorialsSession.Single().IsSkipped);
+                Assert.True(lobby.Player().TutorialsSession.Single().IsSkipped);
             }
         }
 
@@ -84,7 +79,7 @@ namespace com.cyvonex.Tests.Lobby
                 TryInitializePlayResult play = PlayServer.Instance.RequestLevelPlay(lobby.Lobby.SessionData.PlayerId, level, PlayDifficulty.Normal);
 
                 Assert.Equal((int)ResultCode.OperationSuccessful, play.StatusCode);
-                Assert.Equal(29, Player(session).Wallet["Energy"]);
+                Assert.Equal(29, lobby.Player().Wallet["Energy"]);
                 Assert.Equal(new[] { "Wolf", "Wolf" }, play.LevelData.Enemies.Select(e => e.CharacterId));
                 Assert.Single(play.LevelData.Neutrals);
                 Assert.Equal("Barrel", play.LevelData.LootContainers.Single().LootContainerId);
@@ -94,7 +89,7 @@ namespace com.cyvonex.Tests.Lobby
                 TryPlayDataSaveResult saved = PlayServer.Instance.SavePlayData(lobby.Lobby.SessionData, collected.ToArray());
 
                 Assert.Equal((int)ResultCode.OperationSuccessful, saved.StatusCode);
-                Assert.Contains(Player(session).InventorySlots, s => s.CurrentItemId == "HealthPotion");
+                Assert.Contains(lobby.Player().InventorySlots, s => s.CurrentItemId == "HealthPotion");
             }
         }
     }

@@ -16,23 +16,13 @@ namespace com.cyvonex.Tests.Lobby
 {
     public class ServerRulesTests
     {
-        private static PlayerInstance Player(InGamePlayerDTO session)
-        {
-            return PlayerServer.Instance.GetPlayer(session.PlayerId);
-        }
-
-        private static RequestStatus Buy(LobbyFixture lobby, InGamePlayerDTO session, string itemId, Currency currency)
-        {
-            lobby.Lobby.InitializePurchase(session.ShopSession.Items.Single(i => i.Id == itemId), currency, PaymentGatewayType.Internal);
-            return lobby.Last<ItemTryPurchaseEventArgs>().Status;
-        }
-
         [Fact]
         public void TheWalletIsDebitedOnlyWhenTheCurrencyIsThereAndSuffices()
         {
             using (var lobby = new LobbyFixture())
             {
-                PlayerInstance player = Player(lobby.SignInAndRegister());
+                lobby.SignInAndRegister();
+                PlayerInstance player = lobby.Player();
 
                 Assert.Null(PlayerServer.Instance.DebitBalance(player, Currency.Euro, 1));
                 Assert.False(PlayerServer.Instance.DebitBalance(player, Currency.Gem, 6));
@@ -48,17 +38,17 @@ namespace com.cyvonex.Tests.Lobby
             using (var lobby = new LobbyFixture())
             {
                 InGamePlayerDTO session = lobby.SignInAndRegister();
-                PlayerInstance player = Player(session);
+                PlayerInstance player = lobby.Player();
                 player.ShopSession.StockValues[player.ShopSession.ItemToInstanceMap["RustySword"]] = 1;
                 PlayerServer.Instance.SavePlayer(player);
 
-                Assert.Equal(RequestStatus.Success, Buy(lobby, session, "RustySword", Currency.Gem));
-                Assert.Equal(RequestStatus.OutOfStock, Buy(lobby, session, "RustySword", Currency.Gem));
+                Assert.Equal(RequestStatus.Success, lobby.Buy("RustySword", Currency.Gem));
+                Assert.Equal(RequestStatus.OutOfStock, lobby.Buy("RustySword", Currency.Gem));
 
-                Assert.Equal(RequestStatus.Success, Buy(lobby, session, "HealthPotion", Currency.Gold));
-                Assert.Equal(RequestStatus.Success, Buy(lobby, session, "HealthPotion", Currency.Gold));
-                Assert.Equal(RequestStatus.SessionLimitReached, Buy(lobby, session, "HealthPotion", Currency.Gold));
-                Assert.Equal(RequestStatus.CurrencyNotSupported, Buy(lobby, session, "ChestEpic", Currency.Gold));
+                Assert.Equal(RequestStatus.Success, lobby.Buy("HealthPotion", Currency.Gold));
+                Assert.Equal(RequestStatus.Success, lobby.Buy("HealthPotion", Currency.Gold));
+                Assert.Equal(RequestStatus.SessionLimitReached, lobby.Buy("HealthPotion", Currency.Gold));
+                Assert.Equal(RequestStatus.CurrencyNotSupported, lobby.Buy("ChestEpic", Currency.Gold));
             }
         }
 
@@ -68,13 +58,13 @@ namespace com.cyvonex.Tests.Lobby
             using (var lobby = new LobbyFixture())
             {
                 InGamePlayerDTO session = lobby.SignInAndRegister();
-                Buy(lobby, session, "HealthPotion", Currency.Gold);
-                Buy(lobby, session, "HealthPotion", Currency.Gold);
-                Buy(lobby, session, "RustySword", Currency.Gem);
-                foreach (string instanceId in Player(session).InventorySlots.SelectMany(s => s.ItemInstances.Select(i => i.Id)).ToList())
+                lobby.Buy("HealthPotion", Currency.Gold);
+                lobby.Buy("HealthPotion", Currency.Gold);
+                lobby.Buy("RustySword", Currency.Gem);
+                foreach (string instanceId in lobby.Player().InventorySlots.SelectMany(s => s.ItemInstances.Select(i => i.Id)).ToList())
                     lobby.Lobby.EquipItem(instanceId);
 
-                PlayerInstance player = Player(session);
+                PlayerInstance player = lobby.Player();
                 PlayerEquipmentSlotInstance potions = player.EquipmentSlots.Single(s => s.GetDefinitionData().ItemType == ItemType.Potion);
                 Assert.Equal(2, potions.OccupiedCapacity);
                 Assert.Equal("RustySword", player.EquipmentSlots.Single(s => s.GetDefinitionData().ItemType == ItemType.Weapon).CurrentItemId);
@@ -90,12 +80,12 @@ namespace com.cyvonex.Tests.Lobby
             {
                 InGamePlayerDTO session = lobby.SignInAndRegister();
                 lobby.Lobby.ClaimAllRewards();
-                PlayerInstance player = Player(session);
+                PlayerInstance player = lobby.Player();
                 player.RewardsSession.LastRewardTime = DateTime.Now.AddHours(-25);
                 PlayerServer.Instance.SavePlayer(player);
                 lobby.Lobby.ClaimAllRewards();
 
-                player = Player(session);
+                player = lobby.Player();
                 player.RewardsSession.LastRewardTime = DateTime.Now.AddHours(-49);
                 PlayerServer.Instance.SavePlayer(player);
                 lobby.Lobby.ClaimAllRewards();
