@@ -113,8 +113,7 @@ namespace com.cyvonex.Client.AssetsManagement
             for (int i = 0; i < _mandatoryBundleNames.Count; ++i)
             {
 
-                // The first one ships with the build; from the server when the build has none
-                if (i == 0 && File.Exists(Application.streamingAssetsPath + "/" + _mandatoryBundleNames[i]))
+                if (i == 0)
                 {
                     url = Application.streamingAssetsPath + "/" + _mandatoryBundleNames[i];
                 }
