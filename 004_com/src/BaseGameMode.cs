@@ -44,12 +44,13 @@ public abstract class BaseGameMode
     }
 
     /// <summary>
-    /// Waits for the level's scene, whose root object is named after it and holds the LevelController, and
-    /// starts the level on it
+    /// Loads the level's scene, whose root object is named after it and holds the LevelController, and starts
+    /// the level on it
     /// </summary>
     private IEnumerator LoadLevel(LevelPlayDataDTO level, Promise<bool> promise)
     {
-        while (AssetBundleManager.GetLoadProgressForScene(level.Level.SceneToLoad, level.Level.SceneBundleName) < 1f)
+        LoadOperation load = AssetBundleManager.LoadLevelAsync(level.Level.SceneBundleName, level.Level.SceneToLoad, true);
+        while (!load.IsDone())
         {
             yield return null;
         }

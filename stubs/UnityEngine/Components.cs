@@ -182,7 +182,7 @@ namespace UnityEngine
         float m_Speed = 1f;
         internal Animator() { }
 
-        internal static int StringToHash(string name)
+        public static int StringToHash(string name)
         {
             unchecked
             {

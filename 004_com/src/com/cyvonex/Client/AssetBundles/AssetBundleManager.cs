@@ -43,7 +43,7 @@ namespace com.cyvonex.Client.AssetBundles
         /// <summary>
         /// The bundle downloader, made by StartDownloadingBundles
         /// </summary>
-        public static AssetBundleController Controller { get; private set; }
+        private static AssetBundleController Controller { get; set; }
 
         /// <summary>
         /// Raised once all mandatory bundles are downloaded. Subscribing starts the download if it has not started;

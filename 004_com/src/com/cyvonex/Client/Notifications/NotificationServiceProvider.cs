@@ -1,11 +1,9 @@
 /*
  * Local notification scheduler. No push service exists on this machine, so a scheduled notification
- * is recorded (ScheduledNotifications, one per id: a new one with the same id replaces it) and
- * logged; Due lists those whose fire time has come.
+ * is recorded (one per id: a new one with the same id replaces it) and logged.
  */
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace com.cyvonex.Client.Notifications
@@ -37,16 +35,6 @@ namespace com.cyvonex.Client.Notifications
             }
         }
 
-        public List<ScheduledNotification> ScheduledNotifications
-        {
-            get { return _scheduled.ToList(); }
-        }
-
-        public List<ScheduledNotification> Due
-        {
-            get { return _scheduled.Where(n => n.FireTime <= DateTime.Now).ToList(); }
-        }
-
         public void ScheduleNotification(int delaySeconds, string title, string message)
         {
             ScheduleNotification(DateTime.Now.AddSeconds(delaySeconds), title, message, _nextId++);
@@ -54,19 +42,9 @@ namespace com.cyvonex.Client.Notifications
 
         public void ScheduleNotification(DateTime fireTime, string title, string message, int id)
         {
-            Cancel(id);
+            _scheduled.RemoveAll(n => n.Id == id);
             _scheduled.Add(new ScheduledNotification { Id = id, FireTime = fireTime, Title = title, Message = message });
             Debug.Log("Notification " + id + " scheduled for " + fireTime.ToString("u") + ": " + title + " - " + message);
-        }
-
-        public void Cancel(int id)
-        {
-            _scheduled.RemoveAll(n => n.Id == id);
-        }
-
-        public void CancelAll()
-        {
-            _scheduled.Clear();
         }
     }
 }
