@@ -84,13 +84,19 @@ public static class Program
             WindowReferences.Clear();
             var scene = new GameObject("Scene");
             scene.SetActive(false);
+            PrefabAssets = new GameObject("Prefabs");
+            PrefabAssets.SetActive(false);
 
             var gameObject = new GameObject("GameController");
             gameObject.transform.parent = scene.transform;
             var game = gameObject.AddComponent<GameController>();
             game.App = (ApplicationType)3; // the standalone desktop app
             game.Version = "1.0";
-            Add<AnalyticsController>(game.gameObject, "Analytics");
+            var analytics = Add<AnalyticsController>(game.gameObject, "Analytics");
+            foreach (FieldInfo toggle in typeof(AnalyticsController).GetFields().Where(f => f.Name.StartsWith("Track")))
+            {
+                toggle.SetValue(analytics, true);
+            }
 
             game.GUI = Add<UIController>(scene, "UI Root");
             foreach (Type window in typeof(BaseWindow).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseWindow)) && !t.IsAbstract))
@@ -117,19 +123,18 @@ public static class Program
                 item.LevelId = level;
                 item.gameObject.AddComponent<UISprite>();
                 item.gameObject.AddComponent<UIButton>();
-                for (int star = 0; star < 3; star++)
-                {
-                    Add<UISprite>(item.Stars.gameObject, "Star");
-                }
+                AddStars(item.Stars);
             }
+            AddStars(game.GUI.GetComponentsInChildren<WindowLevelResults>(true)[0].StarsGrid);
             Add<TopBarController>(game.GUI.gameObject, "TopBar");
+            Add<AtlasSwitch>(game.GUI.gameObject, "AtlasSwitch");
             Add<TutorialsController>(game.GUI.gameObject, "Tutorials");
             game.UIMask = Add<UIMaskController>(game.GUI.gameObject, "UIMask");
 
             game.GameAudio = Add<MainAudioController>(scene, "Audio");
             foreach (var sounds in game.GameAudio.GetComponentsInChildren<AudioController>(true))
             {
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < ClipCounts[sounds.name]; i++)
                 {
                     sounds.Clips.Add(Resources.Load<AudioClip>("Audio/Blank"));
                 }
@@ -158,11 +163,25 @@ public static class Program
         /// </summary>
         private static readonly List<KeyValuePair<Component, FieldInfo>> WindowReferences = new List<KeyValuePair<Component, FieldInfo>>();
 
+        /// <summary>
+        /// The holder of the prefabs: inactive and outside the scene, so nothing of a prefab is found, updated or shown
+        /// until it is instantiated
+        /// </summary>
+        private static GameObject PrefabAssets;
+
         private static T Add<T>(GameObject parent, string name) where T : Component
         {
             var child = new GameObject(name);
             child.transform.parent = parent.transform;
             return (T)Wire(AddComponent(child, typeof(T)), 0);
+        }
+
+        private static void AddStars(UIGrid grid)
+        {
+            for (int star = 0; star < 3; star++)
+            {
+                Add<UISprite>(grid.gameObject, "Star");
+            }
         }
 
         private static Component AddComponent(GameObject target, Type type)
@@ -172,8 +191,8 @@ public static class Program
 
         /// <summary>
         /// Sets what the scene would have set on a component: each empty field of a component type gets
-        /// a child object with that component, each prefab a blank object that carries the component
-        /// its name tells of
+        /// a child object with that component (inside its container where it has one), each game object a child
+        /// that carries the components its name tells of, and each prefab such an object among the prefabs
         /// </summary>
         private static Component Wire(Component component, int depth)
         {
@@ -191,27 +210,46 @@ public static class Program
                         continue;
                     }
 
-                    if (typeof(BaseWindow).IsAssignableFrom(field.FieldType))
+                    // An abstract tween field holds a concrete tween
+                    Type fieldType = field.FieldType == typeof(UITweener) ? typeof(TweenScale) : field.FieldType;
+                    if (typeof(BaseWindow).IsAssignableFrom(fieldType))
                     {
                         WindowReferences.Add(new KeyValuePair<Component, FieldInfo>(component, field));
                     }
-                    else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract && field.FieldType != typeof(Transform))
+                    else if (typeof(Component).IsAssignableFrom(fieldType) && !fieldType.IsAbstract && fieldType != typeof(Transform))
                     {
                         var child = new GameObject(field.Name);
                         child.transform.parent = component.transform;
-                        field.SetValue(component, Wire(AddComponent(child, field.FieldType), depth + 1));
+                        Type container;
+                        if (Containers.TryGetValue(field.Name, out container))
+                        {
+                            var holder = new GameObject(field.Name + "Container");
+                            holder.transform.parent = component.transform;
+                            child.transform.parent = holder.transform;
+                            if (container != null)
+                            {
+                                AddComponent(holder, container);
+                            }
+                        }
+                        field.SetValue(component, Wire(AddComponent(child, fieldType), depth + 1));
+                        Type carried;
+                        if (Carried.TryGetValue(field.Name, out carried))
+                        {
+                            AddComponent(child, carried);
+                        }
                     }
-                    else if (field.FieldType == typeof(Transform))
+                    else if (fieldType == typeof(Transform))
                     {
                         var child = new GameObject(field.Name);
                         child.transform.parent = component.transform;
                         field.SetValue(component, child.transform);
                     }
-                    else if (field.FieldType == typeof(GameObject))
+                    else if (fieldType == typeof(GameObject))
                     {
+                        // The HUDs are prefabs too: the in-game window instantiates one
                         var child = new GameObject(field.Name);
-                        child.transform.parent = component.transform;
-                        foreach (Type carried in PrefabComponents(field.Name))
+                        child.transform.parent = field.Name.EndsWith("Prefab") || field.Name.StartsWith("Hud") ? PrefabAssets.transform : component.transform;
+                        foreach (Type carried in ObjectComponents(field.Name))
                         {
                             Wire(AddComponent(child, carried), depth + 1);
                         }
@@ -230,13 +268,21 @@ public static class Program
                     Wire(AddComponent(child, type), depth + 1);
                 }
             }
+            if (component is WindowInventory || component is InGameEquipmentController)
+            {
+                foreach (string slot in EquipmentSlots)
+                {
+                    Add<BaseEquipmentSlot2DController>(component.gameObject, slot).SlotId = slot;
+                }
+            }
             return component;
         }
 
         /// <summary>
-        /// The components a prefab carries: the ones its callers take from it after they instantiate it
+        /// The components that a game object field's object carries: the ones its callers take from it (after they
+        /// instantiate it, for a prefab)
         /// </summary>
-        private static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>
+        private static readonly Dictionary<string, Type[]> Objects = new Dictionary<string, Type[]>
         {
             { "HudMobile", new[] { typeof(HUDController) } },
             { "HudDesktop", new[] { typeof(HUDController) } },
@@ -249,15 +295,57 @@ public static class Program
             { "AvailableAbilityPrefab", new[] { typeof(AvailableAbilityController), typeof(BreadcrumbController) } },
             { "SkillGridItemPrefab", new[] { typeof(SkillGridItemController), typeof(BreadcrumbController) } },
             { "LowHealth", new[] { typeof(UITexture), typeof(TweenAlpha) } },
+            { "NormalButtonTab", new[] { typeof(UIButton) } },
+            { "HardButtonTab", new[] { typeof(UIButton) } },
         };
+
+        /// <summary>
+        /// Widgets that sit inside a container of their own, which the code takes as their parent (null: a plain object)
+        /// </summary>
+        private static readonly Dictionary<string, Type> Containers = new Dictionary<string, Type>
+        {
+            { "SelectedAbilityGoldCost", typeof(UIButton) },
+            { "SelectedAbilityGemsCost", typeof(UIButton) },
+            { "SelectedSkillGoldCost", typeof(UIButton) },
+            { "SelectedSkillGemsCost", typeof(UIButton) },
+            { "ItemCount", null },
+            { "EquippedItemCount", null },
+        };
+
+        /// <summary>
+        /// Widgets that carry one more component, which the code takes from them
+        /// </summary>
+        private static readonly Dictionary<string, Type> Carried = new Dictionary<string, Type>
+        {
+            { "ModValue", typeof(TweenColor) },
+        };
+
+        /// <summary>
+        /// The clips of each sound list, as many as the code indexes
+        /// </summary>
+        private static readonly Dictionary<string, int> ClipCounts = new Dictionary<string, int>
+        {
+            { "BackgroundMusic", 5 },
+            { "EnvironmentSounds", 8 },
+            { "AmbientSounds", 1 },
+            { "UISounds", 9 },
+            { "AbilityEffectsSounds", 7 },
+        };
+
+        /// <summary>
+        /// The player's equipment slots, each shown by a slot widget in the inventory and the HUD
+        /// </summary>
+        private static readonly string[] EquipmentSlots = { "EQ1", "EQ2", "EQ3" };
 
         /// <summary>
         /// The objects a scene holds under a component that finds them among its children
         /// </summary>
         private static readonly Dictionary<Type, Type[]> Children = new Dictionary<Type, Type[]>
         {
+            { typeof(WindowAbilityUpgradeDetails), new[] { typeof(TweenScale) } },
+            { typeof(WindowSkillUpgradeDetails), new[] { typeof(TweenScale) } },
             { typeof(WindowSkills), new[] { typeof(AbilityGridController), typeof(SkillGridController), typeof(TabButton), typeof(TabButton) } },
-            { typeof(HUDController), new[] { typeof(InGameAbilitySlotsController), typeof(InGameEquipmentController) } },
+            { typeof(HUDController), new[] { typeof(InGameAbilitySlotsController) } },
             { typeof(InGameAbilitySlotsController), new[] { typeof(InGameSingleAbilitySlotController), typeof(InGameSingleAbilitySlotController), typeof(InGameSingleAbilitySlotController) } },
             { typeof(TabButton), new[] { typeof(UILabel) } },
             { typeof(UIButton), new[] { typeof(UILabel) } },
@@ -267,13 +355,13 @@ public static class Program
         };
 
         /// <summary>
-        /// The components of a prefab field: the listed ones, else the one its name tells of ("ShopItemPrefab" carries a
+        /// The components of a game object field: the listed ones, else the one its name tells of ("ShopItemPrefab" carries a
         /// ShopItemController, "LoginButtonPrefab" a LoginButton)
         /// </summary>
-        private static Type[] PrefabComponents(string fieldName)
+        private static Type[] ObjectComponents(string fieldName)
         {
             Type[] listed;
-            if (Prefabs.TryGetValue(fieldName, out listed))
+            if (Objects.TryGetValue(fieldName, out listed))
             {
                 return listed;
             }

@@ -1,5 +1,5 @@
 // Stand-in for the GoKit tweening plug-in: Go.to/from make tweens that a hidden Go MonoBehaviour advances each
-// frame by Time.deltaTime, setting the named properties or fields of the target by reflection.
+// frame by Time.deltaTime (time-scale independent ones by Time.unscaledDeltaTime), setting the named properties or fields of the target by reflection.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,6 +10,8 @@ public enum GoEaseType { Linear, ExpoIn, ExpoInOut, ElasticOut }
 
 public enum GoLoopType { PingPong = 1 }
 
+public enum GoUpdateType { Update, TimeScaleIndependentUpdate }
+
 public enum GoShakeType { Position, Eulers }
 
 public class GoTweenConfig
@@ -19,6 +21,7 @@ public class GoTweenConfig
     internal readonly List<Prop> props = new List<Prop>();
     internal float delay;
     internal GoEaseType easeType = GoEaseType.Linear;
+    internal GoUpdateType updateType = GoUpdateType.Update;
     internal int iterations = 1;
     public GoLoopType loopType;
     public Action<AbstractGoTween> onCompleteHandler;
@@ -31,6 +34,7 @@ public class GoTweenConfig
     public GoTweenConfig floatProp(string propertyName, float endValue, bool isRelative = false) { return Add(propertyName, endValue, isRelative); }
     public GoTweenConfig setDelay(float seconds) { delay = seconds; return this; }
     public GoTweenConfig setEaseType(GoEaseType easeType) { this.easeType = easeType; return this; }
+    public GoTweenConfig setUpdateType(GoUpdateType setUpdateType) { updateType = setUpdateType; return this; }
     public GoTweenConfig setIterations(int iterations) { this.iterations = iterations; return this; }
     public GoTweenConfig onComplete(Action<AbstractGoTween> onComplete) { onCompleteHandler = onComplete; return this; }
 
@@ -46,6 +50,7 @@ public abstract class AbstractGoTween
 {
     internal Action<AbstractGoTween> onComplete;
     internal bool finished;
+    internal GoUpdateType updateType;
 
     public virtual void destroy() { finished = true; }
 
@@ -74,6 +79,7 @@ public class GoTween : AbstractGoTween
         pingPong = config.loopType == GoLoopType.PingPong;
         iterations = config.iterations;
         easeType = config.easeType;
+        updateType = config.updateType;
         props = new List<GoTweenConfig.Prop>(config.props);
         delayLeft = config.delay;
         onComplete = config.onCompleteHandler;
@@ -217,11 +223,11 @@ public class Go : MonoBehaviour
 
     private void Update()
     {
-        var dt = Time.deltaTime;
         foreach (var tween in tweens.ToArray())
         {
+            var dt = tween.updateType == GoUpdateType.TimeScaleIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime;
             try { if (tween.Advance(dt)) tweens.Remove(tween); }
-            catch (Exception e) { tweens.Remove(tween); Debug.Log("GoKit: tween dropped: " + e); }
+            catch (Exception e) { tweens.Remove(tween); Debug.LogException(e); }
         }
     }
 }

@@ -38,6 +38,7 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return s_Fixed; } set { s_Fixed = value; } }
         public static float time { get { return s_Time; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
+        public static float unscaledDeltaTime { get { return Step; } }
         internal static float unscaledTime { get { return s_Unscaled; } }
         internal static int frameCount { get { return s_Frame; } }
         internal static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }

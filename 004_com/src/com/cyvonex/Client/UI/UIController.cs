@@ -191,7 +191,7 @@ namespace com.cyvonex.Client.UI
             _atlasSwitch = GetComponentInChildren<AtlasSwitch>();
             if (_atlasSwitch != null)
             {
-                _atlasSwitch.Initialize();
+                StartCoroutine(_atlasSwitch.Initialize());
             }
 
             var anchorSetups = GetComponentsInChildren<AnchorSetup>(true);

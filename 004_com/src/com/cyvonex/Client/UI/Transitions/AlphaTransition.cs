@@ -17,8 +17,8 @@ namespace com.cyvonex.Client.UI.Transitions
 
         public AlphaTransition()
         {
-            _showPanelConfig = new GoTweenConfig().floatProp("alpha", 1f).setEaseType(Type);
-            _hidePanelConfig = new GoTweenConfig().floatProp("alpha", 0f).setEaseType(Type);
+            _showPanelConfig = new GoTweenConfig().floatProp("alpha", 1f).setEaseType(Type).setUpdateType(GoUpdateType.TimeScaleIndependentUpdate);
+            _hidePanelConfig = new GoTweenConfig().floatProp("alpha", 0f).setEaseType(Type).setUpdateType(GoUpdateType.TimeScaleIndependentUpdate);
         }
 
         public AlphaTransition(float duration, [Optional, DefaultParameterValue(GoEaseType.Linear)] GoEaseType type)
@@ -26,8 +26,8 @@ namespace com.cyvonex.Client.UI.Transitions
             _duration = duration;
             Type = type;
 
-            _showPanelConfig = new GoTweenConfig().floatProp("alpha", 1f).setEaseType(Type);
-            _hidePanelConfig = new GoTweenConfig().floatProp("alpha", 0f).setEaseType(Type);
+            _showPanelConfig = new GoTweenConfig().floatProp("alpha", 1f).setEaseType(Type).setUpdateType(GoUpdateType.TimeScaleIndependentUpdate);
+            _hidePanelConfig = new GoTweenConfig().floatProp("alpha", 0f).setEaseType(Type).setUpdateType(GoUpdateType.TimeScaleIndependentUpdate);
         }
 
         public override void Show(Transform t, Action<AbstractGoTween> onComplete)
