@@ -116,6 +116,8 @@ public static class Program
                 Add<ShopTabController>(shop.gameObject, category + "Tab").Category = category;
                 Add<TabButton>(shop.gameObject, category + "Button");
             }
+            // The checkpoint's sidebar sells the potions a level is played with
+            game.GUI.GetComponentsInChildren<WindowCheckpoint>(true)[0].ShopItemTypes = new[] { ItemType.Potion };
             var map = game.GUI.GetComponentsInChildren<WindowMap>(true)[0];
             foreach (string level in MapLevels)
             {

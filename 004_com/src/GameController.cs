@@ -259,6 +259,7 @@ public class GameController : MonoBehaviour
             GUI.ProcessRewardsClaimed(args);
         });
         Route<BaseEventArgs>(HookType.AvatarLoaded, args => GUI.ProcessAvatarLoaded());
+        Route<BaseEventArgs>(HookType.TutorialsSkipped, args => Session.TutorialsSession.ForEach(x => x.IsSkipped = true));
         Route<AbilityTryCastEventArgs>(HookType.AbilityTryCast, GUI.ProcessAbilityCast);
         Route<TryInitializePlayEventArgs>(HookType.TryInitializePlay, GUI.ProcessTryInitializePlay);
         Route<LevelCompletedEventArgs>(HookType.LevelCompleted, GUI.ProcessLevelCompleted);

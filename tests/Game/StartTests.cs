@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Components.Levels;
@@ -8,7 +7,6 @@ using com.cyvonex.Client.UI;
 using com.cyvonex.Client.UI.Screens;
 using com.cyvonex.Shared.Types.PaymentGateways;
 using com.cyvonex.Shared.Types.Wallet;
-using UnityEngine;
 using Xunit;
 
 namespace com.cyvonex.Tests.Game
@@ -46,40 +44,29 @@ namespace com.cyvonex.Tests.Game
         {
             using (var started = new StartedGame())
             {
-                var exceptions = new List<string>();
-                var logs = new List<string>();
-                Application.LogCallback onLog = (message, stack, type) => (type == LogType.Exception ? exceptions : logs).Add(message);
-                Application.logMessageReceived += onLog;
                 UIController gui = started.Game.GUI;
-                try
+                gui.GetComponentsInChildren<LevelItemController>(true).Single(l => l.LevelId == "L-1").OnLevelClicked();
+                started.Run(60);
+                gui.GetComponentsInChildren<WindowCheckpoint>(true)[0].OnGameStartRequested();
+                started.Run(60);
+                foreach (BaseWindow window in gui.GetComponentsInChildren<BaseWindow>(true))
                 {
-                    gui.GetComponentsInChildren<LevelItemController>(true).Single(l => l.LevelId == "L-1").OnLevelClicked();
-                    started.Run(60);
-                    gui.GetComponentsInChildren<WindowCheckpoint>(true)[0].OnGameStartRequested();
-                    started.Run(60);
-                    foreach (BaseWindow window in gui.GetComponentsInChildren<BaseWindow>(true))
+                    var results = window as WindowLevelResults;
+                    if (results != null)
                     {
-                        var results = window as WindowLevelResults;
-                        if (results != null)
-                        {
-                            results.Show(((CampaignGameMode)BaseGameMode.Instance).CurrentLevelPlayData);
-                        }
-                        else
-                        {
-                            gui.Show(window.WindowType);
-                        }
-                        started.Run(60);
-                        gui.Hide(window.WindowType);
-                        started.Run(60);
+                        results.Show(((CampaignGameMode)BaseGameMode.Instance).CurrentLevelPlayData);
                     }
-                }
-                finally
-                {
-                    Application.logMessageReceived -= onLog;
+                    else
+                    {
+                        gui.Show(window.WindowType);
+                    }
+                    started.Run(60);
+                    gui.Hide(window.WindowType);
+                    started.Run(60);
                 }
 
-                Assert.Empty(exceptions);
-                Assert.Contains("GameAnalytics: progression Start L-1:Normal:0", logs);
+                Assert.Empty(started.Exceptions);
+                Assert.Contains("GameAnalytics: progression Start L-1:Normal:0", started.Logs);
                 foreach (ShopTabController tab in gui.GetComponentsInChildren<ShopTabController>(true))
                 {
                     Assert.All(tab.Items, row => Assert.True(row.gameObject.activeSelf && row.GetComponentsInChildren<ShopItemController>(true).Length == 1));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using com.cyvonex.Client.AssetsManagement;
 using com.cyvonex.Client.ServerAPI;
@@ -19,6 +20,11 @@ namespace com.cyvonex.Tests.Game
 
         public readonly GameController Game;
 
+        /// <summary>
+        /// What the game logged, and the messages of the exceptions it logged
+        /// </summary>
+        public readonly List<string> Logs = new List<string>(), Exceptions = new List<string>();
+
         public StartedGame()
         {
             Directory.CreateDirectory(_prefsDir);
@@ -26,11 +32,17 @@ namespace com.cyvonex.Tests.Game
             _bundles = BundleServer.Start(FreePort());
             Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, _bundles.Url);
             LobbyFixture.ResetStatics();
+            Application.logMessageReceived += OnLog;
             Game = Program.FirstScene.Build();
             Run(3000, () => Game.GUI.CurrentWindow is WindowMap);
         }
 
         public LobbyAPI Lobby { get { return LobbyAPI.Instance; } }
+
+        private void OnLog(string message, string stackTrace, LogType type)
+        {
+            (type == LogType.Exception ? Exceptions : Logs).Add(message);
+        }
 
         public int Run(int frames, Func<bool> until = null)
         {
@@ -48,6 +60,7 @@ namespace com.cyvonex.Tests.Game
 
         public void Dispose()
         {
+            Application.logMessageReceived -= OnLog;
             EngineLoop.Reset();
             _bundles.Dispose();
             Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, null);

@@ -277,14 +277,14 @@ namespace com.cyvonex.Server
             var retValList = retVal.ToList();
             foreach (AbstractOwnedObject itemInstance in retValList)
             {
-                boughtAmount = (player.ShopSession.BoughtAmounts.ContainsKey(itemInstance.Id)) ? player.ShopSession.BoughtAmounts[itemInstance.Id] : 0;
+                boughtAmount = (player.ShopSession.BoughtAmounts.ContainsKey(player.ShopSession.ItemToInstanceMap[itemInstance.Id])) ? player.ShopSession.BoughtAmounts[player.ShopSession.ItemToInstanceMap[itemInstance.Id]] : 0;
 
                 dtoList.Add(DTOFactory.ToShopItemDTO(appId, new ItemInstance()
                 {
                     Id = player.ShopSession.ItemToInstanceMap[itemInstance.Id],
                     CurrentLevel = player.ShopSession.ItemInstances[player.ShopSession.ItemToInstanceMap[itemInstance.Id]].CurrentLevel,
                     ItemId = itemInstance.Id
-                }, player.ShopSession.StockValues[player.ShopSession.ItemToInstanceMap[itemInstance.Id]], boughtAmount));
+                }, player.ShopSession.StockValues[player.ShopSession.ItemToInstanceMap[itemInstance.Id]], Math.Max(0, itemInstance.AllowedToBuyPerShopSession - boughtAmount)));
             }
 
             return dtoList.OrderBy(x => x.Rarity).ToList();
@@ -455,7 +455,7 @@ namespace com.cyvonex.Server
                 }
 
                 //Save item under slot
-                var updatedSlot = PlayerServer.Instance.SaveItemToPlayerStash(player, item, 1);
+                var updatedSlot = PlayerServer.Instance.SaveItemToPlayerStash(player, RewardServer.Instance.GenerateItemInstance(item.ItemId, item.CurrentLevel), 1);
                 
                 //Only collectables and surprises are returned directly.
                 //Currencies always go to the currency part of the inventory which should be completely empty when coming back from a GetPlayer.
@@ -490,7 +490,7 @@ namespace com.cyvonex.Server
                     amountPurchasable = 0;
                 }
 
-                return new ItemPurchaseFinalizeResult(DTOFactory.ToShopItemDTO(appId, item, player.ShopSession.StockValues[item.Id], (amountPurchasable - 1)), updatedSlotDTO, (int)purchaseInfo.Currency, purchaseInfo.Amount, null, ItemPurchaseFinalizeResult.RequestStatus.OK);
+                return new ItemPurchaseFinalizeResult(DTOFactory.ToShopItemDTO(appId, item, player.ShopSession.StockValues[item.Id], amountPurchasable), updatedSlotDTO, (int)purchaseInfo.Currency, purchaseInfo.Amount, null, ItemPurchaseFinalizeResult.RequestStatus.OK);
             }
 
             return new ItemPurchaseFinalizeResult(null, null, (int)purchaseInfo.Currency, purchaseInfo.Amount, null, ItemPurchaseFinalizeResult.RequestStatus.NotAbleToAfford);

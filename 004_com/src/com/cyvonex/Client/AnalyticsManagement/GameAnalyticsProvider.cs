@@ -55,7 +55,7 @@ namespace com.cyvonex.Client.AnalyticsManagement
         public override void SkillUpgrade(SkillType skillId, int newLevel)
         {
 
-            GameAnalytics.NewDesignEvent("AbilityUpgrade:" + skillId + ":" + newLevel);
+            GameAnalytics.NewDesignEvent("SkillUpgrade:" + skillId + ":" + newLevel);
         }
 
         public override void TutorialStarted(string tutorialId)

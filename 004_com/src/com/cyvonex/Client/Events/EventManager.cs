@@ -40,7 +40,8 @@ namespace com.cyvonex.Client.Events
         }
 
         /// <summary>
-        /// Hands the event to every handler of its hook, in the order they subscribed
+        /// Hands the event to every handler of its hook, in the order they subscribed; a handler that subscribes
+        /// while the event is handed on gets it too, one that unsubscribes before its turn does not
         /// </summary>
         public static void Broadcast(BaseEventArgs args)
         {
@@ -48,8 +49,13 @@ namespace com.cyvonex.Client.Events
             if (!_handlers.TryGetValue(args.Type, out handlers))
                 return;
 
-            foreach (Action<BaseEventArgs> handler in handlers.ToArray())
+            var called = new HashSet<Action<BaseEventArgs>>();
+            Action<BaseEventArgs> handler;
+            while ((handler = handlers.Find(h => !called.Contains(h))) != null)
+            {
+                called.Add(handler);
                 handler(args);
+            }
         }
 
         public static void Broadcast(HookType hook)

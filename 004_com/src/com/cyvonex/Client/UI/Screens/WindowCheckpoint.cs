@@ -83,8 +83,8 @@ namespace com.cyvonex.Client.UI.Screens
         {
             if(args.Status == RequestStatus.Success && args.EquippedSlot != null && args.EquippedSlot.CurrentItem != null)
             {
-                var item = _itemsInShop.FirstOrDefault(x => x.Item != null && x.Item.InstanceId == args.EquippedSlot.CurrentItem.Id);
-                item.EquippedItemCount.text = args.EquippedSlot.OccupiedCapacity.ToString();
+                var item = _itemsInShop.FirstOrDefault(x => x.Item != null && x.Item.Id == args.EquippedSlot.CurrentItem.ItemId);
+                if (item != null) item.EquippedItemCount.text = args.EquippedSlot.OccupiedCapacity.ToString();
             }
         }
         public void ProcessItemTryPurchase(ItemTryPurchaseEventArgs args)
@@ -119,7 +119,7 @@ namespace com.cyvonex.Client.UI.Screens
                             {
                                 if (!limitReached)
                                 {
-                                    LobbyAPI.Instance.EquipItem(args.Item.InstanceId);
+                                    LobbyAPI.Instance.EquipItem(args.InventorySlot.ItemInstances.Last());
                                 }
                             });
                     }

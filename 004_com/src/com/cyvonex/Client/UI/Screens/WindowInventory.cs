@@ -306,7 +306,7 @@ namespace com.cyvonex.Client.UI.Screens {
 		/// </summary>
 		/// <param name="args">Event Args.</param>
 		public void ProcessItemTryPurchase (ItemTryPurchaseEventArgs args) {
-			if (args.Status == RequestStatus.Success) {
+			if (args.Status == RequestStatus.Success && args.InventorySlot != null) {
 				// custom item from product, requires additional logic
 				if (args.Item.Category == Shared.Types.Items.ItemCategory.ItemProduct_Custom) {
 					// this scenario/item requires further treatment from a custom controller
@@ -540,7 +540,7 @@ namespace com.cyvonex.Client.UI.Screens {
 		/// Prepares the equipment slots.
 		/// </summary>
 		private void PrepareEquipmentSlots () {
-			_equipmentSlotControllers = GetComponentsInChildren<BaseEquipmentSlot2DController>().ToList();
+			_equipmentSlotControllers = GetComponentsInChildren<BaseEquipmentSlot2DController>(true).ToList();
 			List<EquipmentSlotDTO> fullSlots = LobbyAPI.Instance.SessionData.EquipmentSlots;
 			foreach (BaseEquipmentSlot2DController slotController in _equipmentSlotControllers) {
 				EquipmentSlotDTO playerSlot = fullSlots.FirstOrDefault(s => s.SlotId == slotController.SlotId);

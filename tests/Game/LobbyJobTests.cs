@@ -1,0 +1,174 @@
+using System.Linq;
+using System.Reflection;
+using com.cyvonex.Client.Components;
+using com.cyvonex.Client.Components.Inventory;
+using com.cyvonex.Client.Components.Levels;
+using com.cyvonex.Client.Components.Tutorial;
+using com.cyvonex.Client.UI.Screens;
+using com.cyvonex.Server;
+using com.cyvonex.Shared.Types.Player;
+using com.cyvonex.Shared.Types.Items;
+using com.cyvonex.Shared.Types.PaymentGateways;
+using com.cyvonex.Shared.Types.Wallet;
+using com.cyvonex.Shared.UI;
+using UnityEngine;
+using Xunit;
+
+namespace com.cyvonex.Tests.Game
+{
+    /// <summary>
+    /// The lobby's jobs played from the start's scene through the handlers the scene binds to its buttons
+    /// </summary>
+    public class LobbyJobTests
+    {
+        private static BuyButton ShopButton(StartedGame started, string itemId, PaymentGatewayType gateway)
+        {
+            return started.Game.GUI.GetComponentsInChildren<WindowShopMenu>(true)[0].GetComponentsInChildren<BuyButton>(true)
+                .Last(b => b.ItemToBuy.Id == itemId && b.Gateway == gateway);
+        }
+
+        private static float ServerWallet(StartedGame started, Currency currency)
+        {
+            return PlayerServer.Instance.GetPlayer(started.Lobby.SessionData.PlayerId).Wallet[currency.ToString()];
+        }
+
+        [Fact]
+        public void PotionsAreBoughtUpToTheSessionLimit()
+        {
+            using (var started = new StartedGame())
+            {
+                ShopButton(started, "HealthPotion", PaymentGatewayType.Internal).OnBuyClicked();
+                Assert.Equal(1, started.Lobby.SessionData.ShopSession.Items.Single(i => i.Id == "HealthPotion").SessionPurchasesRemaining);
+                ShopButton(started, "HealthPotion", PaymentGatewayType.Internal).OnBuyClicked();
+                ShopButton(started, "HealthPotion", PaymentGatewayType.Internal).OnBuyClicked();
+
+                Assert.Equal(2, started.Lobby.SessionData.InventorySlots.Single(s => s.CurrentItem.Type == ItemType.Potion).ItemInstances.Count);
+                Assert.False(started.Game.UIMask.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void BoughtGoldIsCreditedAndTheWalletShownIsTheServers()
+        {
+            using (var started = new StartedGame())
+            {
+                ShopButton(started, "GoldPack", PaymentGatewayType.Internal).OnBuyClicked();
+                started.Run(10);
+
+                Assert.False(started.Game.UIMask.gameObject.activeSelf);
+                Assert.True(ServerWallet(started, Currency.Gold) > 100);
+                Assert.Equal(ServerWallet(started, Currency.Gold), started.Lobby.SessionData.Wallet["Gold"]);
+                Assert.Equal(ServerWallet(started, Currency.Gem), started.Lobby.SessionData.Wallet["Gem"]);
+            }
+        }
+
+        [Fact]
+        public void AnUnpaidPurchaseEndsAsFailedWithTheMaskGone()
+        {
+            using (var started = new StartedGame())
+            {
+                ShopButton(started, "GoldPack", PaymentGatewayType.IMVU).OnBuyClicked();
+                started.Run(10);
+
+                Assert.False(started.Game.UIMask.gameObject.activeSelf);
+                Assert.Equal(100, ServerWallet(started, Currency.Gold));
+            }
+        }
+
+        [Fact]
+        public void AnEquippedItemShowsInItsSlotAndTheMaskGoes()
+        {
+            using (var started = new StartedGame())
+            {
+                started.Lobby.InitializePurchase(started.Lobby.SessionData.ShopSession.Items.Single(i => i.Id == "RustySword"), Currency.Gold, PaymentGatewayType.Internal);
+                var inventory = started.Game.GUI.GetComponentsInChildren<WindowInventory>(true)[0];
+                started.Game.GUI.Show(WindowType.WindowInventory);
+                started.Run(60);
+                var sword = inventory.GetComponentsInChildren<InventorySlotController>().Single(s => s.Slot.CurrentItem.Type == ItemType.Weapon);
+                typeof(InventorySlotController).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sword, null);
+                string bought = sword.Slot.ItemInstances.Last();
+
+                inventory.EquipClick();
+                started.Run(10);
+
+                Assert.False(started.Game.UIMask.gameObject.activeSelf);
+                Assert.Equal(bought, inventory.GetComponentsInChildren<BaseEquipmentSlot2DController>().Single(s => s.SlotId == "EQ1").Slot.CurrentItem.Id);
+                System.Exception failure = null;
+                started.Lobby.EquipItem(started.Lobby.SessionData.InventorySlots.Single(s => s.CurrentItem.Type == ItemType.Weapon).ItemInstances[0]).Catch(e => failure = e);
+                Assert.Null(failure);
+            }
+        }
+
+        [Fact]
+        public void APotionBoughtAtTheCheckpointIsEquipped()
+        {
+            using (var started = new StartedGame())
+            {
+                started.Game.GUI.GetComponentsInChildren<LevelItemController>(true).Single(l => l.LevelId == "L-1").OnLevelClicked();
+                started.Run(60);
+
+                started.Game.GUI.GetComponentsInChildren<WindowCheckpoint>(true)[0].GetComponentsInChildren<BuyButton>(true).Single(b => b.ItemToBuy.Id == "HealthPotion").OnBuyClicked();
+
+                Assert.Equal(1, started.Lobby.SessionData.EquipmentSlots.Single(s => s.SlotId == "EQ3").OccupiedCapacity);
+            }
+        }
+
+        [Fact]
+        public void TwoBoughtChestsOpenOneAtATime()
+        {
+            using (var started = new StartedGame())
+            {
+                var chest = started.Lobby.SessionData.ShopSession.Items.Single(i => i.Id == "ChestCommon");
+                started.Lobby.InitializePurchase(chest, Currency.Gem, PaymentGatewayType.Internal);
+                started.Lobby.InitializePurchase(chest, Currency.Gem, PaymentGatewayType.Internal);
+
+                started.Lobby.OpenSurpriseContainer(started.Lobby.SessionData.InventorySlots.First(s => s.CurrentItem.Type == ItemType.Chest).ItemInstances[0]);
+
+                Assert.Single(started.Lobby.SessionData.InventorySlots, s => s.CurrentItem.Type == ItemType.Chest);
+                Assert.Single(PlayerServer.Instance.GetPlayer(started.Lobby.SessionData.PlayerId).InventorySlots, s => s.CurrentItemId == "ChestCommon");
+            }
+        }
+
+        [Fact]
+        public void TheIntroTutorialStartsAfterSignInAndASkipShowsInTheSession()
+        {
+            using (var started = new StartedGame())
+            {
+                Assert.True(started.Lobby.SessionData.TutorialsSession.Single(t => t.Id != null && t.Name == "Introduction").IsStarted);
+
+                started.Game.GUI.GetComponentsInChildren<TutorialsController>(true)[0].SkipAllTutorials();
+
+                Assert.All(started.Lobby.SessionData.TutorialsSession, t => Assert.True(t.IsSkipped));
+            }
+        }
+
+        [Fact]
+        public void ThePauseWindowOpensAndClosesAndTimeRunsAgain()
+        {
+            using (var started = new StartedGame())
+            {
+                var pause = started.Game.GUI.GetComponentsInChildren<WindowPause>(true)[0];
+                started.Game.GUI.Show(WindowType.WindowPause);
+                started.Run(60);
+                Assert.True(pause.IsDisplayed);
+
+                pause.Hide();
+                started.Run(60);
+
+                Assert.False(pause.IsDisplayed);
+                Assert.Equal(1f, Time.timeScale);
+            }
+        }
+
+        [Fact]
+        public void ASkillUpgradeIsRecordedAsOne()
+        {
+            using (var started = new StartedGame())
+            {
+                started.Lobby.UpgradeSkill(SkillType.Defender, Currency.Gold);
+
+                Assert.Contains("GameAnalytics: design SkillUpgrade:Defender:1", started.Logs);
+            }
+        }
+    }
+}
