@@ -71,7 +71,13 @@ namespace UnityEngine
             return null;
         }
 
+        // The game server stand-in loads its config assets on its own thread while the frame loop loads too
         static Object LoadFile(string file, Type type)
+        {
+            lock (s_Cache) return LoadFileLocked(file, type);
+        }
+
+        static Object LoadFileLocked(string file, Type type)
         {
             bool json = file.EndsWith(".json", StringComparison.OrdinalIgnoreCase);
             var stamp = File.GetLastWriteTimeUtc(file);
@@ -119,7 +125,7 @@ namespace UnityEngine
             return o;
         }
 
-        internal static void ClearCache() { s_Cache.Clear(); Serialization.ClearTypes(); }
+        internal static void ClearCache() { lock (s_Cache) s_Cache.Clear(); Serialization.ClearTypes(); }
     }
 
     internal static class Serialization

@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine: WWW and WWWForm over System.Net.Http (file paths and file:// URLs are read from disk).
+// Stand-in for the Unity engine: WWW and WWWForm over System.Net.Http (file paths and file:// URLs are read from disk;
+// http URLs go through the proxy that the http_proxy and no_proxy settings name).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -38,7 +40,7 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
+        static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { Proxy = new EnvironmentProxy() }) { Timeout = TimeSpan.FromSeconds(60) };
         internal static int s_Pending;
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
         volatile bool m_Done;
@@ -129,5 +131,32 @@ namespace UnityEngine
         }
 
         public void Dispose() { if (!m_Done) m_Cancel.Cancel(); }
+    }
+
+    // The http_proxy and no_proxy settings as they are when a request is sent (the runtime's default proxy reads them once,
+    // at the first request of the process)
+    sealed class EnvironmentProxy : IWebProxy
+    {
+        public ICredentials Credentials { get; set; }
+
+        static string Setting(string name) { return Environment.GetEnvironmentVariable(name) ?? Environment.GetEnvironmentVariable(name.ToUpperInvariant()); }
+
+        public Uri GetProxy(Uri destination)
+        {
+            var proxy = Setting("http_proxy");
+            return new Uri(proxy.Contains("://") ? proxy : "http://" + proxy);
+        }
+
+        public bool IsBypassed(Uri host)
+        {
+            if (host.Scheme != Uri.UriSchemeHttp || string.IsNullOrEmpty(Setting("http_proxy"))) return true;
+            foreach (var entry in (Setting("no_proxy") ?? "").Split(','))
+            {
+                var name = entry.Trim().TrimStart('*', '.');
+                if (entry.Trim() == "*" || (name.Length > 0 && (string.Equals(host.Host, name, StringComparison.OrdinalIgnoreCase)
+                    || host.Host.EndsWith("." + name, StringComparison.OrdinalIgnoreCase)))) return true;
+            }
+            return false;
+        }
     }
 }
