@@ -37,6 +37,8 @@ public static class Program
 
     public static int Main(string[] args)
     {
+        bool remote = args.Contains("remote");
+        args = args.Where(a => a != "remote").ToArray();
         int frames = args.Length > 0 ? int.Parse(args[0]) : 3000;
         BundleServer bundles = null;
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable)))
@@ -46,6 +48,16 @@ public static class Program
             Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, bundles.Url);
         }
 
+        GameServer server = null;
+        if (remote && string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")))
+        {
+            // The game server can't be had: its stand-in runs on this machine as the proxy, local servers are reached directly
+            server = GameServer.Start(FreePort());
+            Environment.SetEnvironmentVariable("http_proxy", server.Url);
+            Environment.SetEnvironmentVariable("no_proxy", "localhost,127.0.0.1");
+        }
+
+        using (server)
         using (bundles)
         {
             EventManager.Subscribe(HookType.WindowAppereanceChanged, e =>
@@ -59,6 +71,10 @@ public static class Program
                 Debug.Log("Player " + session.PlayerId + " registered; levels " + string.Join(", ", session.Levels.Select(l => l.LevelId + (l.IsUnlocked ? "" : " (locked)"))));
             });
             GameController game = FirstScene.Build();
+            if (remote)
+            {
+                game.Mode = com.cyvonex.Client.ServerAPI.APIMode.Remote;
+            }
             EngineLoop.Run(frames, () => game.GUI.CurrentWindow is WindowMap);
             Debug.Log("Window shown: " + (game.GUI.CurrentWindow == null ? "none" : game.GUI.CurrentWindow.WindowType.ToString()));
             return game.GUI.CurrentWindow is WindowMap ? 0 : 1;

@@ -1,0 +1,177 @@
+// Stand-in for the game's server (the lobby and play APIs under http://.../svarog/api/, the error report
+// php_scripts/errorreport.php and the IMVU transaction processor php_scripts/transactionprocessor.php): a small HTTP server
+// on this machine that the client reaches as its http_proxy. Each answer is computed by the project's own server classes
+// (PlayerServer, ShopServer, RewardServer, PlayServer), called as LocalLobbyAPI and CampaignLocalPlayAPI call them, and is
+// written as the JSON that the client's WebRequest reads: JsonFx with "__type" hints, enums as ints.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using com.cyvonex.Server;
+using com.cyvonex.Shared.DTO.GamePlay;
+using com.cyvonex.Shared.RequestResults;
+using com.cyvonex.Shared.RequestResults.App;
+using com.cyvonex.Shared.Types.App;
+using com.cyvonex.Shared.Types.GamePlay;
+using com.cyvonex.Shared.Types.PaymentGateways;
+using com.cyvonex.Shared.Types.Player;
+using com.cyvonex.Shared.Types.UserProfile;
+using com.cyvonex.Shared.Types.Wallet;
+using Pathfinding.Serialization.JsonFx;
+
+public sealed class GameServer : IDisposable
+{
+    readonly HttpListener _listener = new HttpListener();
+
+    public int Port { get; private set; }
+
+    /// <summary>The proxy URL to give the client (its http_proxy)</summary>
+    public string Url { get { return "http://localhost:" + Port + "/"; } }
+
+    GameServer(int port)
+    {
+        Port = port;
+        // A proxy is asked for other hosts' URLs (games.example, ...), so every host name is answered
+        _listener.Prefixes.Add("http://*:" + port + "/");
+    }
+
+    /// <summary>Starts serving on the port, one request at a time (the server classes are not thread-safe)</summary>
+    public static GameServer Start(int port)
+    {
+        var server = new GameServer(port);
+        server._listener.Start();
+        Task.Run(server.Serve);
+        return server;
+    }
+
+    public void Dispose()
+    {
+        if (_listener.IsListening) _listener.Stop();
+        _listener.Close();
+    }
+
+    async Task Serve()
+    {
+        while (_listener.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = await _listener.GetContextAsync().ConfigureAwait(false); }
+            catch (Exception) { return; }
+            try { Answer(context); }
+            catch (Exception) { }
+        }
+    }
+
+    void Answer(HttpListenerContext context)
+    {
+        HttpListenerRequest request = context.Request;
+        string path = request.Url.AbsolutePath;
+        string name = path.Substring(path.LastIndexOf('/') + 1);
+        string body;
+        using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+            body = reader.ReadToEnd();
+        Console.WriteLine("GameServer: " + request.HttpMethod + " " + request.RawUrl);
+
+        object answer = null;
+        int status = 200;
+        try
+        {
+            if (path.EndsWith("/api/lobby/" + name)) answer = Lobby(name, request.QueryString, App(request.Headers["X-App"]));
+            else if (path.EndsWith("/api/play/" + name)) answer = Play(name, request.QueryString, body);
+            else if (name == "errorreport.php") Console.WriteLine("GameServer: error report: " + WebUtility.UrlDecode(body));
+            else if (name == "transactionprocessor.php") Console.WriteLine("GameServer: IMVU transaction " + request.QueryString["purchase_id"] + " is not known (IMVU authorizes no transaction here)");
+            else status = 404;
+        }
+        catch (Exception ex)
+        {
+            Console.Error.WriteLine("GameServer: " + path + " failed: " + ex);
+            status = 500;
+        }
+
+        var json = new StringBuilder();
+        if (answer != null) new JsonWriter(json, new JsonWriterSettings { TypeHintName = "__type" }).Write(answer);
+        byte[] bytes = Encoding.UTF8.GetBytes(json.ToString());
+        context.Response.StatusCode = status;
+        context.Response.ContentType = "application/json; charset=utf-8";
+        context.Response.ContentLength64 = bytes.Length;
+        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+        context.Response.Close();
+    }
+
+    static ApplicationType App(string header)
+    {
+        return (ApplicationType)Enum.Parse(typeof(ApplicationType), header);
+    }
+
+    /// <summary>The lobby calls of RemoteLobbyAPI, answered as LocalLobbyAPI answers them</summary>
+    static object Lobby(string name, NameValueCollection q, ApplicationType app)
+    {
+        string player = q["player"];
+        switch (name)
+        {
+            case "getappsettings": return PlayerServer.Instance.GetAppSettingsDTO(app);
+            case "canstartgame": return new CanStartGameResult(RequestStatus.Success);
+            case "join": return PlayerServer.Instance.PlayerJoin(app, (ProfileProviderType)int.Parse(q["provider"]), q["id"], q["name"], q["token"]);
+            case "initpurchase": return ShopServer.Instance.InitPurchase(player, app, q["itm"], (Currency)int.Parse(q["curr"]), (PaymentGatewayType)int.Parse(q["gtw"]));
+            case "finalizepurchase": return ShopServer.Instance.FinalizePurchase(player, q["purchase"]);
+            case "opensurprise": return PlayerServer.Instance.OpenSurpriseContainer(player, q["itm"]);
+            case "sell": return PlayerServer.Instance.SellItem(player, q["itm"], (Currency)int.Parse(q["curr"]));
+            case "equip": return PlayerServer.Instance.Equip(player, q["itm"]);
+            case "upgradeskill": return PlayerServer.Instance.UpgradeSkill(player, (SkillType)int.Parse(q["skill"]), (Currency)int.Parse(q["curr"]));
+            case "upgradeability": return PlayerServer.Instance.UpgradeAbility(player, (AbilityType)int.Parse(q["ability"]), (Currency)int.Parse(q["curr"]));
+            case "assignability": return PlayerServer.Instance.AssignAbility(player, q["slot"], (AbilityType)int.Parse(q["ability"]));
+            case "claimrewards": return RewardServer.Instance.ClaimAllRewards(player);
+            case "checkequiplimit": return PlayerServer.Instance.IsItemEquipLimitReached(player, q["itm"]);
+            case "starttutorial": PlayerServer.Instance.StartTutorial(player, q["tut"]); return null;
+            case "completetutorial": PlayerServer.Instance.CompleteTutorial(player, q["tut"]); return null;
+            case "starttutorialstep": PlayerServer.Instance.StartStep(player, q["tut"], q["step"]); return null;
+            case "completetutorialstep": PlayerServer.Instance.CompleteStep(player, q["tut"], q["step"]); return null;
+            case "skiptutorials": PlayerServer.Instance.SkipTutorials(player); return null;
+        }
+        throw new ArgumentException("no lobby call " + name);
+    }
+
+    /// <summary>The body that CampaignRemotePlayAPI posts to saveplaydata</summary>
+    class PlayDataToSave
+    {
+        public InGamePlayerDTO player;
+        public List<InGameLootItemDTO> collectedItems;
+    }
+
+    /// <summary>The play calls of CampaignRemotePlayAPI, answered as CampaignLocalPlayAPI answers them</summary>
+    static object Play(string name, NameValueCollection q, string body)
+    {
+        switch (name)
+        {
+            case "requestlevelplay": return PlayServer.Instance.RequestLevelPlay(q["player"], q["lvl"], (PlayDifficulty)int.Parse(q["diff"]));
+            case "saveplaydata":
+                var data = (PlayDataToSave)new JsonReader(body, new JsonReaderSettings { TypeHintName = "__type" }).Read(typeof(PlayDataToSave));
+                return PlayServer.Instance.SavePlayData(data.player, data.collectedItems.ToArray());
+        }
+        throw new ArgumentException("no play call " + name);
+    }
+
+    /// <summary>GameServer PORT — serves until Ctrl+C</summary>
+    public static int Main(string[] args)
+    {
+        int port;
+        if (args.Length < 1 || !int.TryParse(args[0], out port))
+        {
+            Console.Error.WriteLine("usage: GameServer PORT");
+            return 2;
+        }
+
+        using (var server = Start(port))
+        {
+            var stop = new ManualResetEventSlim();
+            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+            Console.WriteLine("Serving the game's server on " + server.Url + " (set http_proxy=" + server.Url + " and no_proxy=localhost,127.0.0.1)");
+            stop.Wait();
+        }
+        return 0;
+    }
+}
