@@ -10,23 +10,32 @@ namespace com.cyvonex.Tests.Game
 {
     /// <summary>
     /// The game as the start runs it: the first scene built by the start program, a bundle-server stand-in on this
-    /// machine, a temporary PlayerPrefs folder, and the frame loop run until the map shows
+    /// machine, a temporary PlayerPrefs folder, and the frame loop run until the map shows; in Remote mode the
+    /// game-server stand-in runs too, as the client's proxy
     /// </summary>
     public class StartedGame : IDisposable
     {
         private readonly string _prefsDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         private readonly BundleServer _bundles;
+        private readonly GameServer _server;
 
         public readonly GameController Game;
 
-        public StartedGame()
+        public StartedGame(bool remote = false)
         {
             Directory.CreateDirectory(_prefsDir);
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", _prefsDir);
             _bundles = BundleServer.Start(FreePort());
             Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, _bundles.Url);
+            if (remote)
+            {
+                _server = GameServer.Start(FreePort());
+                Environment.SetEnvironmentVariable("http_proxy", _server.Url);
+                Environment.SetEnvironmentVariable("no_proxy", "localhost,127.0.0.1");
+            }
             LobbyFixture.ResetStatics();
             Game = Program.FirstScene.Build();
+            Game.Mode = remote ? APIMode.Remote : APIMode.Local;
             Run(3000, () => Game.GUI.CurrentWindow is WindowMap);
         }
 
@@ -50,6 +59,12 @@ namespace com.cyvonex.Tests.Game
         {
             EngineLoop.Reset();
             _bundles.Dispose();
+            if (_server != null)
+            {
+                _server.Dispose();
+                Environment.SetEnvironmentVariable("http_proxy", null);
+                Environment.SetEnvironmentVariable("no_proxy", null);
+            }
             Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, null);
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_DIR", null);
             try { Directory.Delete(_prefsDir, true); } catch (IOException) { }
