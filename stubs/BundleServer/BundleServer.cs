@@ -1,6 +1,7 @@
 // Stand-in for the game's asset-bundle CDN (https://cdn.example/game/bundles/v{N}/{Platform}/...): over HTTP it answers
 // "{Platform}AssetBundlesInfo.txt" (bundle name -> hash), "{Platform}AssetBundlesHierarchy.txt" (scene bundle -> its
-// dependencies) and, for any other path, a blank bundle in the engine stand-in's form {"name": <file name>, "assets": []}.
+// dependencies) and, for any other path, a bundle in the engine stand-in's form {"name": <file name>, "assets": [...]}: the prefabs
+// the game's data ships for it (Resources/Bundles/<bundle name without extension>/*.prefab, named by their path in Resources).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,7 +73,7 @@ public sealed class BundleServer : IDisposable
         else if (fileName.EndsWith("AssetBundlesHierarchy.txt", StringComparison.OrdinalIgnoreCase))
             body = JsonSerializer.Serialize(_sceneBundles.ToDictionary(b => b, b => new string[0]));
         else
-            body = JsonSerializer.Serialize(new Dictionary<string, object> { { "name", fileName }, { "assets", new string[0] } });
+            body = JsonSerializer.Serialize(new Dictionary<string, object> { { "name", fileName }, { "assets", Assets(fileName) } });
 
         byte[] bytes = Encoding.UTF8.GetBytes(body);
         context.Response.StatusCode = 200;
@@ -88,6 +89,14 @@ public sealed class BundleServer : IDisposable
     {
         using (var md5 = MD5.Create())
             return string.Concat(md5.ComputeHash(Encoding.UTF8.GetBytes(bundleName)).Select(b => b.ToString("x2")));
+    }
+
+    static string[] Assets(string bundleName)
+    {
+        var resources = Path.Combine(AppContext.BaseDirectory, "Resources");
+        var dir = Path.Combine(resources, "Bundles", Path.GetFileNameWithoutExtension(bundleName));
+        if (!Directory.Exists(dir)) return new string[0];
+        return Directory.GetFiles(dir, "*.prefab").Select(f => Path.GetRelativePath(resources, f).Replace('\\', '/')).ToArray();
     }
 
     static IEnumerable<string> SceneBundlesFromLevelConfigs()

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: built-in components and assets that keep their values but render or simulate nothing.
+// Stand-in for the Unity engine: built-in components and assets that keep their values but render or simulate nothing;
+// physics answers overlap queries from where the colliders stand.
 using System;
 using System.Collections.Generic;
 
@@ -209,7 +210,7 @@ namespace UnityEngine
         internal bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         internal bool GetBool(int id) { return Get<bool>(id); }
         internal float GetFloat(int id) { return Get<float>(id); }
-        internal int GetInteger(int id) { return Get<int>(id); }
+        public int GetInteger(int id) { return Get<int>(id); }
 
         internal override void EngineUpdate()
         {
@@ -284,9 +285,29 @@ namespace UnityEngine
     public class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static Collider[] OverlapSphere(Vector3 position, float radius) { return new Collider[0]; }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) { return new Collider[0]; }
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask) { return 0; }
+        public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, -1); }
+
+        /// <summary>
+        /// The enabled colliders of the scene on the mask's layers whose objects stand within the radius
+        /// </summary>
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        {
+            var hits = new List<Collider>();
+            foreach (var go in Engine.Objects())
+            {
+                var c = go.GetComponent<Collider>();
+                if (c != null && c.enabled && go.InScene && go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0 && (go.transform.position - position).sqrMagnitude <= radius * radius) hits.Add(c);
+            }
+            return hits.ToArray();
+        }
+
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask)
+        {
+            var hits = OverlapSphere(position, radius, layerMask);
+            int n = Math.Min(hits.Length, results.Length);
+            Array.Copy(hits, results, n);
+            return n;
+        }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
         public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
     }

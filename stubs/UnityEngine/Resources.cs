@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Resources (JSON data assets and placeholders), field serialization, AssetBundle, AsyncOperation.
+// Stand-in for the Unity engine: Resources (JSON data assets, prefabs from their data files and placeholders), field serialization,
+// AssetBundle, AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,7 +86,7 @@ namespace UnityEngine
                 try { o = Serialization.LoadDataAsset(File.ReadAllText(file), Path.GetFileNameWithoutExtension(file)); }
                 catch (Exception ex) { Debug.LogError("Could not load " + file + ": " + ex.Message); o = null; }
             }
-            else o = Placeholder(type, Path.GetFileNameWithoutExtension(file), Path.GetExtension(file));
+            else o = Placeholder(type, Path.GetFileNameWithoutExtension(file), Path.GetExtension(file), file);
             s_Cache[key] = new KeyValuePair<DateTime, Object>(stamp, o);
             return o != null && type.IsInstanceOfType(o) ? o : null;
         }
@@ -105,12 +106,17 @@ namespace UnityEngine
             }
         }
 
-        internal static Object Placeholder(Type type, string name, string ext)
+        /// <summary>
+        /// A blank asset of the type; a prefab (".prefab") whose file holds data is made of what the data names
+        /// </summary>
+        internal static Object Placeholder(Type type, string name, string ext, string file)
         {
             if (type == typeof(Object) || type.IsAbstract || type == typeof(Texture)) type = TypeForExtension(ext) ?? (type == typeof(Texture) ? typeof(Texture2D) : null);
             if (type == null) return null;
             Object o;
-            if (type == typeof(GameObject)) o = new GameObject(name, true);
+            if (type == typeof(GameObject) && string.Equals(ext, ".prefab", StringComparison.OrdinalIgnoreCase) && File.Exists(file) && new FileInfo(file).Length > 0)
+                o = Serialization.LoadPrefab(File.ReadAllText(file), name);
+            else if (type == typeof(GameObject)) o = new GameObject(name, true);
             else if (typeof(Component).IsAssignableFrom(type)) o = new GameObject(name, true).AddComponent(type);
             else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
             else if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) o = (Object)Activator.CreateInstance(type, true);
@@ -175,6 +181,7 @@ namespace UnityEngine
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
             {
                 if (typeof(Object).IsAssignableFrom(objectType)) return Fields(objectType).Cast<MemberInfo>().ToList();
+                if (objectType == typeof(LayerMask)) return new List<MemberInfo> { typeof(LayerMask).GetField("mask", BindingFlags.Instance | BindingFlags.NonPublic) };
                 var list = base.GetSerializableMembers(objectType);
                 list.AddRange(Fields(objectType).Where(f => !f.IsPublic && !list.Contains(f)));
                 return list;
@@ -204,7 +211,7 @@ namespace UnityEngine
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
                 if (reader.TokenType == JsonToken.Null) return null;
-                if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
+                if (reader.TokenType == JsonToken.String) return ((string)reader.Value).StartsWith("/") ? InPrefab((string)reader.Value, objectType) : Resources.Load((string)reader.Value, objectType);
                 if (reader.TokenType == JsonToken.StartObject)
                 {
                     var jo = JObject.Load(reader);
@@ -215,6 +222,69 @@ namespace UnityEngine
                 }
                 JToken.Load(reader);
                 return null;
+            }
+        }
+
+        /// <summary>
+        /// The prefab whose fields are being set: a field's "/" names its root, "/Child/Grandchild" an object in it
+        /// </summary>
+        static GameObject s_Prefab;
+
+        static Object InPrefab(string path, Type objectType)
+        {
+            var t = s_Prefab == null ? null : s_Prefab.m_Transform;
+            foreach (var part in path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+                t = t == null ? null : t.m_Children.Find(c => c.m_GameObject.m_Name == part);
+            if (t == null) { Debug.LogError("Prefab '" + (s_Prefab == null ? "" : s_Prefab.m_Name) + "': no object " + path); return null; }
+            return objectType == typeof(GameObject) ? t.m_GameObject : (Object)t.m_GameObject.GetComponentCore(objectType);
+        }
+
+        /// <summary>
+        /// A prefab from its data: {"tag", "layer", "active", "components": {type name: {field: value}}, "children": {name: data}};
+        /// an Animator's "clips" name the clips of its controller, a component's "enabled": false switches it off. The fields
+        /// are set once the whole prefab is made.
+        /// </summary>
+        internal static GameObject LoadPrefab(string json, string name)
+        {
+            var root = new GameObject(name, true);
+            var fields = new List<KeyValuePair<Component, JObject>>();
+            MakePrefabObject(root, JObject.Parse(json), fields);
+            var outer = s_Prefab;
+            s_Prefab = root;
+            try
+            {
+                foreach (var f in fields)
+                    using (var r = f.Value.CreateReader()) Serializer.Populate(r, f.Key);
+            }
+            finally { s_Prefab = outer; }
+            return root;
+        }
+
+        static void MakePrefabObject(GameObject go, JObject data, List<KeyValuePair<Component, JObject>> fields)
+        {
+            go.tag = (string)data["tag"] ?? go.tag;
+            go.layer = (int?)data["layer"] ?? go.layer;
+            go.m_ActiveSelf = (bool?)data["active"] ?? true;
+            foreach (var p in ((JObject)data["components"] ?? new JObject()).Properties())
+            {
+                var type = FindType(p.Name, typeof(Component));
+                if (type == null) { Debug.LogError("Prefab '" + go.name + "': component " + p.Name + " not found"); continue; }
+                var c = go.GetComponentCore(type) ?? go.AddComponent(type);
+                var set = (JObject)p.Value;
+                var clips = set["clips"] as JArray;
+                var enabled = (bool?)set["enabled"];
+                if (enabled != null && c is Collider) ((Collider)c).enabled = enabled.Value;
+                else if (enabled != null && c is Behaviour) ((Behaviour)c).m_Enabled = enabled.Value;
+                else if (c is Animator && clips != null)
+                    ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController { m_Clips = clips.Select(n => new AnimationClip { m_Name = (string)n }).ToArray() };
+                else
+                    fields.Add(new KeyValuePair<Component, JObject>(c, set));
+            }
+            foreach (var p in ((JObject)data["children"] ?? new JObject()).Properties())
+            {
+                var child = new GameObject(p.Name, true);
+                child.m_Transform.SetParentRaw(go.m_Transform);
+                MakePrefabObject(child, (JObject)p.Value, fields);
             }
         }
 
@@ -267,13 +337,18 @@ namespace UnityEngine
 
         internal static void ClearTypes() { lock (s_Types) s_Types.Clear(); }
 
-        internal static Type FindType(string name)
+        internal static Type FindType(string name) { return FindType(name, typeof(ScriptableObject)); }
+
+        /// <summary>
+        /// The type of that full name, else of that name among the kind's types
+        /// </summary>
+        internal static Type FindType(string name, Type kind)
         {
             lock (s_Types)
             {
                 Type t;
-                if (s_Types.TryGetValue(name, out t)) return t;
-                t = Search(name, AppDomain.CurrentDomain.GetAssemblies());
+                if (s_Types.TryGetValue(kind.Name + ":" + name, out t)) return t;
+                t = Search(name, kind, AppDomain.CurrentDomain.GetAssemblies());
                 if (t == null)
                 {
                     var more = new List<Assembly>();
@@ -282,14 +357,14 @@ namespace UnityEngine
                             try { more.Add(Assembly.Load(r)); } catch (Exception) { }
                     foreach (var dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
                         try { more.Add(Assembly.Load(AssemblyName.GetAssemblyName(dll))); } catch (Exception) { }
-                    t = Search(name, more);
+                    t = Search(name, kind, more);
                 }
-                s_Types[name] = t;
+                s_Types[kind.Name + ":" + name] = t;
                 return t;
             }
         }
 
-        static Type Search(string name, IEnumerable<Assembly> assemblies)
+        static Type Search(string name, Type kind, IEnumerable<Assembly> assemblies)
         {
             Type byShort = null;
             foreach (var a in assemblies)
@@ -301,7 +376,7 @@ namespace UnityEngine
                 foreach (var t in types)
                 {
                     if (t.FullName == name) return t;
-                    if (byShort == null && t.Name == name && typeof(ScriptableObject).IsAssignableFrom(t)) byShort = t;
+                    if (byShort == null && t.Name == name && kind.IsAssignableFrom(t)) byShort = t;
                 }
             }
             return byShort;
@@ -338,7 +413,7 @@ namespace UnityEngine
             if (entry == null) return null;
             Object o;
             if (!m_Loaded.TryGetValue(entry, out o) || Object.IsNull(o))
-                m_Loaded[entry] = o = Resources.Placeholder(typeof(Object), Stem(entry), Path.GetExtension(entry)) ?? new GameObject(Stem(entry), true);
+                m_Loaded[entry] = o = Resources.Placeholder(typeof(Object), Stem(entry), Path.GetExtension(entry), Path.Combine(Resources.Root, entry)) ?? new GameObject(Stem(entry), true);
             return o;
         }
 
