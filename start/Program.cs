@@ -149,9 +149,12 @@ public static class Program
 
             game.Player = Add<DefaultPlayerController>(scene, "Player");
             game.Player.gameObject.tag = Tags.Player;
+            game.Player.gameObject.layer = 12; // the player's layer, which enemy projectiles hit
+            game.Player.gameObject.AddComponent<CapsuleCollider>();
             game.Player.gameObject.AddComponent<Animator>();
             game.Player.gameObject.AddComponent<NavMeshAgent>();
             Add<EquipmentSlot3DController>(game.Player.gameObject, "Weapon").SlotId = "EQ1";
+            game.Player.DamageCollider.gameObject.layer = LayerMask.NameToLayer("Weapon"); // the weapon's trigger
 
             Wire(game, 0);
             scene.SetActive(true);
@@ -295,6 +298,7 @@ public static class Program
             { "AvailableAbilityPrefab", new[] { typeof(AvailableAbilityController), typeof(BreadcrumbController) } },
             { "SkillGridItemPrefab", new[] { typeof(SkillGridItemController), typeof(BreadcrumbController) } },
             { "LowHealth", new[] { typeof(UITexture), typeof(TweenAlpha) } },
+            { "BossStats", new[] { typeof(UILabel), typeof(UISlider) } },
             { "NormalButtonTab", new[] { typeof(UIButton) } },
             { "HardButtonTab", new[] { typeof(UIButton) } },
         };

@@ -247,7 +247,7 @@ public abstract class PlayerController : BaseCharacterController
     }
 
     /// <summary>
-    /// Puts the hero at the level's start and resets everything left from a previous play.
+    /// Puts the hero at the level's start with full HP and mana and resets everything left from a previous play.
     /// </summary>
     public void StartPlay(Vector3 position, Vector3 rotation)
     {
@@ -270,6 +270,7 @@ public abstract class PlayerController : BaseCharacterController
         }
 
         StopAllCoroutines();
+        AttributeManager.ResetVitals(PlayerData.Attributes);
         _activeAbilities.Clear();
         _abilityPoints.Clear();
         _statOffsets.Clear();

@@ -173,6 +173,15 @@ namespace com.cyvonex.Server
                 }
             }
 
+            if(inGameEnemy.RewardItems != null && inGameEnemy.RewardItems.Count > 0)
+            {
+                enemyDTO.RewardItems = new List<Shared.DTO.GamePlay.InGameLootItemDTO>();
+                foreach(var rewardItem in inGameEnemy.RewardItems)
+                {
+                    enemyDTO.RewardItems.Add(ToLootItemInstanceDTO(rewardItem));
+                }
+            }
+
             return enemyDTO;
 		}
 

@@ -223,6 +223,10 @@ namespace com.cyvonex.Client.ServerAPI
                     }
 
                     rewardItems = receiverAsEnemy.RewardItems;
+                    if (rewardItems != null)
+                    {
+                        CurrentLevelPlayData.LootItems.AddRange(rewardItems);
+                    }
 
                     if (CurrentLevelPlayData.MandatoryEnemiesLeft <= 0 && _levelCompleted == false)
                     {
@@ -242,6 +246,10 @@ namespace com.cyvonex.Client.ServerAPI
                         if (CurrentLevelPlayData.RewardsToWinOnCompletion != null && CurrentLevelPlayData.RewardsToWinOnCompletion.Count > 0)
                         {
                             CurrentLevelPlayData.CollectedItems.AddRange(CurrentLevelPlayData.RewardsToWinOnCompletion);
+                            foreach (InGameLootItemDTO reward in CurrentLevelPlayData.RewardsToWinOnCompletion.Where(x => x.Category == ItemCategory.Currency))
+                            {
+                                EventManager.Broadcast(new BalanceChangeEventArgs(reward.Currency, reward.AmountToCollect, BalanceChangeType.Credit, RequestStatus.Success));
+                            }
                         }
 
                         UpdatePlayerLevelObject();
