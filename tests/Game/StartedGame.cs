@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using com.cyvonex.Client.AssetsManagement;
+using com.cyvonex.Client.Components;
+using com.cyvonex.Client.Components.Levels;
+using com.cyvonex.Client.Components.Waypoints;
 using com.cyvonex.Client.ServerAPI;
 using com.cyvonex.Client.UI.Screens;
 using com.cyvonex.Tests.Lobby;
@@ -35,6 +40,51 @@ namespace com.cyvonex.Tests.Game
         public int Run(int frames, Func<bool> until = null)
         {
             return EngineLoop.Run(frames, until);
+        }
+
+        /// <summary>
+        /// Picks the level on the map and pays to play it. Its scene is not written, so the scene's root is built as the
+        /// level's input: named after the scene, with the LevelController, the tagged containers and the waypoints
+        /// </summary>
+        public LevelController PlayLevel(string levelId)
+        {
+            Game.GUI.GetComponentsInChildren<LevelItemController>(true).Single(l => l.LevelId == levelId).OnLevelClicked();
+            Run(60);
+            var root = new GameObject(levelId);
+            root.SetActive(false);
+            foreach (string container in new[] { Tags.LevelEnemiesContainer, Tags.LevelNeutralsContainer, Tags.LevelLootsContainer })
+            {
+                Child(root, container).tag = container;
+            }
+            var waypoints = Child(root, "Waypoints").AddComponent<LevelWaypointSystemController>();
+            var prefabs = Child(root, "Prefabs");
+            prefabs.SetActive(false);
+            waypoints.WaypointIndicator = Child(prefabs, "WaypointIndicator");
+            waypoints.LevelWaypointGroups = new[] { Child(waypoints.gameObject, "Path").AddComponent<MainPathWaypointGroup>() };
+            waypoints.LevelWaypointGroups[0].LevelWaypoints = new[] { waypoints.LevelWaypointGroups[0].transform };
+            waypoints.EnemyAreasOnLevel = new[] { Child(waypoints.gameObject, "EnemyArea").AddComponent<LevelEnemyArea>() };
+            waypoints.EnemyAreasOnLevel[0].EnemyIndicator = Child(prefabs, "EnemyIndicator");
+            waypoints.EnemyAreasOnLevel[0].EnemyIndicator.AddComponent<IndicatorController>();
+            var level = root.AddComponent<LevelController>();
+            root.SetActive(true);
+            Game.GUI.GetComponentsInChildren<WindowCheckpoint>(true)[0].OnGameStartRequested();
+            Run(600, () => Game.GUI.CurrentWindow is WindowInGame);
+            return level;
+        }
+
+        /// <summary>
+        /// What the engine does for a trigger that touches a collider, or for an animation event: it calls the method by name
+        /// </summary>
+        public static void Raise(Component target, string method, params object[] args)
+        {
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        private static GameObject Child(GameObject parent, string name)
+        {
+            var child = new GameObject(name);
+            child.transform.parent = parent.transform;
+            return child;
         }
 
         private static int FreePort()
