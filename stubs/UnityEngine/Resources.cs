@@ -107,14 +107,14 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A blank asset of the type; a prefab (".prefab") whose file holds data is made of what the data names
+        /// A blank asset of the type; a prefab (".prefab") is made of what its file's data names
         /// </summary>
         internal static Object Placeholder(Type type, string name, string ext, string file)
         {
             if (type == typeof(Object) || type.IsAbstract || type == typeof(Texture)) type = TypeForExtension(ext) ?? (type == typeof(Texture) ? typeof(Texture2D) : null);
             if (type == null) return null;
             Object o;
-            if (type == typeof(GameObject) && string.Equals(ext, ".prefab", StringComparison.OrdinalIgnoreCase) && File.Exists(file) && new FileInfo(file).Length > 0)
+            if (type == typeof(GameObject) && string.Equals(ext, ".prefab", StringComparison.OrdinalIgnoreCase) && File.Exists(file))
                 o = Serialization.LoadPrefab(File.ReadAllText(file), name);
             else if (type == typeof(GameObject)) o = new GameObject(name, true);
             else if (typeof(Component).IsAssignableFrom(type)) o = new GameObject(name, true).AddComponent(type);
@@ -241,7 +241,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A prefab from its data: {"tag", "layer", "active", "components": {type name: {field: value}}, "children": {name: data}};
-        /// an Animator's "clips" name the clips of its controller, a component's "enabled": false switches it off. The fields
+        /// an Animator's "clips" name the clips of its controller, a collider's "enabled": false switches it off. The fields
         /// are set once the whole prefab is made.
         /// </summary>
         internal static GameObject LoadPrefab(string json, string name)
@@ -274,7 +274,6 @@ namespace UnityEngine
                 var clips = set["clips"] as JArray;
                 var enabled = (bool?)set["enabled"];
                 if (enabled != null && c is Collider) ((Collider)c).enabled = enabled.Value;
-                else if (enabled != null && c is Behaviour) ((Behaviour)c).m_Enabled = enabled.Value;
                 else if (c is Animator && clips != null)
                     ((Animator)c).runtimeAnimatorController = new RuntimeAnimatorController { m_Clips = clips.Select(n => new AnimationClip { m_Name = (string)n }).ToArray() };
                 else

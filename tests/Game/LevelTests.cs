@@ -25,13 +25,15 @@ namespace com.cyvonex.Tests.Game
     public class LevelTests
     {
         [Fact]
-        public void PickingL_1AndPayingLoadsItsEnemiesNeutralAndLoot()
+        public void PickingL_1AndPayingLoadsItsEnemiesNeutralAndLootForAHeroAtFullHealth()
         {
             using (var game = new StartedGame())
             {
+                game.Lobby.SessionData.HP = 1;
                 LevelController level = game.PlayLevel("L-1");
 
                 Assert.IsType<WindowInGame>(game.Game.GUI.CurrentWindow);
+                Assert.Equal(game.Lobby.SessionData.MaxHP, game.Lobby.SessionData.HP);
                 Assert.Equal(29, game.Lobby.SessionData.Wallet["Energy"]);
                 Assert.Equal(2, level.GetComponentsInChildren<WolfController>().Count(w => w.IsInitialized && w.FloatingHealthBarInstance != null));
                 Assert.True(level.GetComponentInChildren<NeutralController>().IsInitialized);
