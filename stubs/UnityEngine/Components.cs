@@ -308,6 +308,7 @@ namespace UnityEngine
             Array.Copy(hits, results, n);
             return n;
         }
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
         public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
     }

@@ -10,7 +10,6 @@ using com.cyvonex.Client.Events.EventArgs.GamePlay;
 using com.cyvonex.Client.Pooling;
 using com.cyvonex.Client.UI.Screens;
 using com.cyvonex.Server;
-using com.cyvonex.Shared.DTO.GamePlay;
 using com.cyvonex.Shared.Events;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Types.PaymentGateways;
