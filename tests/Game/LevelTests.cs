@@ -165,8 +165,9 @@ namespace com.cyvonex.Tests.Game
 
                 LobbyFixture.ResetStatics();
                 var saved = PlayerServer.Instance.GetPlayer(playerId);
-                Assert.True(saved.Levels.Single(l => l.LevelId == "L-1").Stars > 0);
-                Assert.True(saved.Levels.Single(l => l.LevelId == "L0").IsUnlocked && saved.Levels.Single(l => l.LevelId == "L0").IsCurrent);
+                var cleared = saved.Levels.Single(l => l.LevelId == "L-1");
+                var next = saved.Levels.Single(l => l.LevelId == "L0");
+                Assert.True(cleared.Stars > 0 && !cleared.IsCurrent && next.IsUnlocked && next.IsCurrent);
                 Assert.True(gold >= 100 + 20);
                 Assert.Equal(gold, saved.Wallet["Gold"]);
             }
