@@ -11,27 +11,20 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
-using System.Threading.Tasks;
 
-public sealed class BundleServer : IDisposable
+public sealed class BundleServer : LocalServer
 {
     /// <summary>The bundles the client needs before the game starts (AssetBundleController.SetMandatoryBundles)</summary>
     public static readonly string[] MandatoryBundles = { "materials.unity3d", "environment.unity3d", "characters.unity3d", "items.unity3d" };
 
-    readonly HttpListener _listener = new HttpListener();
     readonly List<string> _sceneBundles;
 
-    public int Port { get; private set; }
-
-    /// <summary>The base URL to give the client (its CYVONEX_BUNDLES_URL)</summary>
-    public string Url { get { return "http://localhost:" + Port + "/"; } }
-
-    BundleServer(int port, IEnumerable<string> sceneBundles)
+    // Its Url is the base URL to give the client (its CYVONEX_BUNDLES_URL)
+    BundleServer(int port, IEnumerable<string> sceneBundles) : base(port)
     {
-        Port = port;
         _sceneBundles = sceneBundles.Where(b => !string.IsNullOrEmpty(b) && !MandatoryBundles.Contains(b)).Distinct().ToList();
-        _listener.Prefixes.Add(Url);
-        _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        Listener.Prefixes.Add(Url);
+        Listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
     }
 
     /// <summary>
@@ -41,30 +34,11 @@ public sealed class BundleServer : IDisposable
     public static BundleServer Start(int port, params string[] sceneBundles)
     {
         var server = new BundleServer(port, sceneBundles != null && sceneBundles.Length > 0 ? sceneBundles : SceneBundlesFromLevelConfigs());
-        server._listener.Start();
-        Task.Run(server.Serve);
+        server.Listen();
         return server;
     }
 
-    public void Dispose()
-    {
-        if (_listener.IsListening) _listener.Stop();
-        _listener.Close();
-    }
-
-    async Task Serve()
-    {
-        while (_listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = await _listener.GetContextAsync().ConfigureAwait(false); }
-            catch (Exception) { return; }
-            try { Answer(context); }
-            catch (Exception) { }
-        }
-    }
-
-    void Answer(HttpListenerContext context)
+    protected override void Answer(HttpListenerContext context)
     {
         string fileName = Path.GetFileName(Uri.UnescapeDataString(context.Request.Url.AbsolutePath));
         string body;
@@ -75,12 +49,7 @@ public sealed class BundleServer : IDisposable
         else
             body = JsonSerializer.Serialize(new Dictionary<string, object> { { "name", fileName }, { "assets", Assets(fileName) } });
 
-        byte[] bytes = Encoding.UTF8.GetBytes(body);
-        context.Response.StatusCode = 200;
-        context.Response.ContentType = fileName.EndsWith(".txt", StringComparison.OrdinalIgnoreCase) ? "text/plain; charset=utf-8" : "application/octet-stream";
-        context.Response.ContentLength64 = bytes.Length;
-        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-        context.Response.Close();
+        Write(context, 200, fileName.EndsWith(".txt", StringComparison.OrdinalIgnoreCase) ? "text/plain; charset=utf-8" : "application/octet-stream", body);
     }
 
     IEnumerable<string> AllBundles() { return MandatoryBundles.Concat(_sceneBundles); }

@@ -10,7 +10,6 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using com.cyvonex.Server;
 using com.cyvonex.Shared.DTO.GamePlay;
 using com.cyvonex.Shared.RequestResults;
@@ -23,50 +22,24 @@ using com.cyvonex.Shared.Types.UserProfile;
 using com.cyvonex.Shared.Types.Wallet;
 using Pathfinding.Serialization.JsonFx;
 
-public sealed class GameServer : IDisposable
+public sealed class GameServer : LocalServer
 {
-    readonly HttpListener _listener = new HttpListener();
-
-    public int Port { get; private set; }
-
-    /// <summary>The proxy URL to give the client (its http_proxy)</summary>
-    public string Url { get { return "http://localhost:" + Port + "/"; } }
-
-    GameServer(int port)
+    // Its Url is the proxy URL to give the client (its http_proxy)
+    GameServer(int port) : base(port)
     {
-        Port = port;
         // A proxy is asked for other hosts' URLs (games.example, ...), so every host name is answered
-        _listener.Prefixes.Add("http://*:" + port + "/");
+        Listener.Prefixes.Add("http://*:" + port + "/");
     }
 
     /// <summary>Starts serving on the port, one request at a time (the server classes are not thread-safe)</summary>
     public static GameServer Start(int port)
     {
         var server = new GameServer(port);
-        server._listener.Start();
-        Task.Run(server.Serve);
+        server.Listen();
         return server;
     }
 
-    public void Dispose()
-    {
-        if (_listener.IsListening) _listener.Stop();
-        _listener.Close();
-    }
-
-    async Task Serve()
-    {
-        while (_listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = await _listener.GetContextAsync().ConfigureAwait(false); }
-            catch (Exception) { return; }
-            try { Answer(context); }
-            catch (Exception) { }
-        }
-    }
-
-    void Answer(HttpListenerContext context)
+    protected override void Answer(HttpListenerContext context)
     {
         HttpListenerRequest request = context.Request;
         string path = request.Url.AbsolutePath;
@@ -94,12 +67,7 @@ public sealed class GameServer : IDisposable
 
         var json = new StringBuilder();
         if (answer != null) new JsonWriter(json, new JsonWriterSettings { TypeHintName = "__type" }).Write(answer);
-        byte[] bytes = Encoding.UTF8.GetBytes(json.ToString());
-        context.Response.StatusCode = status;
-        context.Response.ContentType = "application/json; charset=utf-8";
-        context.Response.ContentLength64 = bytes.Length;
-        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-        context.Response.Close();
+        Write(context, status, "application/json; charset=utf-8", json.ToString());
     }
 
     static ApplicationType App(string header)

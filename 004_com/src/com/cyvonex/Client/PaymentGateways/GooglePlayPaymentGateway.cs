@@ -1,27 +1,12 @@
-/*
- * Stand-in: payment through Google Play billing. The store's billing service can't be reached from here, so
- * every purchase stays unpaid: onCompleted is never called, nothing is credited and the purchase ends as
- * failed, as the lobby ends one that the server refuses.
- */
-using System;
-using System.Linq;
-using com.cyvonex.Client.Events;
-using com.cyvonex.Client.Events.EventArgs.Shop;
-using com.cyvonex.Client.ServerAPI;
-using com.cyvonex.Shared.RequestResults;
+// Stand-in: payment through Google Play billing, which answers unpaid (see StorePaymentGateway).
 using com.cyvonex.Shared.Types.PaymentGateways;
-using com.cyvonex.Shared.Types.Wallet;
-using UnityEngine;
 
 namespace com.cyvonex.Client.PaymentGateways
 {
-    public class GooglePlayPaymentGateway : IPaymentGateway
+    public class GooglePlayPaymentGateway : StorePaymentGateway
     {
-        public void Buy(string itemId, string gatewaySpecificItemId, Currency currency, string purchaseId, Action<PaymentGatewayType, string, string> onCompleted)
+        public GooglePlayPaymentGateway() : base(PaymentGatewayType.GooglePlay)
         {
-            Debug.LogWarning("GooglePlayPaymentGateway: " + gatewaySpecificItemId + " was not paid (" + PaymentGatewayType.GooglePlay + " billing is not available)");
-            var item = LobbyAPI.Instance.SessionData.ShopSession.Items.FirstOrDefault(x => x.Id == itemId);
-            EventManager.Broadcast(new ItemTryPurchaseEventArgs(item, null, PaymentGatewayType.GooglePlay, currency, 0f, RequestStatus.NotEnoughMoney));
         }
     }
 }
