@@ -161,6 +161,8 @@ public static class Program
             game.GameCamera = Add<Camera>(scene, "GameCamera");
             game.GameCamera.gameObject.tag = "MainCamera";
             game.UiCamera = Add<Camera>(scene, "UiCamera");
+            game.UiCamera.orthographic = true;
+            game.UiCamera.orthographicSize = 1f;
             game.InventoryCamera = Add<Camera>(scene, "InventoryCamera");
             game.WorldMapCamera = Add<Camera>(scene, "WorldMapCamera");
             game.CurrentCamera = Add<DefaultPlayerCamera>(game.GameCamera.gameObject, "PlayerCamera");
@@ -175,6 +177,13 @@ public static class Program
             game.Player.DamageCollider.gameObject.layer = LayerMask.NameToLayer("Weapon"); // the weapon's trigger
 
             Wire(game, 0);
+            // As NGUI sets up its UI: on the UI layer, which the UI camera sees, under a root that scales a pixel to the
+            // UI camera's units
+            game.GUI.transform.localScale = Vector3.one * (2f / Screen.height);
+            foreach (Transform ui in game.GUI.GetComponentsInChildren<Transform>(true).Concat(new[] { game.UiCamera.transform }))
+            {
+                ui.gameObject.layer = LayerMask.NameToLayer("UI");
+            }
             scene.SetActive(true);
             return game;
         }

@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
-        internal static volatile bool s_Quit;
         [ThreadStatic] static bool t_InLog;
 
         public static bool isEditor { get { return false; } }
@@ -49,8 +48,6 @@ namespace UnityEngine
                 return dir;
             }
         }
-
-        public static void Quit() { s_Quit = true; }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
@@ -190,10 +187,14 @@ namespace UnityEngine
 
     public class Input
     {
+        // The device's mouse, as whoever drives the frame loop sets it (EngineLoop.SetMouse)
+        internal static bool s_MouseButton;
+        internal static Vector3 s_MousePosition;
+
         public static float GetAxis(string axisName) { return 0f; }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static bool GetMouseButton(int button) { return button == 0 && s_MouseButton; }
+        public static Vector3 mousePosition { get { return s_MousePosition; } }
     }
 
     public sealed class QualitySettings : Object

@@ -12,6 +12,8 @@ namespace UnityEngine
         internal Camera() { lock (s_Cameras) { s_Cameras.RemoveAll(c => c.m_Destroyed); s_Cameras.Add(this); } }
 
         public float fieldOfView { get { return m_Fov; } set { m_Fov = value; } }
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
         public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
 
         static List<Camera> Enabled()
@@ -22,7 +24,8 @@ namespace UnityEngine
         public static Camera main { get { return Enabled().Find(c => c.CompareTag("MainCamera")); } }
         public static Camera[] allCameras { get { return Enabled().ToArray(); } }
 
-        float HalfHeight(float z) { return (float)Math.Tan(m_Fov * 0.5f * Mathf.Deg2Rad) * z; }
+        // Half the view's height at the depth: an orthographic camera's is its size at every depth
+        float HalfHeight(float z) { return orthographic ? orthographicSize : (float)Math.Tan(m_Fov * 0.5f * Mathf.Deg2Rad) * z; }
         static float Aspect { get { return (float)Screen.width / Screen.height; } }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -54,6 +57,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position)
         {
+            if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), transform.forward);
             var p = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
             return new Ray(transform.position, p - transform.position);
         }
@@ -210,7 +214,7 @@ namespace UnityEngine
         internal bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
         internal bool GetBool(int id) { return Get<bool>(id); }
         internal float GetFloat(int id) { return Get<float>(id); }
-        public int GetInteger(int id) { return Get<int>(id); }
+        internal int GetInteger(int id) { return Get<int>(id); }
 
         internal override void EngineUpdate()
         {
@@ -247,18 +251,54 @@ namespace UnityEngine
         bool m_Enabled = true;
         internal Collider() { }
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+
+        /// <summary>
+        /// How far along the ray it enters the collider, or -1 where it misses or starts inside; a collider is a sphere
+        /// of half a unit about its object unless it has a shape of its own
+        /// </summary>
+        internal virtual float Enter(Ray ray) { return EnterSphere(ray, 0.5f); }
+
+        internal float EnterSphere(Ray ray, float radius)
+        {
+            Vector3 s = transform.lossyScale, o = ray.origin - transform.position, d = ray.direction;
+            float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+            float b = o.x * d.x + o.y * d.y + o.z * d.z, c = o.sqrMagnitude - r * r, disc = b * b - c;
+            float t = c <= 0f || disc < 0f ? -1f : -b - (float)Math.Sqrt(disc);
+            return t >= 0f ? t : -1f;
+        }
     }
 
     public class BoxCollider : Collider
     {
         Vector3 m_Size = Vector3.one;
         public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+
+        internal override float Enter(Ray ray)
+        {
+            // The ray in the box's own space, where the box stands about the origin with its size; t stays a world distance
+            Vector3 o = transform.InverseTransformPoint(ray.origin), d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
+            float[] origin = { o.x, o.y, o.z }, direction = { d.x, d.y, d.z }, half = { m_Size.x / 2f, m_Size.y / 2f, m_Size.z / 2f };
+            float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(direction[i]) < 1e-9f)
+                {
+                    if (Math.Abs(origin[i]) > half[i]) return -1f;
+                    continue;
+                }
+                float t1 = (-half[i] - origin[i]) / direction[i], t2 = (half[i] - origin[i]) / direction[i];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            return near <= far && near >= 0f ? near : -1f;
+        }
     }
 
     public class SphereCollider : Collider
     {
         float m_Radius = 0.5f;
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
+        internal override float Enter(Ray ray) { return EnterSphere(ray, m_Radius); }
     }
 
     public class CapsuleCollider : Collider { }
@@ -309,8 +349,28 @@ namespace UnityEngine
             return n;
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
-        public static RaycastHit[] RaycastAll(Ray ray) { return new RaycastHit[0]; }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            var hits = RaycastAll(ray, maxDistance);
+            hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+            return hits.Length > 0;
+        }
+
+        /// <summary>
+        /// The enabled colliders of the scene that the ray enters within the distance, nearest first
+        /// </summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (var go in Engine.Objects())
+            {
+                var c = go.GetComponent<Collider>();
+                float t = c != null && c.enabled && go.InScene && go.activeInHierarchy ? c.Enter(ray) : -1f;
+                if (t >= 0f && t <= maxDistance) hits.Add(new RaycastHit { m_Collider = c, point = ray.origin + ray.direction * t, distance = t });
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits.ToArray();
+        }
     }
 
     public struct NavMeshHit

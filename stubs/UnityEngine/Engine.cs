@@ -14,7 +14,7 @@ namespace UnityEngine
         public static int Run(int maxFrames, Func<bool> until = null)
         {
             int frames = 0;
-            while (frames < maxFrames && !Application.s_Quit && (until == null || !until()))
+            while (frames < maxFrames && (until == null || !until()))
             {
                 Engine.Frame();
                 frames++;
@@ -24,6 +24,15 @@ namespace UnityEngine
         }
 
         public static void Reset() { Engine.Reset(); }
+
+        /// <summary>
+        /// The mouse as the device reports it: whether its left button is held, and where it points on the screen
+        /// </summary>
+        public static void SetMouse(bool leftButton, Vector3 position)
+        {
+            Input.s_MouseButton = leftButton;
+            Input.s_MousePosition = position;
+        }
     }
 
     public class Time
@@ -244,7 +253,7 @@ namespace UnityEngine
             Coroutines.Clear();
             Resources.ClearCache();
             Time.Reset();
-            Application.s_Quit = false;
+            EngineLoop.SetMouse(false, Vector3.zero);
         }
     }
 

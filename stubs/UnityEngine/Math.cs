@@ -366,6 +366,8 @@ namespace UnityEngine
     {
         internal Collider m_Collider;
         public Collider collider { get { return m_Collider; } }
+        public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
     }
 
     public struct Hash128

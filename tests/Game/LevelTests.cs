@@ -49,9 +49,11 @@ namespace com.cyvonex.Tests.Game
                 PlayerController hero = game.Game.Player;
                 Vector3 start = hero.transform.position;
 
+                // A drag on the screen's left half, as Input.Touches raises it: it starts, then moves to the right
                 var joystick = (JoystickController)hero.Input;
-                joystick.OutputForce = 1f;
-                joystick.OutputPosition = new Vector3(1f, 0f, 0f);
+                StartedGame.Raise(joystick, "OnDragStart", new DragInfo { pos = new Vector2(200f, 300f) });
+                game.Run(30);
+                StartedGame.Raise(joystick, "OnDrag", new DragInfo { pos = new Vector2(400f, 300f) });
                 game.Run(60);
 
                 Assert.True(Vector3.Distance(start, hero.transform.position) > 3f);
@@ -178,47 +180,39 @@ namespace com.cyvonex.Tests.Game
         {
             using (var game = new StartedGame())
             {
-                var exceptions = new List<string>();
                 var attackers = new List<string>();
-                Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
-                Application.logMessageReceived += onLog;
                 EventManager.Subscribe(HookType.CharacterHit, e => attackers.Add(((CharacterHitEventArgs)e).SenderId));
                 LevelController level = game.PlayLevel("L0");
                 PlayerController hero = game.Game.Player;
                 var attacked = new HashSet<Type>();
-                try
+                foreach (EnemyController enemy in level.GetComponentsInChildren<EnemyController>())
                 {
-                    foreach (EnemyController enemy in level.GetComponentsInChildren<EnemyController>())
+                    game.Lobby.SessionData.HP = game.Lobby.SessionData.MaxHP;
+                    hero.transform.position = enemy.transform.position + enemy.transform.forward * 0.9f * Mathf.Sqrt(enemy.AIConfig.AttackList.Min(a => a.TriggerDistance));
+                    game.Run(120);
+
+                    // The weapon triggers the enemy touches the hero with, or, where its attack comes from an animation event,
+                    // that event and the projectiles it fires
+                    IEnumerable<MonoBehaviour> triggers = enemy.GetComponentsInChildren<BaseDamageController>();
+                    object[] attack;
+                    if (AttackEvents.TryGetValue(enemy.GetType(), out attack))
                     {
-                        game.Lobby.SessionData.HP = game.Lobby.SessionData.MaxHP;
-                        hero.transform.position = enemy.transform.position + enemy.transform.forward * 0.9f * Mathf.Sqrt(enemy.AIConfig.AttackList.Min(a => a.TriggerDistance));
-                        game.Run(300, () => enemy.Animator.GetInteger(Hashes.Attack) > 0);
-                        bool attacks = enemy.Animator.GetInteger(Hashes.Attack) > 0;
-
-                        // The attack's animation event where the attack is not a weapon's trigger, then the triggers it touches the hero with
-                        object[] attack;
-                        if (AttackEvents.TryGetValue(enemy.GetType(), out attack))
-                        {
-                            StartedGame.Raise(enemy, (string)attack[0], attack.Skip(1).ToArray());
-                        }
-                        foreach (MonoBehaviour trigger in enemy.GetComponentsInChildren<BaseDamageController>().Concat<MonoBehaviour>(PoolController.Instance.Pools[PoolType.Projectiles].GetComponentsInChildren<BaseProjectileController>()))
-                        {
-                            StartedGame.Raise(trigger, "OnTriggerEnter", hero.GetComponent<Collider>());
-                        }
-                        if (attacks && attackers.Contains(enemy.CharacterInstanceId))
-                        {
-                            attacked.Add(enemy.GetType());
-                        }
-                        hero.transform.position = new Vector3(0f, 0f, -60f);
-                        game.Run(90);
+                        StartedGame.Raise(enemy, (string)attack[0], attack.Skip(1).ToArray());
+                        triggers = PoolController.Instance.Pools[PoolType.Projectiles].GetComponentsInChildren<BaseProjectileController>();
                     }
-                }
-                finally
-                {
-                    Application.logMessageReceived -= onLog;
+                    foreach (MonoBehaviour trigger in triggers)
+                    {
+                        StartedGame.Raise(trigger, "OnTriggerEnter", hero.GetComponent<Collider>());
+                    }
+                    if (attackers.Contains(enemy.CharacterInstanceId) && game.Lobby.SessionData.HP < game.Lobby.SessionData.MaxHP)
+                    {
+                        attacked.Add(enemy.GetType());
+                    }
+                    hero.transform.position = new Vector3(0f, 0f, -60f);
+                    game.Run(90);
                 }
 
-                Assert.Empty(exceptions);
+                Assert.Empty(game.Exceptions);
                 Assert.Equal(typeof(EnemyController).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(EnemyController)) && !t.IsAbstract).OrderBy(t => t.Name), attacked.OrderBy(t => t.Name));
             }
         }
@@ -231,6 +225,7 @@ namespace com.cyvonex.Tests.Game
             { typeof(BanditArcherController), new object[] { "SpawnArrow" } },
             { typeof(BabaYagaController), new object[] { "SpawnProjectile" } },
             { typeof(ChickenHouseController), new object[] { "OnAttackHit", 0 } },
+            { typeof(LikhoController), new object[] { "LikhoAttack", 3 } },
         };
 
         /// <summary>

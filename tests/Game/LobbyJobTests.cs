@@ -1,11 +1,16 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Components.Inventory;
 using com.cyvonex.Client.Components.Levels;
+using com.cyvonex.Client.Components.Shop;
 using com.cyvonex.Client.Components.Tutorial;
+using com.cyvonex.Client.Events;
+using com.cyvonex.Client.Events.EventArgs.Tutorial;
 using com.cyvonex.Client.UI.Screens;
 using com.cyvonex.Server;
+using com.cyvonex.Shared.Events;
 using com.cyvonex.Shared.Types.Player;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Types.PaymentGateways;
@@ -44,6 +49,16 @@ namespace com.cyvonex.Tests.Game
 
                 Assert.Equal(2, started.Lobby.SessionData.InventorySlots.Single(s => s.CurrentItem.Type == ItemType.Potion).ItemInstances.Count);
                 Assert.False(started.Game.UIMask.gameObject.activeSelf);
+
+                // A stock-limited item's row keeps one buy button per price, which knows the stock left
+                var player = PlayerServer.Instance.GetPlayer(started.Lobby.SessionData.PlayerId);
+                player.ShopSession.StockValues[player.ShopSession.ItemToInstanceMap["RustySword"]] = 3;
+                player.Wallet["Gold"] = 100;
+                ShopButton(started, "RustySword", PaymentGatewayType.Internal).OnBuyClicked();
+                ShopButton(started, "RustySword", PaymentGatewayType.Internal).OnBuyClicked();
+                ShopItemController row = started.Game.GUI.GetComponentsInChildren<ShopItemController>(true).Single(r => r.Item.Id == "RustySword");
+                Assert.Equal(1, row.GetComponentsInChildren<BuyButton>(true).Single().ItemToBuy.OnStock);
+                Assert.Equal("1", row.ItemCount.text);
             }
         }
 
@@ -135,6 +150,18 @@ namespace com.cyvonex.Tests.Game
             using (var started = new StartedGame())
             {
                 Assert.True(started.Lobby.SessionData.TutorialsSession.Single(t => t.Id != null && t.Name == "Introduction").IsStarted);
+                var steps = new List<string>();
+                EventManager.Subscribe(HookType.TutorialStepStarted, e =>
+                {
+                    var step = (TutorialStepStartedEventArgs)e;
+                    steps.Add(step.Tutorial.Steps.Single(s => s.Id == step.StepId).StepId);
+                });
+
+                // "Welcome" waits for a click anywhere on the screen
+                EngineLoop.SetMouse(true, new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+                started.Run(10);
+                EngineLoop.SetMouse(false, Vector3.zero);
+                Assert.Equal(new[] { "StartLevel" }, steps);
 
                 started.Game.GUI.GetComponentsInChildren<TutorialsController>(true)[0].SkipAllTutorials();
 

@@ -152,6 +152,7 @@ namespace com.cyvonex.Client.Components.Shop
             
             // Buy buttons
 
+            NGUITools.DestroyChildren(BuyButtonsGrid.transform);
             foreach (KeyValuePair<string, CostInfo> costInfo in item.Pricelist)
             {
                 // Each Pricelist entry becomes its own button: the key names the payment gateway
