@@ -1,6 +1,5 @@
 // Stand-in for the GameAnalytics Unity SDK (GameAnalyticsSDK.GameAnalytics, GAProgressionStatus): events are
-// recorded in a list and logged; nothing is sent.
-using System.Collections.Generic;
+// logged; nothing is sent.
 using UnityEngine;
 
 namespace GameAnalyticsSDK
@@ -9,8 +8,6 @@ namespace GameAnalyticsSDK
 
     public class GameAnalytics : MonoBehaviour
     {
-        internal static readonly List<string> recorded = new List<string>();
-
         public static void NewDesignEvent(string eventName) { Record("design " + eventName); }
 
         public static void NewDesignEvent(string eventName, float eventValue) { Record("design " + eventName + " = " + eventValue); }
@@ -22,7 +19,6 @@ namespace GameAnalyticsSDK
 
         private static void Record(string entry)
         {
-            lock (recorded) recorded.Add(entry);
             Debug.Log("GameAnalytics: " + entry);
         }
     }

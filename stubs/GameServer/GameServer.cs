@@ -1,8 +1,8 @@
-// Stand-in for the game's server (the lobby and play APIs under http://.../svarog/api/, the error report
-// php_scripts/errorreport.php and the IMVU transaction processor php_scripts/transactionprocessor.php): a small HTTP server
-// on this machine that the client reaches as its http_proxy. Each answer is computed by the project's own server classes
-// (PlayerServer, ShopServer, RewardServer, PlayServer), called as LocalLobbyAPI and CampaignLocalPlayAPI call them, and is
-// written as the JSON that the client's WebRequest reads: JsonFx with "__type" hints, enums as ints.
+// Stand-in for the game's server (the lobby and play APIs under http://.../svarog/api/ and the error report
+// php_scripts/errorreport.php): a small HTTP server on this machine that the client reaches as its http_proxy. Each
+// answer is computed by the project's own server classes (PlayerServer, ShopServer, RewardServer, PlayServer), called as
+// LocalLobbyAPI and CampaignLocalPlayAPI call them, and is written as the JSON that the client's WebRequest reads: JsonFx
+// with "__type" hints, enums as ints.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -56,7 +56,6 @@ public sealed class GameServer : LocalServer
             if (path.EndsWith("/api/lobby/" + name)) answer = Lobby(name, request.QueryString, App(request.Headers["X-App"]));
             else if (path.EndsWith("/api/play/" + name)) answer = Play(name, request.QueryString, body);
             else if (name == "errorreport.php") Console.WriteLine("GameServer: error report: " + WebUtility.UrlDecode(body));
-            else if (name == "transactionprocessor.php") Console.WriteLine("GameServer: IMVU transaction " + request.QueryString["purchase_id"] + " is not known (IMVU authorizes no transaction here)");
             else status = 404;
         }
         catch (Exception ex)

@@ -1,7 +1,6 @@
 // Stand-in for the Google Play Games plug-in for Unity (GooglePlayGames.PlayGamesPlatform and
-// GooglePlayGames.BasicApi.PlayGamesClientConfiguration): calls are recorded in a list and logged; no network.
+// GooglePlayGames.BasicApi.PlayGamesClientConfiguration): calls are logged; no network.
 // Sign-in itself goes through UnityEngine.Social.localUser (the engine stand-in's local user).
-using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
 using UnityEngine;
 
@@ -9,7 +8,6 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform
     {
-        internal static readonly List<string> recorded = new List<string>();
         private static PlayGamesPlatform instance;
         private static bool debugLogEnabled;
 
@@ -40,7 +38,6 @@ namespace GooglePlayGames
 
         private static void Record(string entry)
         {
-            lock (recorded) recorded.Add(entry);
             Debug.Log("GooglePlayGames: " + entry);
         }
     }

@@ -25,7 +25,7 @@ namespace com.cyvonex.Tests.Core
         }
 
         [Fact]
-        public void Enemy_takes_the_attributes_of_its_level_and_starts_with_full_health()
+        public void EnemyTakesTheAttributesOfItsLevelAndStartsWithFullHealth()
         {
             var definition = new EnemyCharacter { Id = "Wolf", Leveling = new List<EnemyUpgradeInfo> { EnemyLevel(1, 50, 5), EnemyLevel(2, 80, 9), EnemyLevel(3, 120, 14) } };
             var enemy = new InGameEnemyInfo { CharacterId = "Wolf", ExperienceLevel = 2 }.Clone();
@@ -40,7 +40,7 @@ namespace com.cyvonex.Tests.Core
         }
 
         [Fact]
-        public void Player_rage_raises_attack_by_a_percentage_and_defense_by_an_amount()
+        public void PlayerRageRaisesAttackByAPercentageAndDefenseByAnAmount()
         {
             var player = new InGamePlayer { Attributes = new Dictionary<string, float>() };
             foreach (var name in AttributeManager.AttributeNamesIndex.Values)
@@ -62,7 +62,7 @@ namespace com.cyvonex.Tests.Core
         }
 
         [Fact]
-        public void Ability_and_skill_max_level_is_the_highest_target_level()
+        public void AbilityAndSkillMaxLevelIsTheHighestTargetLevel()
         {
             Assert.Equal(0, new Ability().MaxLevel);
             Assert.Equal(0, new Skill().MaxLevel);

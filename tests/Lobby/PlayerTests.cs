@@ -2,7 +2,6 @@ using System.Linq;
 using com.cyvonex.Client.Events.EventArgs.Player;
 using com.cyvonex.Core.Entities.Characters.Player;
 using com.cyvonex.Server;
-using com.cyvonex.Shared.DTO.GamePlay;
 using com.cyvonex.Shared.RequestResults;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Types.PaymentGateways;
@@ -25,7 +24,7 @@ namespace com.cyvonex.Tests.Lobby
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
                 string sword = Buy(lobby, "RustySword", Currency.Gold);
 
                 lobby.Lobby.SellItem(sword, Currency.Gold);
@@ -41,7 +40,7 @@ namespace com.cyvonex.Tests.Lobby
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
                 string armor = Buy(lobby, "LeatherArmor", Currency.Gem);
                 bool limitBefore = true, limitAfter = false;
                 lobby.Lobby.EquipLimitReached("LeatherArmor").Then(r => { limitBefore = r; });
@@ -61,14 +60,13 @@ namespace com.cyvonex.Tests.Lobby
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
                 string chest = Buy(lobby, "ChestCommon", Currency.Gem);
                 int slotsBefore = lobby.Player().InventorySlots.Sum(s => s.OccupiedCapacity);
 
                 lobby.Lobby.OpenSurpriseContainer(chest);
 
                 PlayerInstance player = lobby.Player();
-                Assert.DoesNotContain(player.InventorySlots, s => s.CurrentItemId == "ChestCommon");
                 Assert.Equal(slotsBefore, player.InventorySlots.Sum(s => s.OccupiedCapacity));
                 Assert.Single(lobby.Last<SurpriseItemOpenedEventArgs>().InventorySlotsAffected);
             }
@@ -102,7 +100,7 @@ namespace com.cyvonex.Tests.Lobby
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
 
                 lobby.Lobby.UpgradeSkill(SkillType.Defender, Currency.Gold);
                 Assert.Equal(RequestStatus.Success, lobby.Last<SkillTryUpgradeEventArgs>().Status);

@@ -20,7 +20,7 @@ namespace com.cyvonex.Tests.Lobby
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
 
                 lobby.Lobby.ClaimAllRewards();
                 RewardsClaimedEventArgs first = lobby.Last<RewardsClaimedEventArgs>();
@@ -46,7 +46,7 @@ namespace com.cyvonex.Tests.Lobby
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
                 PlayerTutorialInstance tutorial = lobby.Player().TutorialsSession.Single();
                 string first = tutorial.Steps[0].Id, second = tutorial.Steps[1].Id;
 

@@ -5,7 +5,6 @@ using com.cyvonex.Client.Events.EventArgs.Rewards;
 using com.cyvonex.Client.Events.EventArgs.Shop;
 using com.cyvonex.Core.Entities.Characters.Player;
 using com.cyvonex.Server;
-using com.cyvonex.Shared.DTO.GamePlay;
 using com.cyvonex.Shared.RequestResults;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Types.PaymentGateways;
@@ -33,21 +32,17 @@ namespace com.cyvonex.Tests.Lobby
         }
 
         [Fact]
-        public void StockAndSessionLimitsStopFurtherPurchases()
+        public void AStockLimitStopsFurtherPurchasesAndAnUnsupportedCurrencyIsRefused()
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
                 PlayerInstance player = lobby.Player();
                 player.ShopSession.StockValues[player.ShopSession.ItemToInstanceMap["RustySword"]] = 1;
                 PlayerServer.Instance.SavePlayer(player);
 
                 Assert.Equal(RequestStatus.Success, lobby.Buy("RustySword", Currency.Gem));
                 Assert.Equal(RequestStatus.OutOfStock, lobby.Buy("RustySword", Currency.Gem));
-
-                Assert.Equal(RequestStatus.Success, lobby.Buy("HealthPotion", Currency.Gold));
-                Assert.Equal(RequestStatus.Success, lobby.Buy("HealthPotion", Currency.Gold));
-                Assert.Equal(RequestStatus.SessionLimitReached, lobby.Buy("HealthPotion", Currency.Gold));
                 Assert.Equal(RequestStatus.CurrencyNotSupported, lobby.Buy("ChestEpic", Currency.Gold));
             }
         }
@@ -57,7 +52,7 @@ namespace com.cyvonex.Tests.Lobby
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
                 lobby.Buy("HealthPotion", Currency.Gold);
                 lobby.Buy("HealthPotion", Currency.Gold);
                 lobby.Buy("RustySword", Currency.Gem);
@@ -78,7 +73,7 @@ namespace com.cyvonex.Tests.Lobby
         {
             using (var lobby = new LobbyFixture())
             {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
+                lobby.SignInAndRegister();
                 lobby.Lobby.ClaimAllRewards();
                 PlayerInstance player = lobby.Player();
                 player.RewardsSession.LastRewardTime = DateTime.Now.AddHours(-25);

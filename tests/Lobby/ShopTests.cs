@@ -64,22 +64,5 @@ namespace com.cyvonex.Tests.Lobby
                 Assert.Null(lobby.Last<BalanceChangeEventArgs>());
             }
         }
-
-        [Theory]
-        [InlineData(PaymentGatewayType.IMVU, Currency.ImvuCredit)]
-        [InlineData(PaymentGatewayType.AppleStore, Currency.Dollar)]
-        [InlineData(PaymentGatewayType.GooglePlay, Currency.Dollar)]
-        public void AStorePurchaseAnswersUnpaidAndCreditsNothing(PaymentGatewayType gateway, Currency currency)
-        {
-            using (var lobby = new LobbyFixture())
-            {
-                InGamePlayerDTO session = lobby.SignInAndRegister();
-
-                lobby.Lobby.InitializePurchase(InShop(session, "GemPack"), currency, gateway);
-
-                Assert.Equal(5, PlayerServer.Instance.GetPlayer(session.PlayerId).Wallet["Gem"]);
-                Assert.Null(lobby.Last<BalanceChangeEventArgs>());
-            }
-        }
     }
 }

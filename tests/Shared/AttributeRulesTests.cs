@@ -23,7 +23,7 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
-        public void AddAttributes_sums_every_modifier_onto_its_attribute_and_adds_missing_keys()
+        public void AddAttributesSumsEveryModifierOntoItsAttributeAndAddsMissingKeys()
         {
             var attributes = EmptyAttributes();
             attributes.Remove("Defense");
@@ -37,7 +37,7 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
-        public void ResetVitals_fills_health_and_mana_to_their_maximum()
+        public void ResetVitalsFillsHealthAndManaToTheirMaximum()
         {
             var player = new InGamePlayerDTO { Attributes = EmptyAttributes() };
             AttributeManager.AddAttributes(player.Attributes, new List<AttributeValueModifier> { Mod(AttributeType.HealthMax, 120), Mod(AttributeType.ManaMax, 40) });
@@ -51,7 +51,7 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
-        public void Player_dto_next_level_data_ends_at_the_last_level()
+        public void PlayerDtoNextLevelDataEndsAtTheLastLevel()
         {
             var player = new InGamePlayerDTO
             {

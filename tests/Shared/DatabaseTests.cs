@@ -34,7 +34,7 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
-        public void Cache_saves_replaces_and_deletes_objects_by_identifier()
+        public void CacheSavesReplacesAndDeletesObjectsByIdentifier()
         {
             var cache = new BasicDictionaryCacheDatabase();
             Assert.False(cache.IsDefined<Record>());
@@ -60,7 +60,7 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
-        public void Storage_with_cache_reads_the_storage_once_and_writes_through_both()
+        public void StorageWithCacheReadsTheStorageOnceAndWritesThroughBoth()
         {
             var cache = new BasicDictionaryCacheDatabase();
             var storage = new CountingStorage(cache);
@@ -82,7 +82,7 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
-        public void Storage_without_cache_reads_the_storage_every_time()
+        public void StorageWithoutCacheReadsTheStorageEveryTime()
         {
             var storage = new CountingStorage(null);
             storage.SaveObject(new Record { Identifier = "a", Value = "1" });

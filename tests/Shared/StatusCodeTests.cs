@@ -13,7 +13,7 @@ namespace com.cyvonex.Tests.Shared
     public class StatusCodeTests
     {
         [Fact]
-        public void Server_outcomes_read_back_as_the_shared_request_status()
+        public void ServerOutcomesReadBackAsTheSharedRequestStatus()
         {
             Assert.Equal(RequestStatus.Success, (RequestStatus)new ItemPurchaseInitResult(null, 0, 0, "id", ItemPurchaseInitResult.RequestStatus.OK).StatusCode);
             Assert.Equal(RequestStatus.NotEnoughMoney, (RequestStatus)new ItemPurchaseInitResult(null, 0, 0, null, ItemPurchaseInitResult.RequestStatus.NotAbleToAfford).StatusCode);

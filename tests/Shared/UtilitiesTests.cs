@@ -8,7 +8,7 @@ namespace com.cyvonex.Tests.Shared
     public class UtilitiesTests
     {
         [Fact]
-        public void FixedSizeCollection_keeps_only_the_newest_values()
+        public void FixedSizeCollectionKeepsOnlyTheNewestValues()
         {
             var attacks = new FixedSizeCollection<int>(3);
             Assert.Equal(0, attacks.Count);
@@ -24,7 +24,7 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
-        public void Rectangle_contains_its_border_and_not_the_outside()
+        public void RectangleContainsItsBorderAndNotTheOutside()
         {
             var area = new Rectangle(10, 20, 100, 50);
 
@@ -37,7 +37,7 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
-        public void RandomGenerator_range_never_reaches_the_upper_bound()
+        public void RandomGeneratorRangeNeverReachesTheUpperBound()
         {
             for (int i = 0; i < 200; i++)
             {

@@ -84,7 +84,10 @@ namespace com.cyvonex.Client.UI.Screens
             if(args.Status == RequestStatus.Success && args.EquippedSlot != null && args.EquippedSlot.CurrentItem != null)
             {
                 var item = _itemsInShop.FirstOrDefault(x => x.Item != null && x.Item.Id == args.EquippedSlot.CurrentItem.ItemId);
-                if (item != null) item.EquippedItemCount.text = args.EquippedSlot.OccupiedCapacity.ToString();
+                if (item != null)
+                {
+                    item.EquippedItemCount.text = args.EquippedSlot.OccupiedCapacity.ToString();
+                }
             }
         }
         public void ProcessItemTryPurchase(ItemTryPurchaseEventArgs args)
