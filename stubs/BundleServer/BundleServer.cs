@@ -10,7 +10,6 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using System.Threading;
 
 public sealed class BundleServer : LocalServer
 {
@@ -92,20 +91,6 @@ public sealed class BundleServer : LocalServer
     /// <summary>BundleServer PORT [SCENE_BUNDLE ...] — serves until Ctrl+C</summary>
     public static int Main(string[] args)
     {
-        int port;
-        if (args.Length < 1 || !int.TryParse(args[0], out port))
-        {
-            Console.Error.WriteLine("usage: BundleServer PORT [SCENE_BUNDLE ...]");
-            return 2;
-        }
-
-        using (var server = Start(port, args.Skip(1).ToArray()))
-        {
-            var stop = new ManualResetEventSlim();
-            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
-            Console.WriteLine("Serving blank bundles on " + server.Url + " (set CYVONEX_BUNDLES_URL=" + server.Url + ")");
-            stop.Wait();
-        }
-        return 0;
+        return Run(args, "BundleServer PORT [SCENE_BUNDLE ...]", Start, url => "Serving blank bundles on " + url + " (set CYVONEX_BUNDLES_URL=" + url + ")");
     }
 }

@@ -9,7 +9,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 using com.cyvonex.Server;
 using com.cyvonex.Shared.DTO.GamePlay;
 using com.cyvonex.Shared.RequestResults;
@@ -125,20 +124,7 @@ public sealed class GameServer : LocalServer
     /// <summary>GameServer PORT — serves until Ctrl+C</summary>
     public static int Main(string[] args)
     {
-        int port;
-        if (args.Length < 1 || !int.TryParse(args[0], out port))
-        {
-            Console.Error.WriteLine("usage: GameServer PORT");
-            return 2;
-        }
-
-        using (var server = Start(port))
-        {
-            var stop = new ManualResetEventSlim();
-            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
-            Console.WriteLine("Serving the game's server on " + server.Url + " (set http_proxy=" + server.Url + " and no_proxy=localhost,127.0.0.1)");
-            stop.Wait();
-        }
-        return 0;
+        return Run(args, "GameServer PORT", (port, rest) => Start(port),
+            url => "Serving the game's server on " + url + " (set http_proxy=" + url + " and no_proxy=localhost,127.0.0.1)");
     }
 }

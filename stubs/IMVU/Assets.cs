@@ -9,32 +9,15 @@ namespace IMVU
 {
     public enum LodLevel { Lod0 }
 
+    // The avatar is a placeholder: the level-of-detail and wearing options are taken and not used
     public class LodSetting
     {
-        internal readonly LodLevel lodLevel;
-        internal readonly float maxDistance;
-        internal readonly string materialType, useTargetQuery, keepSubsetBitMask;
-
-        public LodSetting(LodLevel lodLevel, float maxDistance, string materialType, string useTargetQuery, string keepSubsetBitMask)
-        {
-            this.lodLevel = lodLevel;
-            this.maxDistance = maxDistance;
-            this.materialType = materialType;
-            this.useTargetQuery = useTargetQuery;
-            this.keepSubsetBitMask = keepSubsetBitMask;
-        }
+        public LodSetting(LodLevel lodLevel, float maxDistance, string materialType, string useTargetQuery, string keepSubsetBitMask) { }
     }
 
     public class LoadOptions
     {
-        internal readonly List<LodSetting> lodLevels;
-        internal readonly bool wearing;
-
-        public LoadOptions(List<LodSetting> lodLevels = null, bool wearing = false)
-        {
-            this.lodLevels = lodLevels ?? new List<LodSetting>();
-            this.wearing = wearing;
-        }
+        public LoadOptions(List<LodSetting> lodLevels = null, bool wearing = false) { }
     }
 
     public class AssetInfo

@@ -1,5 +1,6 @@
 // Stand-in for the Input.Touches gesture plug-in (IT_Gesture, DragInfo): the drag events exist for
 // subscribers but are never raised, as there is no touch input.
+using System;
 using UnityEngine;
 
 public class DragInfo
@@ -10,13 +11,9 @@ public class DragInfo
 
 public class IT_Gesture : MonoBehaviour
 {
-    public delegate void DraggingStartHandler(DragInfo dragInfo);
-    public delegate void DraggingHandler(DragInfo dragInfo);
-    public delegate void DraggingEndHandler(DragInfo dragInfo);
-
 #pragma warning disable 67
-    public static event DraggingStartHandler onDraggingStartE;
-    public static event DraggingHandler onDraggingE;
-    public static event DraggingEndHandler onDraggingEndE;
+    public static event Action<DragInfo> onDraggingStartE;
+    public static event Action<DragInfo> onDraggingE;
+    public static event Action<DragInfo> onDraggingEndE;
 #pragma warning restore 67
 }

@@ -1,19 +1,16 @@
-// Stand-in for NGUI's containers and controls (UIWidgetContainer, UIGrid, UITable, UIScrollView, UIProgressBar,
-// UISlider, UIPopupList, UIButtonColor, UIButton, UIEventTrigger): values kept, grids lay children out,
-// UIEventTrigger.OnClick runs its onClick list.
+// Stand-in for NGUI's containers and controls (UIGrid, UITable, UIScrollView, UISlider, UIPopupList, UIButtonColor,
+// UIButton, UIEventTrigger): values kept, grids lay children out, UIEventTrigger.OnClick runs its onClick list.
 using System.Collections.Generic;
 using UnityEngine;
 
-public abstract class UIWidgetContainer : MonoBehaviour { }
-
-public class UIGrid : UIWidgetContainer
+public class UIGrid : MonoBehaviour
 {
     private float cellWidth = 200f;
 
     public virtual void Reposition() { NGUITools.LayOut(transform, cellWidth, 0f); }
 }
 
-public class UITable : UIWidgetContainer
+public class UITable : MonoBehaviour
 {
     private float cellHeight = 100f;
 
@@ -27,7 +24,7 @@ public class UIScrollView : MonoBehaviour
     public void UpdateScrollbars() { }
 }
 
-public class UIProgressBar : UIWidgetContainer
+public class UISlider : MonoBehaviour
 {
     private float mValue = 1f, mAlpha = 1f;
 
@@ -35,16 +32,14 @@ public class UIProgressBar : UIWidgetContainer
     public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp(value, 0f, 1f); } }
 }
 
-public class UISlider : UIProgressBar { }
-
-public class UIPopupList : UIWidgetContainer
+public class UIPopupList : MonoBehaviour
 {
     public static UIPopupList current;
 
     public string value { get; set; }
 }
 
-public class UIButtonColor : UIWidgetContainer
+public class UIButtonColor : MonoBehaviour
 {
     public enum State { Normal, Disabled }
 }

@@ -42,9 +42,9 @@ public class EventDelegate
         foreach (var ev in list.ToArray()) if (ev != null) ev.Execute();
     }
 
-    internal bool Execute()
+    private void Execute()
     {
-        if (method == null || target == null) return false;
+        if (method == null || target == null) return;
         var infos = method.GetParameters();
         var args = new object[infos.Length];
         for (var i = 0; i < args.Length; i++)
@@ -57,6 +57,5 @@ public class EventDelegate
         }
         try { method.Invoke(target, args); }
         catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-        return true;
     }
 }

@@ -35,9 +35,9 @@ public static class NGUITools
 
     public static Camera FindCameraForLayer(int layer)
     {
-        var cameras = Camera.allCameras ?? new Camera[0];
+        var cameras = Camera.allCameras;
         foreach (var cam in cameras)
-            if (cam != null && cam.gameObject.layer == layer) return cam;
+            if (cam.gameObject.layer == layer) return cam;
         if (Camera.main != null) return Camera.main;
         return cameras.Length > 0 ? cameras[0] : null;
     }

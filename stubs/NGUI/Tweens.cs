@@ -1,14 +1,12 @@
 // Stand-in for NGUI's tweeners (UITweener, TweenAlpha, TweenColor, TweenScale): PlayForward enables the
-// tweener, ResetToBeginning puts its factor back to the start; nothing animates. TweenColor keeps its value.
+// tweener; nothing animates, so ResetToBeginning has nothing to rewind. TweenColor keeps its value.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    internal float tweenFactor;
-
     public void PlayForward() { enabled = true; }
 
-    public void ResetToBeginning() { tweenFactor = 0f; }
+    public void ResetToBeginning() { }
 }
 
 public class TweenAlpha : UITweener { }

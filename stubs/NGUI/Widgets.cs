@@ -7,9 +7,8 @@ public abstract class UIRect : MonoBehaviour
     public enum AnchorUpdate { OnEnable, OnStart }
 
     public AnchorUpdate updateAnchors = AnchorUpdate.OnEnable;
-    internal Transform anchor;
 
-    public void SetAnchor(Transform t) { anchor = t; }
+    public void SetAnchor(Transform t) { }
 }
 
 public class UIWidget : UIRect
@@ -28,26 +27,23 @@ public class UIWidget : UIRect
     public int height { get; set; } = 100;
 }
 
-public abstract class UIBasicSprite : UIWidget
+public class UISprite : UIWidget
 {
     private float mFill = 1f;
 
-    public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp(value, 0f, 1f); } }
-}
-
-public class UISprite : UIBasicSprite
-{
     public string spriteName { get; set; }
+
+    public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp(value, 0f, 1f); } }
 
     public void MakePixelPerfect() { }
 }
 
-public class UI2DSprite : UIBasicSprite
+public class UI2DSprite : UIWidget
 {
     public Sprite sprite2D { get; set; }
 }
 
-public class UITexture : UIBasicSprite
+public class UITexture : UIWidget
 {
     public Texture mainTexture { get; set; }
 }
