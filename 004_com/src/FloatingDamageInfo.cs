@@ -36,13 +36,18 @@ public class FloatingDamageInfo : BaseFloatingUI
 
     public void UpdateValue(int value)
     {
+        SetText(value.ToString());
+    }
+
+    protected void SetText(string text)
+    {
         if (ValueLabel == null)
         {
             ValueLabel = GetComponentInChildren<UILabel>();
         }
         if (ValueLabel != null)
         {
-            ValueLabel.text = value.ToString();
+            ValueLabel.text = text;
         }
     }
 

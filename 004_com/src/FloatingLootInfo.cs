@@ -2,19 +2,10 @@
  * Loot text (amount and currency) shown over the player on a pickup: it rises and fades as a damage
  * number does, then goes back to the UI pool.
  */
-using UnityEngine;
-
 public class FloatingLootInfo : FloatingDamageInfo
 {
     public void UpdateValue(string value)
     {
-        if (ValueLabel == null)
-        {
-            ValueLabel = GetComponentInChildren<UILabel>();
-        }
-        if (ValueLabel != null)
-        {
-            ValueLabel.text = value;
-        }
+        SetText(value);
     }
 }

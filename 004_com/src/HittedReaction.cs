@@ -6,7 +6,6 @@ public enum HittedReaction
     None = 0,
     Hit = 1,
     ShortKnockback = 2,
-    Knockback = 3,
     Stun = 4,
     Electric = 5
 }

@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public interface IInputController
 {
-    bool Active { get; set; }
-
     bool Freezed { get; set; }
 
     float OutputForce { get; }

@@ -322,10 +322,7 @@ public abstract class PlayerController : BaseCharacterController
         StopMoving();
 
         if (Input != null)
-        {
             Input.Freezed = true;
-            Input.Active = false;
-        }
     }
 
     #endregion

@@ -14,7 +14,6 @@ namespace com.cyvonex.Client.AssetBundles
     {
         private class SceneLoad
         {
-            public string BundleName;
             public bool IsDownloading;
             public LoadOperation Operation;
         }
@@ -192,7 +191,7 @@ namespace com.cyvonex.Client.AssetBundles
         /// </summary>
         public static LoadOperation LoadLevelAsync(string sceneBundleName, string sceneName, bool isAdditive)
         {
-            SceneLoad tmpLoad = new SceneLoad { BundleName = sceneBundleName, Operation = new LoadLevelOperation(sceneName, isAdditive) };
+            SceneLoad tmpLoad = new SceneLoad { Operation = new LoadLevelOperation(sceneName, isAdditive) };
             _sceneLoads[sceneName] = tmpLoad;
 
             AssetBundleController.AssetBundleReference tmpReference = GetBundleReference(sceneBundleName);

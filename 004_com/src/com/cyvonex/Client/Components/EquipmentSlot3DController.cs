@@ -21,10 +21,6 @@ namespace com.cyvonex.Client.Components
         private GameObject _model;
         private int _loadVersion;
 
-        public EquipmentSlotDTO Slot { get; private set; }
-
-        public GameObject Model { get { return _model; } }
-
         private void OnEnable()
         {
             EventManager.Subscribe(HookType.TrySlotChange, OnSlotChange);
@@ -42,7 +38,6 @@ namespace com.cyvonex.Client.Components
                 SlotId = slot.SlotId;
             }
 
-            Slot = slot;
             _loadVersion++;
             if (_model != null)
             {

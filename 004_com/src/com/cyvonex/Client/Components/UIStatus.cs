@@ -1,6 +1,6 @@
 /*
  * Short status messages (toasts). Each message is logged (errors as warnings) and, when the scene
- * has a status label (Label, or the UILabel under the object named LabelObjectName), shown on it in
+ * has a status label (the UILabel under the object named LabelObjectName), shown on it in
  * the colour of its type for DisplaySeconds.
  */
 using System.Collections;
@@ -10,12 +10,12 @@ namespace com.cyvonex.Client.Components
 {
     public static class UIStatus
     {
-        public const string LabelObjectName = "UIStatus";
-        public static float DisplaySeconds = 3f;
+        private const string LabelObjectName = "UIStatus";
+        private const float DisplaySeconds = 3f;
 
         private static UILabel _label;
 
-        public static UILabel Label
+        private static UILabel Label
         {
             get
             {
@@ -26,17 +26,10 @@ namespace com.cyvonex.Client.Components
                 }
                 return _label;
             }
-            set { _label = value; }
         }
-
-        public static string LastMessage { get; private set; }
-
-        public static UIStatusType LastType { get; private set; }
 
         public static void Show(UIStatusType type, string message)
         {
-            LastType = type;
-            LastMessage = message;
             if (type == UIStatusType.Error)
             {
                 Debug.LogWarning("[UIStatus] " + type + ": " + message);

@@ -2,7 +2,7 @@
  * 'New' marker. Initialize(parent) raises it: the marker shows, a Breadcrumb record is stored under
  * the initiator's identifier (so the callers raise it again next session) and the parent chain
  * shows too. A parent shows while any of its children is raised. Clicking the object (NGUI OnClick)
- * or MarkSeen lowers it and deletes the record.
+ * lowers it and deletes the record.
  */
 using System.Collections.Generic;
 using com.cyvonex.Client.Db;
@@ -19,13 +19,9 @@ namespace com.cyvonex.Client.Components.Breadcrumbs
         private readonly List<BreadcrumbController> _raisedChildren = new List<BreadcrumbController>();
         private bool _raised;
 
-        public bool IsRaised { get { return _raised; } }
+        private bool IsShown { get { return _raised || _raisedChildren.Count > 0; } }
 
-        public bool IsShown { get { return _raised || _raisedChildren.Count > 0; } }
-
-        public int RaisedChildrenCount { get { return _raisedChildren.Count; } }
-
-        public string Identifier
+        private string Identifier
         {
             get
             {
@@ -62,7 +58,7 @@ namespace com.cyvonex.Client.Components.Breadcrumbs
             Changed();
         }
 
-        public void MarkSeen()
+        private void MarkSeen()
         {
             if (!_raised)
             {

@@ -1,13 +1,10 @@
 namespace com.cyvonex.Client.Components.Breadcrumbs
 {
     /// <summary>
-    /// A widget that carries a breadcrumb: the key its breadcrumb is stored under and the breadcrumb
-    /// component (on the same object)
+    /// A widget that carries a breadcrumb: the key its breadcrumb is stored under
     /// </summary>
     public interface IBreadcrumbInitiatorController
     {
         string BreadcrumbIdentifier { get; }
-
-        BreadcrumbController Breadcrumb { get; }
     }
 }

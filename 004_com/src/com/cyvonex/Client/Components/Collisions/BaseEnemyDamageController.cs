@@ -3,8 +3,8 @@ using UnityEngine;
 namespace com.cyvonex.Client.Components.Collisions
 {
     /// <summary>
-    /// Damage trigger owned by an enemy: hits the player with the enemy's attack, then plays the reaction
-    /// (hit or knockback) its current attack asks for.
+    /// Damage trigger owned by an enemy: on contact with the player it hits the player with the enemy's attack,
+    /// then plays the reaction (hit or knockback) its current attack asks for.
     /// </summary>
     public abstract class BaseEnemyDamageController : BaseDamageController
     {
@@ -16,8 +16,15 @@ namespace com.cyvonex.Client.Components.Collisions
             _eCtrl = GetComponentInParent<EnemyController>();
         }
 
-        protected override void DamagePlayer(PlayerController player)
+        protected override void OnTriggerEnter(Collider other)
         {
+            if (!IsPlayer(other))
+                return;
+
+            PlayerController player = GameController.Instance.Player;
+            if (player == null || player.IsDied)
+                return;
+
             if (_eCtrl == null)
                 _eCtrl = GetComponentInParent<EnemyController>();
 
@@ -33,6 +40,18 @@ namespace com.cyvonex.Client.Components.Collisions
                 PlayerHitReaction();
             else if (_eCtrl.CurrentAttack.Knockback)
                 KnockbackPlayer();
+        }
+
+        private static bool IsPlayer(Collider other)
+        {
+            if (other == null)
+                return false;
+
+            if (other.CompareTag(Tags.Player))
+                return true;
+
+            PlayerController player = GameController.Instance != null ? GameController.Instance.Player : null;
+            return player != null && other.GetComponentInParent<PlayerController>() == player;
         }
     }
 }

@@ -17,10 +17,6 @@ namespace com.cyvonex.Client.UI.Screens
         public UILabel NameLabel;
         public UILabel AmountLabel;
 
-        public BasicItemDTO Item { get; private set; }
-
-        public int Amount { get; private set; }
-
         public void Initialize(InGameLootItemDTO reward)
         {
             Show(reward, reward.AmountToCollect);
@@ -37,9 +33,6 @@ namespace com.cyvonex.Client.UI.Screens
 
         private void Show(BasicItemDTO item, int amount)
         {
-            Item = item;
-            // Items that are not counted (a weapon, an armor) are obtained once.
-            Amount = amount > 0 ? amount : 1;
             if (Icon != null)
             {
                 Icon.sprite2D = SpriteLoader.LoadSpriteForObject(item);
@@ -50,7 +43,8 @@ namespace com.cyvonex.Client.UI.Screens
             }
             if (AmountLabel != null)
             {
-                AmountLabel.text = "x" + Amount;
+                // Items that are not counted (a weapon, an armor) are obtained once.
+                AmountLabel.text = "x" + (amount > 0 ? amount : 1);
             }
         }
 
