@@ -148,6 +148,10 @@ public static class Program
             Add<AtlasSwitch>(game.GUI.gameObject, "AtlasSwitch");
             Add<TutorialsController>(game.GUI.gameObject, "Tutorials");
             game.UIMask = Add<UIMaskController>(game.GUI.gameObject, "UIMask");
+            // The status messages' label, hidden until a message shows on it
+            var status = new GameObject("UIStatus");
+            status.transform.parent = game.GUI.transform;
+            Add<UILabel>(status, "Label").gameObject.SetActive(false);
 
             game.GameAudio = Add<MainAudioController>(scene, "Audio");
             foreach (var sounds in game.GameAudio.GetComponentsInChildren<AudioController>(true))

@@ -82,11 +82,14 @@ namespace com.cyvonex.Tests.Game
         {
             using (var started = new StartedGame())
             {
+                started.Game.GUI.Show(WindowType.WindowShop);
+                started.Run(60);
                 ShopButton(started, "GoldPack", PaymentGatewayType.IMVU).OnBuyClicked();
                 started.Run(10);
 
                 Assert.False(started.Game.UIMask.gameObject.activeSelf);
                 Assert.Equal(100, ServerWallet(started, Currency.Gold));
+                Assert.Equal("Not enough credit to buy this item.", GameObject.Find("UIStatus").GetComponentInChildren<UILabel>().text);
             }
         }
 
