@@ -120,24 +120,30 @@ namespace UnityEngine
         Material[] m_Materials;
         internal Renderer() { }
 
+        // The renderer's materials, a first one made for it if it has none
+        Material[] Materials()
+        {
+            if (m_Materials == null || m_Materials.Length == 0) m_Materials = new[] { new Material { name = name } };
+            return m_Materials;
+        }
+
         public Material material
         {
-            get { if (m_Materials == null || m_Materials.Length == 0) m_Materials = new[] { new Material { name = name } }; return m_Materials[0]; }
-            set { if (m_Materials == null || m_Materials.Length == 0) m_Materials = new[] { value }; else m_Materials[0] = value; }
+            get { return Materials()[0]; }
+            set { Materials()[0] = value; }
         }
 
         public Material[] materials
         {
-            get { if (m_Materials == null || m_Materials.Length == 0) { var m = material; } return (Material[])m_Materials.Clone(); }
+            get { return (Material[])Materials().Clone(); }
             set { m_Materials = value == null ? null : (Material[])value.Clone(); }
         }
     }
 
     public sealed class LineRenderer : Renderer
     {
-        internal Vector3[] m_Positions = new Vector3[0];
-        public void SetVertexCount(int count) { Array.Resize(ref m_Positions, Math.Max(0, count)); }
-        public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < m_Positions.Length) m_Positions[index] = position; }
+        public void SetVertexCount(int count) { }
+        public void SetPosition(int index, Vector3 position) { }
     }
 
     public class SkinnedMeshRenderer : Renderer { }
@@ -161,9 +167,8 @@ namespace UnityEngine
 
     public sealed class AnimationClip : Motion
     {
-        internal float m_Length = 1f;
         internal AnimationClip() { }
-        public float length { get { return m_Length; } }
+        public float length { get { return 1f; } }
     }
 
     public class RuntimeAnimatorController : Object
@@ -175,15 +180,12 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_FullPath;
-        internal string m_Tag;
-        public int fullPathHash { get { return m_FullPath; } }
-        public bool IsTag(string tag) { return m_Tag != null && m_Tag == tag; }
+        public int fullPathHash { get { return 0; } }
+        public bool IsTag(string tag) { return false; }
     }
 
     public class Animator : Behaviour
     {
-        internal readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
         float m_Speed = 1f;
         internal Animator() { }
 
@@ -202,19 +204,13 @@ namespace UnityEngine
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
         public bool IsInTransition(int layerIndex) { return false; }
-        public void SetBool(int id, bool value) { m_Params[id] = value; }
-        public void SetBool(string name, bool value) { m_Params[StringToHash(name)] = value; }
-        public void SetFloat(int id, float value) { m_Params[id] = value; }
-        public void SetInteger(int id, int value) { m_Params[id] = value; }
-        public void SetTrigger(int id) { m_Params[id] = true; }
-        public void SetTrigger(string name) { m_Params[StringToHash(name)] = true; }
-        public void ResetTrigger(int id) { m_Params.Remove(id); }
-
-        internal T Get<T>(int id) { object v; return m_Params.TryGetValue(id, out v) && v is T ? (T)v : default(T); }
-        internal bool GetBool(string name) { return Get<bool>(StringToHash(name)); }
-        internal bool GetBool(int id) { return Get<bool>(id); }
-        internal float GetFloat(int id) { return Get<float>(id); }
-        internal int GetInteger(int id) { return Get<int>(id); }
+        public void SetBool(int id, bool value) { }
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(int id, float value) { }
+        public void SetInteger(int id, int value) { }
+        public void SetTrigger(int id) { }
+        public void SetTrigger(string name) { }
+        public void ResetTrigger(int id) { }
 
         internal override void EngineUpdate()
         {
@@ -225,12 +221,10 @@ namespace UnityEngine
 
     public sealed class Animation : Behaviour
     {
-        internal bool m_Playing;
-        internal string m_Current;
         internal Animation() { }
         public AnimationClip clip { get; set; }
-        public bool Play(string animation) { m_Current = animation; m_Playing = true; return true; }
-        public void Stop() { m_Playing = false; }
+        public bool Play(string animation) { return true; }
+        public void Stop() { }
     }
 
     public sealed class AudioSource : Behaviour
@@ -305,21 +299,16 @@ namespace UnityEngine
 
     public class Collision
     {
-        internal GameObject m_GameObject;
         internal Collision() { }
-        public GameObject gameObject { get { return m_GameObject; } }
+        public GameObject gameObject { get { return null; } }
     }
 
     public class Rigidbody : Component
     {
-        internal Vector3 m_Velocity;
         internal Rigidbody() { }
         public RigidbodyConstraints constraints { get; set; }
         public bool useGravity { get; set; } = true;
-        public void AddRelativeForce(Vector3 force, ForceMode mode)
-        {
-            if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange) m_Velocity += transform.TransformDirection(force);
-        }
+        public void AddRelativeForce(Vector3 force, ForceMode mode) { }
     }
 
     public class Physics
@@ -333,12 +322,22 @@ namespace UnityEngine
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             var hits = new List<Collider>();
+            foreach (var c in Colliders())
+            {
+                var go = c.m_GameObject;
+                if ((layerMask & (1 << go.layer)) != 0 && (go.transform.position - position).sqrMagnitude <= radius * radius) hits.Add(c);
+            }
+            return hits.ToArray();
+        }
+
+        // The enabled colliders of the scene's active objects (an object's first collider)
+        static IEnumerable<Collider> Colliders()
+        {
             foreach (var go in Engine.Objects())
             {
                 var c = go.GetComponent<Collider>();
-                if (c != null && c.enabled && go.InScene && go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0 && (go.transform.position - position).sqrMagnitude <= radius * radius) hits.Add(c);
+                if (c != null && c.enabled && go.InScene && go.activeInHierarchy) yield return c;
             }
-            return hits.ToArray();
         }
 
         public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask)
@@ -362,11 +361,10 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity)
         {
             var hits = new List<RaycastHit>();
-            foreach (var go in Engine.Objects())
+            foreach (var c in Colliders())
             {
-                var c = go.GetComponent<Collider>();
-                float t = c != null && c.enabled && go.InScene && go.activeInHierarchy ? c.Enter(ray) : -1f;
-                if (t >= 0f && t <= maxDistance) hits.Add(new RaycastHit { m_Collider = c, point = ray.origin + ray.direction * t, distance = t });
+                float t = c.Enter(ray);
+                if (t >= 0f && t <= maxDistance) hits.Add(new RaycastHit { m_Collider = c, distance = t });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
@@ -412,7 +410,7 @@ namespace UnityEngine
             {
                 if (!m_HasPath) return Vector3.zero;
                 Vector3 d = m_Destination - transform.position;
-                return d.magnitude <= Math.Max(stoppingDistance, 1e-3f) ? Vector3.zero : d.normalized * speed;
+                return Arrived(d.magnitude) ? Vector3.zero : d.normalized * speed;
             }
         }
 
@@ -424,6 +422,8 @@ namespace UnityEngine
             return true;
         }
 
+        bool Arrived(float distance) { return distance <= Math.Max(stoppingDistance, 1e-3f); }
+
         public void ResetPath() { m_HasPath = false; m_Remaining = 0f; m_Velocity = Vector3.zero; }
 
         internal override void EngineUpdate()
@@ -432,7 +432,7 @@ namespace UnityEngine
             var t = transform;
             Vector3 d = m_Destination - t.position;
             float dist = d.magnitude;
-            if (dist <= Math.Max(stoppingDistance, 1e-3f)) { m_Velocity = Vector3.zero; m_Remaining = dist; return; }
+            if (Arrived(dist)) { m_Velocity = Vector3.zero; m_Remaining = dist; return; }
             float step = speed * Time.deltaTime;
             t.position = Vector3.MoveTowards(t.position, m_Destination, step);
             m_Velocity = Time.deltaTime > 0f ? d / dist * speed : Vector3.zero;

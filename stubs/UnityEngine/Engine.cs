@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -38,29 +37,24 @@ namespace UnityEngine
     public class Time
     {
         internal const float Step = 1f / 60f;
-        internal static float s_Time, s_Unscaled, s_Delta, s_TimeScale = 1f, s_Fixed = 0.02f;
+        internal static float s_Time, s_Delta, s_TimeScale = 1f, s_Fixed = 0.02f;
         internal static int s_Frame;
         internal static bool s_InFixed;
-        internal static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 
         public static float deltaTime { get { return s_InFixed ? s_Fixed : s_Delta; } }
         public static float fixedDeltaTime { get { return s_Fixed; } set { s_Fixed = value; } }
         public static float time { get { return s_Time; } }
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
         public static float unscaledDeltaTime { get { return Step; } }
-        internal static float unscaledTime { get { return s_Unscaled; } }
-        internal static int frameCount { get { return s_Frame; } }
-        internal static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
 
         internal static void Advance()
         {
             s_Frame++;
             s_Delta = Step * s_TimeScale;
             s_Time += s_Delta;
-            s_Unscaled += Step;
         }
 
-        internal static void Reset() { s_Time = s_Unscaled = s_Delta = 0f; s_TimeScale = 1f; s_Fixed = 0.02f; s_Frame = 0; s_InFixed = false; }
+        internal static void Reset() { s_Time = s_Delta = 0f; s_TimeScale = 1f; s_Fixed = 0.02f; s_Frame = 0; s_InFixed = false; }
     }
 
     internal enum Msg { Awake, OnEnable, Start, Update, LateUpdate, FixedUpdate, OnDisable, OnDestroy, OnAnimatorMove }
@@ -86,8 +80,6 @@ namespace UnityEngine
             }
             return arr[(int)msg];
         }
-
-        internal static bool Has(object target, Msg msg) { return Find(target.GetType(), msg) != null; }
 
         internal static void Send(object target, Msg msg)
         {
@@ -146,7 +138,7 @@ namespace UnityEngine
             }
             bool live = active && c.EngineEnabled;
             if (live && !c.m_Live) { c.m_Live = true; Messages.Send(c, Msg.OnEnable); }
-            else if (!live && c.m_Live) { c.m_Live = false; Messages.Send(c, Msg.OnDisable); }
+            else if (!live) Disable(c);
             var mb = c as MonoBehaviour;
             if (!active && mb != null) Coroutines.StopAll(mb);
         }
@@ -166,8 +158,7 @@ namespace UnityEngine
             {
                 var all = Subtree(go);
                 foreach (var g in all)
-                    foreach (var c in g.m_Components.ToArray())
-                        if (c.m_Live) { c.m_Live = false; Messages.Send(c, Msg.OnDisable); }
+                    foreach (var c in g.m_Components.ToArray()) Disable(c);
                 foreach (var g in all)
                     foreach (var c in g.m_Components.ToArray()) KillComponent(c);
                 foreach (var g in all) g.m_Destroyed = true;
@@ -176,11 +167,18 @@ namespace UnityEngine
             else if (comp != null)
             {
                 if (comp is Transform) { Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead."); return; }
-                if (comp.m_Live) { comp.m_Live = false; Messages.Send(comp, Msg.OnDisable); }
+                Disable(comp);
                 KillComponent(comp);
                 if (comp.m_GameObject != null) comp.m_GameObject.m_Components.Remove(comp);
             }
             else obj.m_Destroyed = true;
+        }
+
+        static void Disable(Component c)
+        {
+            if (!c.m_Live) return;
+            c.m_Live = false;
+            Messages.Send(c, Msg.OnDisable);
         }
 
         static void KillComponent(Component c)
@@ -339,8 +337,6 @@ namespace UnityEngine
             if (w is WaitForSeconds) return Time.s_Time >= co.m_Until;
             var c = w as Coroutine;
             if (c != null) return c.m_Done;
-            var op = w as AsyncOperation;
-            if (op != null) return op.isDone;
             return true;
         }
 
@@ -429,7 +425,7 @@ namespace UnityEngine
             map[original] = copy;
             CopyFields(original, copy, map);
             copy.m_Name = original.m_Name;
-            if (so != null) { Messages.Send(copy, Msg.Awake); Messages.Send(copy, Msg.OnEnable); }
+            if (so != null) ((ScriptableObject)copy).Wake();
             return copy;
         }
 

@@ -278,9 +278,8 @@ namespace UnityEngine
 
     public sealed class Gradient
     {
-        internal Color from = Color.white, to = Color.white;
         internal Gradient() { }
-        public Color Evaluate(float time) { return Color.Lerp(from, to, time); }
+        public Color Evaluate(float time) { return Color.white; }
     }
 
     public struct Mathf
@@ -329,9 +328,8 @@ namespace UnityEngine
 
     public sealed class Random
     {
-        static System.Random rng = new System.Random();
+        static readonly System.Random rng = new System.Random();
         Random() { }
-        internal static void InitState(int seed) { rng = new System.Random(seed); }
         static float Next() { lock (rng) return (float)rng.NextDouble(); }
         public static float Range(float min, float max) { return min + (max - min) * Next(); }
         public static int Range(int min, int max) { if (max <= min) return min; lock (rng) return rng.Next(min, max); }
@@ -366,7 +364,6 @@ namespace UnityEngine
     {
         internal Collider m_Collider;
         public Collider collider { get { return m_Collider; } }
-        public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
     }
 

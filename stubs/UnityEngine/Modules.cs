@@ -43,14 +43,11 @@ namespace UnityEngine.SceneManagement
 
     public class SceneManager
     {
-        internal static readonly List<string> s_Loaded = new List<string>();
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             Debug.Log("LoadSceneAsync " + sceneName + " (" + mode + ")");
-            if (mode == LoadSceneMode.Single) s_Loaded.Clear();
-            s_Loaded.Add(sceneName);
             return new AsyncOperation();
         }
     }

@@ -33,7 +33,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Engine.ScheduleDestroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.ScheduleDestroy(obj, t); }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, true, position, rotation); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, true, position, rotation); }
     }
@@ -231,8 +230,7 @@ namespace UnityEngine
         internal static ScriptableObject CreateInstance(Type type)
         {
             var so = Construct(type);
-            Messages.Send(so, Msg.Awake);
-            Messages.Send(so, Msg.OnEnable);
+            so.Wake();
             return so;
         }
 
@@ -241,6 +239,12 @@ namespace UnityEngine
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             Serialization.InitFields(so);
             return so;
+        }
+
+        internal void Wake()
+        {
+            Messages.Send(this, Msg.Awake);
+            Messages.Send(this, Msg.OnEnable);
         }
     }
 

@@ -16,11 +16,9 @@ namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        internal Func<bool> m_Done;
         internal AsyncOperation() { }
-        internal AsyncOperation(Func<bool> done) { m_Done = done; }
-        public bool isDone { get { return m_Done == null || m_Done(); } }
-        public float progress { get { return isDone ? 1f : 0f; } }
+        public bool isDone { get { return true; } }
+        public float progress { get { return 1f; } }
     }
 
     public sealed class Resources
@@ -335,8 +333,7 @@ namespace UnityEngine
             var so = ScriptableObject.Construct(t);
             using (var r = jo.CreateReader()) Serializer.Populate(r, so);
             so.m_Name = name;
-            Messages.Send(so, Msg.Awake);
-            Messages.Send(so, Msg.OnEnable);
+            so.Wake();
             return so;
         }
 

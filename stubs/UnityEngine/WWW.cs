@@ -47,7 +47,6 @@ namespace UnityEngine
         byte[] m_Bytes = new byte[0];
         string m_Error;
         AssetBundle m_Bundle;
-        internal Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         internal readonly string m_Url;
 
         public WWW(string url) : this(url, null, null, null) { }
@@ -86,11 +85,6 @@ namespace UnityEngine
                 using (var resp = await s_Client.SendAsync(req, m_Cancel.Token).ConfigureAwait(false))
                 {
                     m_Bytes = await resp.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    var hd = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    foreach (var h in resp.Headers) hd[h.Key] = string.Join(", ", h.Value);
-                    foreach (var h in resp.Content.Headers) hd[h.Key] = string.Join(", ", h.Value);
-                    hd["STATUS"] = "HTTP/" + resp.Version + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-                    m_ResponseHeaders = hd;
                     if (!resp.IsSuccessStatusCode) m_Error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             }
@@ -118,8 +112,6 @@ namespace UnityEngine
         public float progress { get { return m_Done ? 1f : 0f; } }
         public string error { get { return m_Done ? m_Error : null; } }
         public string text { get { return m_Done ? Encoding.UTF8.GetString(m_Bytes).TrimStart('\uFEFF') : ""; } }
-        internal byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-        internal Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
 
         public AssetBundle assetBundle
         {
