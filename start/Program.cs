@@ -302,6 +302,12 @@ public static class Program
                     Wire(AddComponent(child, type), depth + 1);
                 }
             }
+            // The joystick's thumb moves within its base
+            var joystick = component as JoystickController;
+            if (joystick != null)
+            {
+                joystick.Thumb.transform.parent = joystick.Joystick.transform;
+            }
             if (component is WindowInventory || component is InGameEquipmentController)
             {
                 foreach (string slot in EquipmentSlots)
@@ -353,6 +359,8 @@ public static class Program
         private static readonly Dictionary<string, Type> Carried = new Dictionary<string, Type>
         {
             { "ModValue", typeof(TweenColor) },
+            { "TopInfoWindow", typeof(UIPanel) },
+            { "BottomInfoWindow", typeof(UIPanel) },
         };
 
         /// <summary>

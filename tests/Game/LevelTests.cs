@@ -56,7 +56,8 @@ namespace com.cyvonex.Tests.Game
                 StartedGame.Raise(joystick, "OnDrag", new DragInfo { pos = new Vector2(400f, 300f) });
                 game.Run(60);
 
-                Assert.True(Vector3.Distance(start, hero.transform.position) > 3f);
+                // L-1's camera looks along +z, so the hero walks to the right along +x
+                Assert.True(hero.transform.position.x - start.x > 3f);
             }
         }
 

@@ -164,7 +164,9 @@ namespace com.cyvonex.Tests.Game
                 EngineLoop.SetMouse(true, new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
                 started.Run(10);
                 EngineLoop.SetMouse(false, Vector3.zero);
+                started.Run(60);
                 Assert.Equal(new[] { "StartLevel" }, steps);
+                Assert.False(started.Game.GUI.GetComponentsInChildren<TutorialsController>(true)[0].BottomInfoWindow.gameObject.activeSelf);
 
                 started.Game.GUI.GetComponentsInChildren<TutorialsController>(true)[0].SkipAllTutorials();
 
