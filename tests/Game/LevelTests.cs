@@ -5,6 +5,7 @@ using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Components.Abilities;
 using com.cyvonex.Client.Components.Collisions;
 using com.cyvonex.Client.Components.Levels;
+using com.cyvonex.Client.Components.Waypoints;
 using com.cyvonex.Client.Events;
 using com.cyvonex.Client.Events.EventArgs.GamePlay;
 using com.cyvonex.Client.Pooling;
@@ -58,6 +59,29 @@ namespace com.cyvonex.Tests.Game
 
                 // L-1's camera looks along +z, so the hero walks to the right along +x
                 Assert.True(hero.transform.position.x - start.x > 3f);
+            }
+        }
+
+        [Fact]
+        public void TheArrowPointsToTheNextWaypointUntilTheHeroEntersAnEnemyAreaThatShowsItsEnemies()
+        {
+            using (var game = new StartedGame())
+            {
+                var waypoints = game.PlayLevel("L-1").GetComponentInChildren<LevelWaypointSystemController>();
+                LevelEnemyArea area = waypoints.EnemyAreasOnLevel[0];
+                Transform hero = game.Game.Player.transform;
+                hero.position = waypoints.LevelWaypointGroups[0].LevelWaypoints[0].position + new Vector3(10f, 0f, 10f);
+                game.Run(300);
+                Assert.True(Vector3.Angle(waypoints.WaypointIndicator.transform.forward, new Vector3(-1f, 0f, -1f)) < 10f);
+
+                StartedGame.Raise(area, "OnTriggerEnter");
+                game.Run(2);
+
+                Assert.False(waypoints.WaypointIndicator.activeSelf);
+                var shown = PoolController.Instance.Pools[PoolType.UI].GetComponentsInChildren<IndicatorController>().Select(i => i.Target).ToList();
+                Assert.NotEmpty(area.EnemiesInArea);
+                Assert.Equal(area.EnemiesInArea.Count, shown.Count);
+                Assert.All(area.EnemiesInArea, enemy => Assert.Contains(enemy, shown));
             }
         }
 

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Components.Levels;
@@ -21,6 +23,28 @@ namespace com.cyvonex.Tests.Game
                 Assert.IsType<WindowMap>(started.Game.GUI.CurrentWindow);
                 Assert.NotNull(started.Lobby.SessionData.PlayerId);
                 Assert.Contains(started.Lobby.SessionData.Levels, l => l.LevelId == "L0" && l.IsUnlocked);
+            }
+        }
+
+        [Fact]
+        public void ALoggedExceptionIsReportedToTheLobby()
+        {
+            using (var started = new StartedGame())
+            {
+                // The engine hands a log made while it reports a log to the console alone
+                var console = new StringWriter();
+                TextWriter output = Console.Out;
+                Console.SetOut(console);
+                try
+                {
+                    UnityEngine.Debug.LogException(new InvalidOperationException("broken"));
+                }
+                finally
+                {
+                    Console.SetOut(output);
+                }
+
+                Assert.Contains("PROBLEM FOUND >> Exception | InvalidOperationException: broken | ", console.ToString());
             }
         }
 
