@@ -254,6 +254,7 @@ public class BabaYagaController : BaseSpawnerController
             _randomTPPoint = UnityEngine.Random.Range(1, TeleportPoints.Length);
         }
 
+        _currentTPPoint = _randomTPPoint;
         transform.position = TeleportPoints[_randomTPPoint].position;
         transform.rotation = Quaternion.LookRotation(PlayerCurrentPosition - transform.position);
 
@@ -266,10 +267,10 @@ public class BabaYagaController : BaseSpawnerController
     {
         Debug.Log("RANGE ATTACK!");
 
-        ProjectilePrefab = PoolController.Instance.Pools[PoolType.Projectiles].Spawn(ProjectilePrefab,
+        GameObject _projectile = PoolController.Instance.Pools[PoolType.Projectiles].Spawn(ProjectilePrefab,
         ProjectileInstantiatePoint.position, new Quaternion(0, 0, 0, 0));
 
-        MagicBallController _magicBallController = ProjectilePrefab.GetComponent<MagicBallController>();
+        MagicBallController _magicBallController = _projectile.GetComponent<MagicBallController>();
         _magicBallController.Owner = this;
 
         int _spawnedBallType = UnityEngine.Random.Range(0, 4);
@@ -311,8 +312,8 @@ public class BabaYagaController : BaseSpawnerController
 
         _isInRangeAttack = false;
 
-        ProjectilePrefab.transform.rotation = transform.rotation;
-        PoolController.Instance.Pools[PoolType.Projectiles].Despawn(ProjectilePrefab, 3.0f);
+        _projectile.transform.rotation = transform.rotation;
+        PoolController.Instance.Pools[PoolType.Projectiles].Despawn(_projectile, 3.0f);
     }
 
     public void ThrowSpell()
@@ -321,7 +322,7 @@ public class BabaYagaController : BaseSpawnerController
 
         for (int i = 0; i < SpellDropPoints.Length; i++)
         {
-            SpellMarkerPrefab = PoolController.Instance.Pools[PoolType.Enemies].Spawn(SpellMarkerPrefab, SpellDropPoints[i].transform.position, Quaternion.identity);
+            PoolController.Instance.Pools[PoolType.Enemies].Spawn(SpellMarkerPrefab, SpellDropPoints[i].transform.position, Quaternion.identity);
         }
 
         _isInSpellAttack = false;

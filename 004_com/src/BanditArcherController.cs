@@ -23,9 +23,9 @@ public class BanditArcherController : EnemyController
     //Animation Event
     private void SpawnArrow()
     {
-        ProjectilePrefab = PoolController.Instance.Pools[PoolType.Projectiles].Spawn(ProjectilePrefab, ProjectileInstantiatePoint.position, new Quaternion(0, 0, 0, 0));
+        GameObject arrow = PoolController.Instance.Pools[PoolType.Projectiles].Spawn(ProjectilePrefab, ProjectileInstantiatePoint.position, new Quaternion(0, 0, 0, 0));
 
-        ArrowController newArrow = ProjectilePrefab.GetComponent<ArrowController>();
+        ArrowController newArrow = arrow.GetComponent<ArrowController>();
         newArrow.Owner = this;
 
         Vector3 targetPosition = GameController.Instance.Player.transform.position;
@@ -40,7 +40,7 @@ public class BanditArcherController : EnemyController
             Agent.speed = 0f;
         }
 
-        ProjectilePrefab.transform.rotation = transform.rotation;
+        arrow.transform.rotation = transform.rotation;
 
         if(_randomAudioRoll == 0)
         {
@@ -48,7 +48,7 @@ public class BanditArcherController : EnemyController
             _randomAudioRoll = -1;
         }
 
-        PoolController.Instance.Pools[PoolType.Projectiles].Despawn(ProjectilePrefab, 3);
+        PoolController.Instance.Pools[PoolType.Projectiles].Despawn(arrow, 3);
     }
 
     //Animation Event

@@ -207,9 +207,9 @@ public class BanditCaptainController : BaseSpawnerController
                     _enemyToHeal = enemyInRange[i].GetComponent<EnemyController>();
                     
                     // Example with HealPercentageIncrease 20: HP 90 of 100 has a gap of 10, below
-                    // 20, so HP becomes 100; HP 50 gives 50 + 50 * 20 / 100 = 60. The gain is a
-                    // share of current HP, not of MaxHP.
-                    if (_enemyToHeal.MaxHP - _enemyToHeal.HP < HealPercentageIncrease)
+                    // its gain of 18, so HP becomes 100; HP 50 gives 50 + 50 * 20 / 100 = 60. The
+                    // gain is a share of current HP, not of MaxHP.
+                    if (_enemyToHeal.MaxHP - _enemyToHeal.HP < _enemyToHeal.HP * HealPercentageIncrease / 100)
                     {
                         _enemyToHeal.HP = _enemyToHeal.MaxHP;
                     }

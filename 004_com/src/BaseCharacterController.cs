@@ -3,7 +3,7 @@
  * rotation, fetches the Animator and then hands over to the subclass's DoInitialize. IsInitialized
  * stays false until all of that is done. Outgoing hits go through BaseGameMode by instance ids.
  * Incoming damage calls Die when HP is already at or below zero, and then still passes the hit to
- * DoReceiveDamage.
+ * DoReceiveDamage; a character that has already died ignores later hits.
  */
 using UnityEngine;
 using com.cyvonex.Shared.DTO.GamePlay;
@@ -71,6 +71,11 @@ public abstract class BaseCharacterController : MonoBehaviour
 
 	public void ReceiveDamage(BaseCharacterController sender, float damage)
 	{
+		if (IsDied)
+		{
+			return;
+		}
+
 		if (HP <= 0)
 		{
 			Die();

@@ -458,7 +458,7 @@ public class EnemyController : BaseCharacterController
 		for (int it = firstAttackIndex; it < numberOfAttacks + firstAttackIndex; it++)
 			i += attacks[it].Probability;
 
-		int diceRoll = UnityEngine.Random.Range(1, i);
+		int diceRoll = UnityEngine.Random.Range(1, i + 1);
 
 		int resultAttackIndex = 0;
 		int tmpProb = 0;
@@ -606,6 +606,10 @@ public class EnemyController : BaseCharacterController
 					{
 						for (int j = i + 1; j < AIConfig.AttackList.Count; j++)
 						{
+							// The first pair whose longer attack reaches the player decides.
+							if (DistanceBetweenPlayerAndEnemy > AIConfig.AttackList[j].TriggerDistance)
+								continue;
+
 							if (AIConfig.AttackList[i].Type == AIAttackType.Melee)
 							{
 								if (AIConfig.AttackList[i].TriggerDistance + MeleeRangeOffset < DistanceBetweenPlayerAndEnemy && DistanceBetweenPlayerAndEnemy < AIConfig.AttackList[j].TriggerDistance)
@@ -620,6 +624,8 @@ public class EnemyController : BaseCharacterController
 								else
 									AttackToExecute = AIConfig.AttackList[i];
 							}
+
+							return;
 						}
 					}
 				}

@@ -116,8 +116,8 @@ public class GiantRangeController : EnemyController
         Vector3 targetXZ = new Vector3(targetPosition.x, 0.0f, targetPosition.z);
         Vector3 sourceXZ = new Vector3(transform.position.x, 0.0f, transform.position.z);
 
-        //Command projectile to look at player
-        projectile.transform.LookAt(target);
+        //Command projectile to look at player, level so that the impulse leaves at ThrowingAngle
+        projectile.transform.LookAt(new Vector3(targetPosition.x, projectile.transform.position.y, targetPosition.z));
 
         float distance = Vector3.Distance(targetXZ, sourceXZ);
         float yOffset = transform.position.y - targetPosition.y;

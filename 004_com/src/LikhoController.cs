@@ -216,7 +216,7 @@ public class LikhoController : EnemyController
                     _enemyToHeal = colliders[i].GetComponent<EnemyController>();
 
                     //Filter cases where we cannot recharge the amount of HP specified in data-model
-                    if (_enemyToHeal.MaxHP - _enemyToHeal.HP < HealPercentageIncrease)
+                    if (_enemyToHeal.MaxHP - _enemyToHeal.HP < _enemyToHeal.HP * HealPercentageIncrease / 100)
                     {
                         _enemyToHeal.HP = _enemyToHeal.MaxHP;
                     }

@@ -106,8 +106,8 @@ public class ReaperController : EnemyController
 
       yield return new WaitForSeconds(3);
 
-      transform.position = PlayerCurrentPosition;
       transform.rotation = Quaternion.LookRotation(PlayerCurrentPosition - transform.position);
+      transform.position = PlayerCurrentPosition;
 
       EnableAllDamageColliders();
       Animator.SetTrigger(Hashes.ReaperAttackGround);

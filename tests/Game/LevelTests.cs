@@ -86,7 +86,7 @@ namespace com.cyvonex.Tests.Game
         }
 
         [Fact]
-        public void HitsKillAWolfForItsXpAndItsGoldDrop()
+        public void HitsKillAWolfOnceForItsXpAndItsGoldDrop()
         {
             using (var game = new StartedGame())
             {
@@ -97,6 +97,9 @@ namespace com.cyvonex.Tests.Game
                 game.Game.Player.transform.position = wolf.transform.position;
                 game.Run(60);
 
+                // A later hit on the dead wolf does not make it die again
+                wolf.ReceiveDamage(game.Game.Player, 5f);
+                Assert.Single(PoolController.Instance.Pools[PoolType.SharedEffects].GetComponentsInChildren<Transform>(), t => t.name.StartsWith("EnemyDeath"));
                 Assert.Equal(10, game.Lobby.SessionData.ExperiencePoints);
                 Assert.NotNull(PoolController.Instance.Pools[PoolType.UI].gameObject.GetComponentInChildren<FloatingDamageInfo>(true));
                 Assert.True(game.Lobby.SessionData.Wallet["Gold"] > gold);
@@ -215,6 +218,7 @@ namespace com.cyvonex.Tests.Game
                     game.Lobby.SessionData.HP = game.Lobby.SessionData.MaxHP;
                     hero.transform.position = enemy.transform.position + enemy.transform.forward * 0.9f * Mathf.Sqrt(enemy.AIConfig.AttackList.Min(a => a.TriggerDistance));
                     game.Run(120);
+                    Assert.Same(enemy.AIConfig.AttackList[0], enemy.AttackToExecute);
 
                     // The weapon triggers the enemy touches the hero with, or, where its attack comes from an animation event,
                     // that event and the projectiles it fires
@@ -239,6 +243,44 @@ namespace com.cyvonex.Tests.Game
 
                 Assert.Empty(game.Exceptions);
                 Assert.Equal(typeof(EnemyController).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(EnemyController)) && !t.IsAbstract).OrderBy(t => t.Name), attacked.OrderBy(t => t.Name));
+            }
+        }
+
+        [Fact]
+        public void TheArcherAndBabaYagaShootAndCastFromTheirPrefabsEachTime()
+        {
+            using (var game = new StartedGame())
+            {
+                LevelController level = game.PlayLevel("L0");
+                var archer = level.GetComponentInChildren<BanditArcherController>();
+                var baba = level.GetComponentInChildren<BabaYagaController>();
+                GameObject arrow = archer.ProjectilePrefab, ball = baba.ProjectilePrefab, marker = baba.SpellMarkerPrefab;
+
+                StartedGame.Raise(archer, "SpawnArrow");
+                baba.SpawnProjectile();
+                baba.ThrowSpell();
+
+                Assert.Same(arrow, archer.ProjectilePrefab);
+                Assert.Same(ball, baba.ProjectilePrefab);
+                Assert.Same(marker, baba.SpellMarkerPrefab);
+            }
+        }
+
+        [Fact]
+        public void LikhoAndTheBanditCaptainHealAnEnemyNearbyUpToItsMaxHP()
+        {
+            using (var game = new StartedGame())
+            {
+                LevelController level = game.PlayLevel("L0");
+                var brute = level.GetComponentInChildren<BruteController>();
+                foreach (EnemyController healer in new EnemyController[] { level.GetComponentInChildren<LikhoController>(), level.GetComponentInChildren<BanditCaptainController>() })
+                {
+                    // A gap of 30 is more than the heal percentage but less than the 20 % of HP that the heal adds
+                    brute.transform.position = healer.transform.position + new Vector3(2f, 0f, 0f);
+                    brute.HP = brute.MaxHP - 30f;
+                    StartedGame.Raise(healer, "AreaHeal");
+                    Assert.Equal(brute.MaxHP, brute.HP);
+                }
             }
         }
 
