@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using com.cyvonex.Client.AssetsManagement;
 using com.cyvonex.Client.Components;
 using com.cyvonex.Client.Components.Levels;
 using com.cyvonex.Client.Components.Shop;
@@ -23,6 +25,54 @@ namespace com.cyvonex.Tests.Game
                 Assert.IsType<WindowMap>(started.Game.GUI.CurrentWindow);
                 Assert.NotNull(started.Lobby.SessionData.PlayerId);
                 Assert.Contains(started.Lobby.SessionData.Levels, l => l.LevelId == "L0" && l.IsUnlocked);
+            }
+        }
+
+        [Fact]
+        public void AssetsLoadAsABaseTypeAndLoadAllAndUnloadAllPassOverTheBundlesNotYetIn()
+        {
+            using (var started = new StartedGame())
+            {
+                var controller = new AssetBundleController();
+                controller.StartDownloadingBundles();
+                started.Run(600, () => controller.StoredAssetBundles.Count > 0 && controller.StoredAssetBundles["items.unity3d"].IsDownloaded);
+                Assert.Contains(controller.StoredAssetBundles.Values, b => b.AssetBundle == null);
+
+                Assert.Equal("Wolf", controller.LoadAssetFromBundle<UnityEngine.Object>("characters.unity3d", "Wolf").name);
+                Assert.Equal(3, controller.LoadAllAssetsFromBundle<UnityEngine.Object>("items.unity3d").Length);
+                controller.LoadAll();
+                Assert.True(controller.StoredAssetBundles["materials.unity3d"].IsLoadedInMemory);
+                controller.UnloadAll(false);
+                Assert.All(controller.StoredAssetBundles.Values, b => Assert.False(b.IsLoadedInMemory));
+            }
+        }
+
+        [Fact]
+        public void ASceneBundleThatFailsToDownloadEndsItsWaitersAndDownloadsOnRetry()
+        {
+            using (var started = new StartedGame())
+            {
+                int port = StartedGame.FreePort();
+                var bundles = BundleServer.Start(port);
+                Environment.SetEnvironmentVariable(AssetBundleController.BundlesServerUrlVariable, bundles.Url);
+                var controller = new AssetBundleController();
+                controller.StartDownloadingBundles();
+                started.Run(600, () => controller.StoredAssetBundles.Count > 0 && controller.StoredAssetBundles["items.unity3d"].IsDownloaded);
+                bundles.Dispose();
+                started.Run(600, () => !controller.StoredAssetBundles.Values.Any(b => b.IsDownloading));
+                string scene = controller.SceneBundlesDependencyHierarchy.Keys.Last(k => !controller.StoredAssetBundles[k].IsDownloaded);
+
+                var results = new List<bool>();
+                started.Game.StartCoroutine(controller.DownloadBundleAndDependencies(scene, results.Add));
+                started.Game.StartCoroutine(controller.DownloadBundleAndDependencies(scene, results.Add));
+                started.Run(600, () => results.Count == 2);
+                using (BundleServer.Start(port))
+                {
+                    started.Game.StartCoroutine(controller.DownloadBundleAndDependencies(scene, results.Add));
+                    started.Run(600, () => results.Count == 3);
+                }
+
+                Assert.Equal(new[] { false, false, true }, results);
             }
         }
 

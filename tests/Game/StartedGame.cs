@@ -108,7 +108,7 @@ namespace com.cyvonex.Tests.Game
             return child;
         }
 
-        private static int FreePort()
+        public static int FreePort()
         {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             listener.Start();

@@ -145,10 +145,12 @@ namespace com.cyvonex.Client.AssetsManagement
                     }
                     bundleRef.ErrorDownloading = true;
                     bundleRef.IsDownloading = false;
+                    www.Dispose();
                     yield break;
                 }
 
                 bundleRef.AssetBundle = www.assetBundle;
+                www.Dispose();
                 bundleRef.Url = url;
                 bundleRef.IsDownloaded = true;
                 bundleRef.IsDownloading = false;
@@ -159,7 +161,6 @@ namespace com.cyvonex.Client.AssetsManagement
                 }
             }
 
-            www.Dispose();
             _gameController.StartCoroutine(DownloadNonMandatoryBundles());
         }
 
@@ -205,19 +206,17 @@ namespace com.cyvonex.Client.AssetsManagement
                     {
                         bundleRef.ErrorDownloading = true;
                         bundleRef.IsDownloading = false;
+                        www.Dispose();
                         yield break;
                     }
 
                     bundleRef.AssetBundle = www.assetBundle;
+                    www.Dispose();
                     bundleRef.DownloadProgress = 1f; // Mark progress to 100%
                     bundleRef.Url = url;
                     bundleRef.IsDownloaded = true;
                     bundleRef.IsDownloading = false;
                 }
-            }
-            if (www != null)
-            {
-                www.Dispose();
             }
         }
 
@@ -286,6 +285,7 @@ namespace com.cyvonex.Client.AssetsManagement
                     }
 
                     bundle.IsDownloading = true;
+                    bundle.ErrorDownloading = false;
 
                     while (!Caching.ready) { yield return null; }
 
@@ -301,22 +301,21 @@ namespace com.cyvonex.Client.AssetsManagement
 
                     if (!string.IsNullOrEmpty(www.error))
                     {
+                        bundle.ErrorDownloading = true;
+                        bundle.IsDownloading = false;
+                        www.Dispose();
                         tmpDownloadResult = false;
                         break;
                     }
 
                     bundle.AssetBundle = www.assetBundle;
+                    www.Dispose();
                     bundle.Url = url;
                     bundle.IsDownloaded = true;
                     bundle.IsDownloading = false;
 
                     tmpDownloadResult = true;
                 }
-            }
-
-            if (www != null)
-            {
-                www.Dispose();
             }
 
             if (onCompleted != null)
@@ -538,7 +537,7 @@ namespace com.cyvonex.Client.AssetsManagement
                     tmpAssetBundleReference.IsLoadedInMemory = true;
                     if (tmpAsset is T)
                     {
-                        return (T)Convert.ChangeType(tmpAsset, typeof(T));
+                        return (T)(object)tmpAsset;
                     }
 
                     throw new Exception("Cannot convert the specified asset to required type.");
@@ -574,7 +573,7 @@ namespace com.cyvonex.Client.AssetsManagement
                 {
                     if (tmpAsset is T)
                     {
-                        tmpConvertedAssets.Add((T)Convert.ChangeType(tmpAsset, typeof(T)));
+                        tmpConvertedAssets.Add((T)(object)tmpAsset);
                     }
                 }
 
@@ -592,6 +591,11 @@ namespace com.cyvonex.Client.AssetsManagement
         {
             foreach (KeyValuePair<string, AssetBundleReference> entry in StoredAssetBundles)
             {
+                if (entry.Value.AssetBundle == null)
+                {
+                    continue;
+                }
+
                 // Invocation of LoadAllAssets method in the ram (load all assets from disk to RAM memory)
                 entry.Value.AssetBundle.LoadAllAssets();
                 entry.Value.IsLoadedInMemory = true;
@@ -609,7 +613,7 @@ namespace com.cyvonex.Client.AssetsManagement
         public void Unload(string name, bool unloadAllObjects)
         {
             AssetBundleReference tmpAssetBundleReference;
-            if (StoredAssetBundles.TryGetValue(name, out tmpAssetBundleReference))
+            if (StoredAssetBundles.TryGetValue(name, out tmpAssetBundleReference) && tmpAssetBundleReference.AssetBundle != null)
             {
                 tmpAssetBundleReference.AssetBundle.Unload(unloadAllObjects);
                 tmpAssetBundleReference.IsLoadedInMemory = false;
@@ -624,6 +628,11 @@ namespace com.cyvonex.Client.AssetsManagement
         {
             foreach (KeyValuePair<string, AssetBundleReference> entry in StoredAssetBundles)
             {
+                if (entry.Value.AssetBundle == null)
+                {
+                    continue;
+                }
+
                 entry.Value.AssetBundle.Unload(unloadAllObjects);
                 entry.Value.IsLoadedInMemory = false;
             }
