@@ -36,6 +36,8 @@ public class IMVUProfileProvider : BaseProfileProvider
             promise.Resolve(data);
 
             this.FinalizeAuthorizedTransactions();
+        }, (err) => {
+            promise.Reject(err);
         });
 
         return promise;

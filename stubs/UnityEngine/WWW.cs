@@ -15,6 +15,11 @@ namespace UnityEngine
     {
         internal readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
         internal readonly List<Tuple<string, byte[], string, string>> m_Files = new List<Tuple<string, byte[], string, string>>();
+        readonly string m_Boundary = Guid.NewGuid().ToString("N");
+
+        // The body and its Content-Type, to post with headers of one's own (new WWW(url, form.data, headers))
+        public byte[] data { get { return ToContent().ReadAsByteArrayAsync().Result; } }
+        public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", ToContent().Headers.ContentType.ToString() } }; } }
 
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 
@@ -26,7 +31,7 @@ namespace UnityEngine
         internal HttpContent ToContent()
         {
             if (m_Files.Count == 0) return new FormUrlEncodedContent(m_Fields);
-            var mp = new MultipartFormDataContent();
+            var mp = new MultipartFormDataContent(m_Boundary);
             foreach (var f in m_Fields) mp.Add(new StringContent(f.Value, Encoding.UTF8), f.Key);
             foreach (var f in m_Files)
             {

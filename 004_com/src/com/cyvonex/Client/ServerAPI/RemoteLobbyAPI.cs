@@ -52,7 +52,7 @@ namespace com.cyvonex.Client.ServerAPI
             string url = LOBBY_CONTROLLER_ROOT + "join?" +
                 "provider=" + (int)usrData.LoginData.ProviderType +
                 "&id=" + usrData.LoginData.ProviderSpecificUserId +
-                "&name=" + usrData.LoginData.ProviderSpecificName +
+                "&name=" + System.Uri.EscapeDataString(usrData.LoginData.ProviderSpecificName) +
                 "&token=X";
 
             return WebRequest.Get<InGamePlayerDTO>(url);

@@ -27,7 +27,13 @@ namespace com.cyvonex.Client.Utilities.Net
                     jsonSettings.TypeHintName = "__type";
                     var jsonReader = new JsonReader(jsonResponse, jsonSettings);
 
-                    T response = (T)jsonReader.Read(typeof(T));
+                    T response;
+                    try {
+                        response = (T)jsonReader.Read(typeof(T));
+                    } catch(Exception ex) {
+                        promise.Reject(ex);
+                        return;
+                    }
 
                     promise.Resolve(response);
                 } else {
@@ -52,7 +58,13 @@ namespace com.cyvonex.Client.Utilities.Net
                     jsonSettings.TypeHintName = "__type";
                     var jsonReader = new JsonReader(jsonResponse, jsonSettings);
 
-                    T response = (T)jsonReader.Read(typeof(T));
+                    T response;
+                    try {
+                        response = (T)jsonReader.Read(typeof(T));
+                    } catch(Exception ex) {
+                        promise.Reject(ex);
+                        return;
+                    }
 
                     promise.Resolve(response);
                 } else {
@@ -77,7 +89,13 @@ namespace com.cyvonex.Client.Utilities.Net
                     jsonSettings.TypeHintName = "__type";
                     var jsonReader = new JsonReader(jsonResponse, jsonSettings);
 
-                    T response = (T)jsonReader.Read(typeof(T));
+                    T response;
+                    try {
+                        response = (T)jsonReader.Read(typeof(T));
+                    } catch(Exception ex) {
+                        promise.Reject(ex);
+                        return;
+                    }
 
                     promise.Resolve(response);
                 } else {
@@ -113,10 +131,6 @@ namespace com.cyvonex.Client.Utilities.Net
         {
             WWWForm form = new WWWForm();            
 
-            foreach(var hd in GetMandatoryHeaders()) {
-                form.AddField(hd.Key, hd.Value);
-            }
-
             int dataCount = data.Count;
             BaseRequestField tmpRecord = null;
             for(int i=0;i<dataCount;i++) {
@@ -130,7 +144,12 @@ namespace com.cyvonex.Client.Utilities.Net
                 }
             }
 
-            WWW w = new WWW(url, form);
+            Dictionary<string, string> headers = form.headers;
+            foreach(var hd in GetMandatoryHeaders()) {
+                headers[hd.Key] = hd.Value;
+            }
+
+            WWW w = new WWW(url, form.data, headers);
             yield return w;
 
             if (!string.IsNullOrEmpty(w.error))
