@@ -17,6 +17,11 @@ public class CycloneTrigger : MonoBehaviour
     private void OnTriggerEnter(Collider other)
     {
         var enemyCtrl = other.GetComponentInParent<EnemyController>();
+        if (enemyCtrl == null)
+        {
+            return;
+        }
+
         _enemiesCtrl.Add(enemyCtrl);
         if (enemyCtrl.Animator != null)
         {
@@ -40,6 +45,11 @@ public class CycloneTrigger : MonoBehaviour
     private void OnTriggerExit(Collider other)
     {
         var enemyCtrl = other.GetComponentInParent<EnemyController>();
+        if (enemyCtrl == null)
+        {
+            return;
+        }
+
         _enemiesCtrl.Remove(enemyCtrl);
 		if (enemyCtrl.Animator != null)
 		{

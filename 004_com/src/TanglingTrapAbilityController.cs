@@ -41,6 +41,11 @@ public class TanglingTrapAbilityController : AbstractAbilityController
     public void OnTriggerEnter(Collider other)
     {
         var enemy = other.GetComponent<EnemyController>();
+        if (enemy == null)
+        {
+            return;
+        }
+
         StunEnemies(enemy);
         _enemiesCtrl.Add(enemy);
 

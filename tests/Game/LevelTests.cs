@@ -11,6 +11,7 @@ using com.cyvonex.Client.Events.EventArgs.GamePlay;
 using com.cyvonex.Client.Pooling;
 using com.cyvonex.Client.UI.Screens;
 using com.cyvonex.Server;
+using com.cyvonex.Shared.DTO.Player;
 using com.cyvonex.Shared.Events;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Types.PaymentGateways;
@@ -126,6 +127,66 @@ namespace com.cyvonex.Tests.Game
                 Assert.True(game.Lobby.SessionData.MP < game.Lobby.SessionData.MaxMP);
                 Assert.True(wolf.HP < wolf.MaxHP);
                 Assert.Equal(60, game.Lobby.SessionData.HP);
+            }
+        }
+
+        [Fact]
+        public void TheTrapAndTheCycloneHoldOnlyTheEnemiesThatTouchThem()
+        {
+            using (var game = new StartedGame())
+            {
+                WolfController wolf = game.PlayLevel("L-1").GetComponentInChildren<WolfController>();
+                PlayerController hero = game.Game.Player;
+                var trap = PoolController.Instance.Pools[PoolType.Abilities].Spawn("TanglingTrap", hero.transform.position, Quaternion.identity).GetComponent<TanglingTrapAbilityController>();
+                trap.Initialize(new AbilityDTO { Type = AbilityType.TanglingTrap, CurrentDuration = 3f });
+                var cyclone = new GameObject("CycloneEffect").AddComponent<CycloneTrigger>();
+
+                // The hero's own collider touches the triggers too, before the wolf's
+                foreach (Collider other in new[] { hero.GetComponent<Collider>(), wolf.GetComponent<Collider>() })
+                {
+                    StartedGame.Raise(trap, "OnTriggerEnter", other);
+                    StartedGame.Raise(cyclone, "OnTriggerEnter", other);
+                }
+                Assert.Equal(0f, wolf.Agent.angularSpeed);
+                Assert.Equal(hero.OpponentSlowdown, wolf.Animator.speed);
+
+                StartedGame.Raise(cyclone, "OnTriggerExit", hero.GetComponent<Collider>());
+                StartedGame.Raise(cyclone, "OnTriggerExit", wolf.GetComponent<Collider>());
+                Assert.Equal(1f, wolf.Animator.speed);
+            }
+        }
+
+        [Fact]
+        public void PerunsApplesAndAxeMakeTheirEffectsFromTheirPrefabsAtEachCast()
+        {
+            using (var game = new StartedGame())
+            {
+                WolfController wolf = game.PlayLevel("L-1").GetComponentInChildren<WolfController>();
+                PlayerController hero = game.Game.Player;
+                hero.transform.position = wolf.transform.position + wolf.transform.forward;
+                Pool abilities = PoolController.Instance.Pools[PoolType.Abilities];
+
+                // As the ability slots cast them: spawned by type, enabled, cast, disabled and despawned at the end
+                var casts = new List<AbstractAbilityController>();
+                foreach (AbilityType type in new[] { AbilityType.PerunsApples, AbilityType.PerunsApples, AbilityType.PerunsAxe, AbilityType.PerunsAxe })
+                {
+                    var ability = abilities.Spawn(type.ToString(), hero.transform, hero.transform.position, hero.transform.rotation).GetComponent<AbstractAbilityController>();
+                    ability.Initialize(new AbilityDTO { Type = type, CurrentDuration = 1f });
+                    ability.Enable();
+                    ability.Cast();
+                    game.Run(60);
+                    ability.Disable();
+                    abilities.Despawn(ability.gameObject);
+                    casts.Add(ability);
+                }
+
+                Assert.True(wolf.HP < wolf.MaxHP);
+                Assert.Empty(PoolController.Instance.Pools[PoolType.Player].GetComponentsInChildren<ThrowingAxeController>());
+                var apples = (PerunsApplesAbilityController)casts[1];
+                var axe = (PerunAxeAbilityController)casts[3];
+                Assert.Same(Resources.Load<GameObject>("Pooling/Abilities/LightningStrike"), apples.StrikeEffect);
+                Assert.Same(Resources.Load<GameObject>("Pooling/Player/ThrowingAxe"), axe.ThrowingAxe1);
+                Assert.Same(axe.ThrowingAxe1, axe.ThrowingAxe3);
             }
         }
 
