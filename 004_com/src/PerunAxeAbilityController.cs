@@ -16,6 +16,9 @@ public class PerunAxeAbilityController : AbstractAbilityController
     private Vector3 _axeVelocity2;
     private Vector3 _axeVelocity3;
     private PlayerController _player;
+    private GameObject _axe1;
+    private GameObject _axe2;
+    private GameObject _axe3;
 
     public PerunAxeAbilityController()
     {
@@ -40,19 +43,19 @@ public class PerunAxeAbilityController : AbstractAbilityController
         _player.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.PerunsAxe);
 
         yield return new WaitForSeconds(EffectStartDelay);
-        ThrowingAxe1 = PoolController.Instance.Pools[PoolType.Player]
+        _axe1 = PoolController.Instance.Pools[PoolType.Player]
             .Spawn(ThrowingAxe1, SpawnPoint1.transform.position, _player.transform.rotation);
-        ThrowingAxe2 = PoolController.Instance.Pools[PoolType.Player]
+        _axe2 = PoolController.Instance.Pools[PoolType.Player]
             .Spawn(ThrowingAxe2, SpawnPoint2.transform.position, _player.transform.rotation);
-        ThrowingAxe3 = PoolController.Instance.Pools[PoolType.Player]
+        _axe3 = PoolController.Instance.Pools[PoolType.Player]
             .Spawn(ThrowingAxe3, SpawnPoint3.transform.position, _player.transform.rotation);
     }
 
     public override void Disable()
     {
-        PoolController.Instance.Pools[PoolType.Player].Despawn(ThrowingAxe1);
-        PoolController.Instance.Pools[PoolType.Player].Despawn(ThrowingAxe2);
-        PoolController.Instance.Pools[PoolType.Player].Despawn(ThrowingAxe3);
+        PoolController.Instance.Pools[PoolType.Player].Despawn(_axe1);
+        PoolController.Instance.Pools[PoolType.Player].Despawn(_axe2);
+        PoolController.Instance.Pools[PoolType.Player].Despawn(_axe3);
         GameController.Instance.GameAudio.StopPlayPerunAxeSound();
     }
 }

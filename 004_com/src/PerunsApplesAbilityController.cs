@@ -58,9 +58,9 @@ public class PerunsApplesAbilityController : AbstractAbilityController
     {
         GameController.Instance.GameAudio.PlayPerunsApplesSound();
         CameraShake();
-        StrikeEffect =
+        GameObject strikeEffect =
             PoolController.Instance.Pools[PoolType.Abilities].Spawn(StrikeEffect, target.position, Quaternion.identity);
-        PoolController.Instance.Pools[PoolType.Abilities].Despawn(StrikeEffect, EffectDespawnTime);
+        PoolController.Instance.Pools[PoolType.Abilities].Despawn(strikeEffect, EffectDespawnTime);
     }
 
     public void CameraShake()

@@ -6,6 +6,7 @@ public class WindDanceAbilityController : AbstractAbilityController
 {
     public GameObject WindEffect;
     private PlayerController _playerCtrl;
+    private GameObject _windEffect;
 
     public WindDanceAbilityController()
     {
@@ -18,7 +19,7 @@ public class WindDanceAbilityController : AbstractAbilityController
 
     private void Spin()
     {
-        WindEffect = PoolController.Instance.Pools[PoolType.SharedEffects].Spawn(WindEffect, _playerCtrl.transform,
+        _windEffect = PoolController.Instance.Pools[PoolType.SharedEffects].Spawn(WindEffect, _playerCtrl.transform,
             _playerCtrl.transform.position + new Vector3(0f, 1.1f, 0f), Quaternion.identity);
         GameController.Instance.GameAudio.PlayWindDanceSound();
         _playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.WindDance);
@@ -29,7 +30,7 @@ public class WindDanceAbilityController : AbstractAbilityController
     {
         GameController.Instance.GameAudio.StopPlayWindDanceSound();
         _playerCtrl.Animator.SetInteger(Hashes.PlayerAbilites, (int)AbilityType.NotDefined);
-        PoolController.Instance.Pools[PoolType.SharedEffects].Despawn(WindEffect);
+        PoolController.Instance.Pools[PoolType.SharedEffects].Despawn(_windEffect);
         _playerCtrl.DisableDamageCollider();
     }
 
