@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class SpellProjectileController : MonoBehaviour {
 
-	private void Awake()
+	private void OnEnable()
 	{
 		PoolController.Instance.Pools[PoolType.Projectiles].Despawn(this.gameObject, 5f);
 	}

@@ -87,5 +87,24 @@ namespace com.cyvonex.Tests.Game
                 Assert.NotSame(first, pool.Spawn(prefab, Vector3.zero, Quaternion.identity));
             }
         }
+
+        [Fact]
+        public void ASpellProjectileDespawnsAfterFiveSecondsEachTimeItIsSpawned()
+        {
+            using (var started = new StartedGame())
+            {
+                Pool pool = PoolController.Instance.Pools[PoolType.Projectiles];
+                var prefab = new GameObject("Spell");
+                prefab.SetActive(false);
+                prefab.AddComponent<SpellProjectileController>();
+
+                for (int spawn = 0; spawn < 2; spawn++)
+                {
+                    GameObject projectile = pool.Spawn(prefab, Vector3.zero, Quaternion.identity);
+                    started.Run(60 * 6);
+                    Assert.False(projectile.activeSelf);
+                }
+            }
+        }
     }
 }
