@@ -83,8 +83,8 @@ public class JoystickController : MonoBehaviour, IInputController {
 		Joystick.transform.localPosition = GetLocalPosition(info.pos);
 		Vector3 localPos = Vector3.ClampMagnitude(GetLocalPosition(info.pos), _limit);
 		Thumb.transform.localPosition = localPos;
-		OutputForce = Vector2.Distance(Thumb.transform.localPosition, Joystick.transform.position) / _limit;
-		OutputPosition = (Thumb.transform.localPosition - Joystick.transform.position).normalized;
+		OutputForce = Thumb.transform.localPosition.magnitude / _limit;
+		OutputPosition = Thumb.transform.localPosition.normalized;
 
         Go.to(Joystick, .1f, new GoTweenConfig().floatProp("alpha", 1f)).setOnCompleteHandler(t => {
             _allowProcessing = true;
@@ -97,8 +97,8 @@ public class JoystickController : MonoBehaviour, IInputController {
 		if (_dragIndex == info.index) {
 			Vector3 localPos = Vector3.ClampMagnitude(GetLocalPosition(info.pos), _limit);
 			Thumb.transform.localPosition = localPos;
-			OutputForce = Vector2.Distance(Thumb.transform.localPosition, Joystick.transform.position) / _limit;
-			OutputPosition = (Thumb.transform.localPosition - Joystick.transform.position).normalized;
+			OutputForce = Thumb.transform.localPosition.magnitude / _limit;
+			OutputPosition = Thumb.transform.localPosition.normalized;
 		}
 	}
 	void OnDragEnd (DragInfo info)	{
