@@ -15,6 +15,6 @@ public class Rotation : MonoBehaviour
 
     private void OnDisable()
     {
-        transform.rotation = new Quaternion(0, -120, 10f, 1);
+        transform.rotation = Quaternion.Euler(0f, -120f, 10f);
     }
 }
