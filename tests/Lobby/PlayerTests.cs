@@ -32,6 +32,9 @@ namespace com.cyvonex.Tests.Lobby
                 Assert.Equal(RequestStatus.Success, lobby.Last<ItemTrySellEventArgs>().Status);
                 Assert.Equal(60, lobby.Player().Wallet["Gold"]);
                 Assert.DoesNotContain(lobby.Player().InventorySlots, s => s.ItemInstances.Any(i => i.Id == sword));
+
+                lobby.Lobby.SellItem(sword, Currency.Gold);
+                Assert.Equal(RequestStatus.GeneralFailure, lobby.Last<ItemTrySellEventArgs>().Status);
             }
         }
 
@@ -69,6 +72,10 @@ namespace com.cyvonex.Tests.Lobby
                 PlayerInstance player = lobby.Player();
                 Assert.Equal(slotsBefore, player.InventorySlots.Sum(s => s.OccupiedCapacity));
                 Assert.Single(lobby.Last<SurpriseItemOpenedEventArgs>().InventorySlotsAffected);
+
+                string sword = Buy(lobby, "RustySword", Currency.Gem);
+                Assert.Equal((int)RequestStatus.GeneralFailure, PlayerServer.Instance.OpenSurpriseContainer(player.Id, chest).StatusCode);
+                Assert.Equal((int)RequestStatus.GeneralFailure, PlayerServer.Instance.OpenSurpriseContainer(player.Id, sword).StatusCode);
             }
         }
 

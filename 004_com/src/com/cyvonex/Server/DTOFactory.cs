@@ -467,7 +467,7 @@ namespace com.cyvonex.Server
 			{
 				rewardItemDTO = new Shared.DTO.Rewards.CurrencyRewardItemDTO
 				{
-					Amount = ((CurrencyItem)definitionData).ItemLevels[0].Amount,
+					Amount = ((CurrencyItem)definitionData).ItemLevels[obj.CurrentLevel].Amount,
 					Currency = ((CurrencyItem)definitionData).Currency
 				};
 			}
@@ -835,7 +835,7 @@ namespace com.cyvonex.Server
             };
 
 			
-			if (result.MaxRewardCycleIndex >= 0)
+			if (rwdSession.RewardPackages != null)
 			{
 				result.RewardPackages = new List<Shared.DTO.Rewards.RewardsPackageInstanceDTO>();
 

@@ -32,6 +32,9 @@ namespace com.cyvonex.Server
                        new CostInfo { Currency = Currency.Gem, Amount = 5 }
         };
 
+        // The loot generated for each player's current play, by player id; only these items can be saved as collected
+        private Dictionary<string, List<InGameLootItem>> _lootToCollect = new Dictionary<string, List<InGameLootItem>>();
+
         public PlayServer()
         {
         }
@@ -53,7 +56,7 @@ namespace com.cyvonex.Server
         {
             var player = PlayerServer.Instance.GetPlayer(playerId);
 
-            var level = player.Levels.FirstOrDefault(l => l.Id == levelId);
+            var level = player != null ? player.Levels.FirstOrDefault(l => l.Id == levelId) : null;
 
             if (level == null)
                 return new TryInitializePlayResult(null, ResultCode.PlayerNotFound);
@@ -98,6 +101,7 @@ namespace com.cyvonex.Server
                 RewardsToWinOnCompletion = new List<InGameLootItem>()
             };
             
+            _lootToCollect[player.Id] = new List<InGameLootItem>();
             levelPlayData.RewardsToWinOnCompletion.Add(GenerateLootItemInstance(player, difficultySettings.LevelCompletionRewards[RandomGenerator.Range(0, difficultySettings.LevelCompletionRewards.Count)]));
 
             InitEnemies(levelPlayData, player);
@@ -134,14 +138,22 @@ namespace com.cyvonex.Server
             }
 
             var collectedTplayerInventoryItemIds = new List<string>();
+            List<InGameLootItem> lootToCollect;
 
-            if(collectedItems != null)
+            if(collectedItems != null && _lootToCollect.TryGetValue(player.Id, out lootToCollect))
             {
                 foreach (var un in collectedItems)
                 {
-                    var generatedItem = RewardServer.Instance.GenerateItemInstance(player, un.ItemId);
+                    var lootItem = lootToCollect.FirstOrDefault(x => x.InstanceId == un.InstanceId);
 
-                    var playerInventoryItem = PlayerServer.Instance.SaveItemToPlayerStash(player, generatedItem, un.AmountToCollect);
+                    if (lootItem == null)
+                        continue;
+
+                    lootToCollect.Remove(lootItem);
+
+                    var generatedItem = RewardServer.Instance.GenerateItemInstance(player, lootItem.ItemId);
+
+                    var playerInventoryItem = PlayerServer.Instance.SaveItemToPlayerStash(player, generatedItem, lootItem.AmountToCollect);
 
                     if (playerInventoryItem != null)
                     {
@@ -153,11 +165,13 @@ namespace com.cyvonex.Server
 
             if (playerData.Wallet != null)
             {
-                foreach (var bal in playerData.Wallet)
+                foreach (var bal in playerData.Wallet.ToList())
                 {
                     if (player.Wallet.ContainsKey(bal.Key))
                     {
-                        player.Wallet[bal.Key] = bal.Value;
+                        // The client's copy can only spend (revives): it never raises the server's balance
+                        player.Wallet[bal.Key] = Math.Min(bal.Value, player.Wallet[bal.Key]);
+                        playerData.Wallet[bal.Key] = player.Wallet[bal.Key];
                     }
                 }
             }
@@ -202,6 +216,9 @@ namespace com.cyvonex.Server
         {
             var player = PlayerServer.Instance.GetPlayer(playerId);
 
+            if (player == null)
+                return new TryInitializePlayResult(null, ResultCode.PlayerNotFound);
+
             var playCost = new CostInfo(Currency.Energy, 2);
 
             if (playCost != null)
@@ -225,6 +242,8 @@ namespace com.cyvonex.Server
             {
                 return new TryInitializePlayResult(null, ResultCode.OperationFailedMissingData);
             }
+
+            _lootToCollect[player.Id] = new List<InGameLootItem>();
 
             var spawners = new List<Vector3>()
             {
@@ -274,14 +293,22 @@ namespace com.cyvonex.Server
                 return new TryPvPDataSaveResult(null, ResultCode.PlayerNotFound);
 
             var collectedTplayerInventoryItemIds = new List<string>();
+            List<InGameLootItem> lootToCollect;
 
-            if (rewards != null)
+            if (rewards != null && _lootToCollect.TryGetValue(player.Id, out lootToCollect))
             {
                 foreach (var un in rewards)
                 {
-                    var generatedItem = RewardServer.Instance.GenerateItemInstance(player, un.ItemId);
+                    var lootItem = lootToCollect.FirstOrDefault(x => x.InstanceId == un.InstanceId);
 
-                    var playerInventoryItem = PlayerServer.Instance.SaveItemToPlayerStash(player, generatedItem, un.AmountToCollect);
+                    if (lootItem == null)
+                        continue;
+
+                    lootToCollect.Remove(lootItem);
+
+                    var generatedItem = RewardServer.Instance.GenerateItemInstance(player, lootItem.ItemId);
+
+                    var playerInventoryItem = PlayerServer.Instance.SaveItemToPlayerStash(player, generatedItem, lootItem.AmountToCollect);
 
                     if (playerInventoryItem != null)
                     {
@@ -333,12 +360,16 @@ namespace com.cyvonex.Server
 
             var itinstance = RewardServer.Instance.GenerateItemInstance(player, lootItemBase);
 
-            return new InGameLootItem(lootItem)
+            var lootItemInstance = new InGameLootItem(lootItem)
             {
                 InstanceId = Guid.NewGuid().ToString(),
                 AmountToCollect = rand,
                 ItemLevel = itinstance.CurrentLevel
             };
+
+            _lootToCollect[player.Id].Add(lootItemInstance);
+
+            return lootItemInstance;
         }
         
         private void InitEnemies(LevelPlayData levelPlayData, PlayerInstance player)
@@ -361,7 +392,7 @@ namespace com.cyvonex.Server
                     {
                         enemyObject.RewardItems = new List<InGameLootItem>();
 
-                        enemyObject.RewardItems.Add(GenerateLootItemInstance(player,enemyRewards[RandomGenerator.Range(0, enemyRewards.Count - 1 )]));
+                        enemyObject.RewardItems.Add(GenerateLootItemInstance(player,enemyRewards[RandomGenerator.Range(0, enemyRewards.Count)]));
                     }
 
                     if (enemyObject.IsMandatory)

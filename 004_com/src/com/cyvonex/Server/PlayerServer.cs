@@ -717,12 +717,13 @@ namespace com.cyvonex.Server
 			//Check player inventory if he has this specific item instance
 			InventorySlot invSlot = GetInventorySlotForItem(player, itemInstanceId);
 			ItemInstance itemInstance = GetItemInstanceInInventory(player, itemInstanceId);
-			CollectableItem itemDef = itemInstance.GetDefinitionData() as CollectableItem;
 
 			if (invSlot == null)
 			{
 				return new ItemSellResult(null, null, (int)currency, 0, (int)CommandResult.CantPerform);
 			}
+
+			CollectableItem itemDef = itemInstance.GetDefinitionData() as CollectableItem;
 
 			if (invSlot.GetCurrentItemDefinitionData() == null)
 			{
@@ -765,8 +766,13 @@ namespace com.cyvonex.Server
 
 			//Check player inventory if he has this specific item instance
 			InventorySlot invSlot = GetInventorySlotForItem(player, surpriseContainerId);
-			SurpriseItem itemDef = invSlot.GetCurrentItemDefinitionData() as SurpriseItem;
+			SurpriseItem itemDef = invSlot != null ? invSlot.GetCurrentItemDefinitionData() as SurpriseItem : null;
 			ItemInstance itemInstance = GetItemInstanceInInventory(player, surpriseContainerId);
+
+			if (itemDef == null)
+			{
+				return new SurpriseContainerOpenResult(null, null, (int)CommandResult.CantPerform);
+			}
 
 			//Generate a list of items the player gonna get
 			List<AbstractOwnedObject> generatedItems = new List<AbstractOwnedObject>();
@@ -1061,6 +1067,12 @@ namespace com.cyvonex.Server
 			PlayerInstance player = GetPlayer(playerId);
 
 			PlayerTutorialInstance tutorial = GetTutorial(player, id);
+
+			if (tutorial == null)
+			{
+				return;
+			}
+
 			tutorial.IsStarted = true;
 			tutorial.IsCompleted = false;
 			tutorial.IsSkipped = false;
@@ -1073,6 +1085,12 @@ namespace com.cyvonex.Server
 			PlayerInstance player = GetPlayer(playerId);
 
 			PlayerTutorialInstance tutorial = GetTutorial(player, id);
+
+			if (tutorial == null)
+			{
+				return;
+			}
+
 			tutorial.IsCompleted = true;
 
 			SavePlayer(player);
@@ -1155,14 +1173,10 @@ namespace com.cyvonex.Server
 					IsSkipped = false,
 					IsStarted = false,
 					TutorialId = tut.Id,
+					Steps = new List<PlayerTutorialStepInstance>()
 				};
 
-				if (tut.Steps != null && tut.Steps.Count > 0)
-				{
-					playerTutorial.Steps = new List<PlayerTutorialStepInstance>();
-				}
-
-				foreach (TutorialStep step in tut.Steps)
+				foreach (TutorialStep step in tut.Steps ?? new List<TutorialStep>())
 				{
 					PlayerTutorialStepInstance playerStep = new PlayerTutorialStepInstance()
 					{

@@ -282,13 +282,9 @@ namespace com.cyvonex.Server
             foreach (RewardsPackage package in Settings.RewardCycle)
             {
                 RewardsPackageInstance instance = new RewardsPackageInstance();
+                instance.ItemInstances = new List<ItemInstance>();
 
-                if(package.Items != null && package.Items.Count > 0)
-                {
-                    instance.ItemInstances = new List<ItemInstance>();
-                }
-
-                foreach (string itemId in package.Items)
+                foreach (string itemId in package.Items ?? new List<string>())
                 {
                     // Item ids that the item server doesn't know are skipped, so a package can
                     // hold fewer items than its definition.
