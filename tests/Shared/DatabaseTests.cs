@@ -82,6 +82,21 @@ namespace com.cyvonex.Tests.Shared
         }
 
         [Fact]
+        public void StorageWithCacheListsEveryObjectAfterOneIsFetchedOrSaved()
+        {
+            var fetching = new CountingStorage(new BasicDictionaryCacheDatabase());
+            fetching.Rows["a"] = new Record { Identifier = "a" };
+            fetching.Rows["b"] = new Record { Identifier = "b" };
+            Assert.Equal("a", fetching.GetObject<Record>("a").Identifier);
+            Assert.Equal(2, fetching.GetAll<Record>().Count);
+
+            var saving = new CountingStorage(new BasicDictionaryCacheDatabase());
+            saving.Rows["a"] = new Record { Identifier = "a" };
+            saving.SaveObject(new Record { Identifier = "b" });
+            Assert.Equal(2, saving.GetAll<Record>().Count);
+        }
+
+        [Fact]
         public void StorageWithoutCacheReadsTheStorageEveryTime()
         {
             var storage = new CountingStorage(null);

@@ -32,6 +32,7 @@ namespace com.cyvonex.Shared.DbManagement {
 
         public T GetObject<T>(string key) where T : IModelObject {
             if (UseCache) {
+                if (!CacheDb.IsDefined<T>()) { CacheDb.SaveCollection<T>(DoGetAll<T>()); }
                 if (!CacheDb.HasObject<T>(key)) { CacheDb.SaveObject<T>(DoGetObject<T>(key)); }
                 return CacheDb.GetObject<T>(key);
             } else {
@@ -53,7 +54,10 @@ namespace com.cyvonex.Shared.DbManagement {
         }
 
         public void SaveObject<T>(T value) where T : IModelObject {
-            if (UseCache) { CacheDb.SaveObject<T>(value); }
+            if (UseCache) {
+                if (!CacheDb.IsDefined<T>()) { CacheDb.SaveCollection<T>(DoGetAll<T>()); }
+                CacheDb.SaveObject<T>(value);
+            }
             DoSaveObject<T>(value);
         }
 
