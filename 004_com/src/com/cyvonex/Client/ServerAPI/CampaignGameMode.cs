@@ -377,8 +377,8 @@ namespace com.cyvonex.Client.ServerAPI
 
         private float CalculateXPGain(InGamePlayerDTO player, InGameEnemyDTO killedEnemy)
         {
-            bool levelUp = GameController.Instance.Player.IncreaseExperience(
-                (int)(killedEnemy.XPGainForKill + (killedEnemy.XPGainForKill * player.XPMultiplier / 100.0f)));
+            int xpGain = (int)(killedEnemy.XPGainForKill + (killedEnemy.XPGainForKill * player.XPMultiplier / 100.0f));
+            bool levelUp = GameController.Instance.Player.IncreaseExperience(xpGain);
 
             if (levelUp)
             {
@@ -387,7 +387,7 @@ namespace com.cyvonex.Client.ServerAPI
                 EventManager.Broadcast(new PlayerXpLevelAdvancedEventArgs(player.ExperienceLevel));
             }
 
-            return killedEnemy.XPGainForKill;
+            return xpGain;
         }
 
         public override void LootContainerHit(String characterId, String containerId)
