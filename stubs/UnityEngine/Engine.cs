@@ -311,6 +311,7 @@ namespace UnityEngine
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (Exception ex) { Finish(co); Debug.LogException(ex); return; }
+                if (co.m_Done) return; // the step deactivated or destroyed its owner, or stopped it
                 if (!moved)
                 {
                     co.m_Stack.Pop();
