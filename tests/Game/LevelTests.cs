@@ -11,6 +11,7 @@ using com.cyvonex.Client.Events.EventArgs.GamePlay;
 using com.cyvonex.Client.Pooling;
 using com.cyvonex.Client.UI.Screens;
 using com.cyvonex.Server;
+using com.cyvonex.Server.Core.Db;
 using com.cyvonex.Shared.Events;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Types.PaymentGateways;
@@ -38,6 +39,21 @@ namespace com.cyvonex.Tests.Game
                 Assert.Equal(2, level.GetComponentsInChildren<WolfController>().Count(w => w.IsInitialized && w.FloatingHealthBarInstance != null));
                 Assert.True(level.GetComponentInChildren<NeutralController>().IsInitialized);
                 Assert.NotNull(level.GetComponentInChildren<LootContainerController>().Container);
+            }
+        }
+
+        [Fact]
+        public void ALevelWithoutAPlayCostStartsForFree()
+        {
+            using (var game = new StartedGame())
+            {
+                ServerDatabaseProvider.DefinitionsDb.GetObject<com.cyvonex.Core.Entities.Levels.Level>("L-1").DifficultySettings[0].CostToPlay = null;
+                game.Lobby.SessionData.Levels.Single(l => l.LevelId == "L-1").DifficultyRewards[0].CostToPlay = null;
+
+                game.PlayLevel("L-1");
+
+                Assert.IsType<WindowInGame>(game.Game.GUI.CurrentWindow);
+                Assert.Equal(30, game.Lobby.SessionData.Wallet["Energy"]);
             }
         }
 
@@ -175,15 +191,36 @@ namespace com.cyvonex.Tests.Game
         }
 
         [Fact]
+        public void AnUnpaidDeathWhoseSaveFailsTellsItAndEndsTheLevel()
+        {
+            using (var game = new StartedGame(remote: true))
+            {
+                var jaws = game.PlayLevel("L-1").GetComponentInChildren<WolfController>().GetComponentInChildren<BaseDamageController>();
+                Environment.SetEnvironmentVariable("http_proxy", UnreachableServer);
+
+                game.Lobby.SessionData.HP = 1;
+                StartedGame.Raise(jaws, "OnTriggerEnter", game.Game.Player.GetComponent<Collider>());
+                game.Run(60 * 7, () => game.Game.GUI.CurrentWindow is WindowMap);
+
+                Assert.IsType<WindowMap>(game.Game.GUI.CurrentWindow);
+                Assert.False(game.Game.UIMask.gameObject.activeSelf);
+                Assert.Equal("Saving data failed. Sorry for inconvenience.", GameObject.Find("UIStatus").GetComponentInChildren<UILabel>(true).text);
+            }
+        }
+
+        [Fact]
         public void ClearingL_1SavesItsStarsAndGoldAndUnlocksL0()
         {
             using (var game = new StartedGame())
             {
+                game.Lobby.SessionData.ExperiencePoints = 95;
                 foreach (WolfController wolf in game.PlayLevel("L-1").GetComponentsInChildren<WolfController>())
                 {
                     Kill(game, wolf);
                 }
                 game.Run(60 * 9, () => game.Game.GUI.CurrentWindow is WindowLevelResults);
+                // The wolves' XP took the hero to level 1, which the results celebrate
+                Assert.Contains(PoolController.Instance.Pools[PoolType.UI].GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("LevelUpWIN"));
                 game.Game.GUI.CurrentWindow.Hide();
                 game.Run(60);
                 Assert.IsType<WindowMap>(game.Game.GUI.CurrentWindow);
@@ -197,6 +234,29 @@ namespace com.cyvonex.Tests.Game
                 Assert.True(cleared.Stars > 0 && !cleared.IsCurrent && next.IsUnlocked && next.IsCurrent);
                 Assert.True(gold >= 100 + 20);
                 Assert.Equal(gold, saved.Wallet["Gold"]);
+            }
+        }
+
+        [Fact]
+        public void ResultsWhoseSaveFailedTellItAndGoBackToTheMap()
+        {
+            using (var game = new StartedGame(remote: true))
+            {
+                LevelController level = game.PlayLevel("L-1");
+                Environment.SetEnvironmentVariable("http_proxy", UnreachableServer);
+                foreach (WolfController wolf in level.GetComponentsInChildren<WolfController>())
+                {
+                    Kill(game, wolf);
+                }
+                game.Run(60 * 9, () => game.Game.GUI.CurrentWindow is WindowLevelResults);
+                game.Run(60);
+
+                game.Game.GUI.CurrentWindow.Hide();
+                game.Run(60);
+
+                Assert.IsType<WindowMap>(game.Game.GUI.CurrentWindow);
+                Assert.False(game.Game.UIMask.gameObject.activeSelf);
+                Assert.Equal("Saving data failed. Sorry for inconvenience.", GameObject.Find("UIStatus").GetComponentInChildren<UILabel>(true).text);
             }
         }
 
@@ -241,6 +301,11 @@ namespace com.cyvonex.Tests.Game
                 Assert.Equal(typeof(EnemyController).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(EnemyController)) && !t.IsAbstract).OrderBy(t => t.Name), attacked.OrderBy(t => t.Name));
             }
         }
+
+        /// <summary>
+        /// A proxy address where no server listens, as when the game server can't be reached
+        /// </summary>
+        private const string UnreachableServer = "http://127.0.0.1:9";
 
         /// <summary>
         /// The attacks that come from an animation event rather than from a weapon's trigger

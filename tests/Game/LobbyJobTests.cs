@@ -105,6 +105,9 @@ namespace com.cyvonex.Tests.Game
                 var sword = inventory.GetComponentsInChildren<InventorySlotController>().Single(s => s.Slot.CurrentItem.Type == ItemType.Weapon);
                 typeof(InventorySlotController).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(sword, null);
                 string bought = sword.Slot.ItemInstances.Last();
+                // The selection previews the attack it changes against the equipped sword's
+                Assert.True(inventory.AttIncLbl.gameObject.activeSelf);
+                Assert.Equal("+0", inventory.AttIncLbl.text);
 
                 inventory.EquipClick();
                 started.Run(10);

@@ -7,6 +7,8 @@ using com.cyvonex.Client.Components.Shop;
 using com.cyvonex.Client.ServerAPI;
 using com.cyvonex.Client.UI;
 using com.cyvonex.Client.UI.Screens;
+using com.cyvonex.Client.UI.Transitions;
+using com.cyvonex.Shared.UI;
 using com.cyvonex.Shared.Types.PaymentGateways;
 using com.cyvonex.Shared.Types.Wallet;
 using Xunit;
@@ -60,6 +62,42 @@ namespace com.cyvonex.Tests.Game
                 Assert.Equal(50, started.Lobby.SessionData.Wallet["Gold"]);
                 Assert.Contains(started.Lobby.SessionData.InventorySlots, s => s.CurrentItem.Name == "Rusty Sword");
                 Assert.Equal("50", started.Game.GUI.GetComponentsInChildren<TopBarController>(true)[0].GoldLabel.text);
+            }
+        }
+
+        [Fact]
+        public void AWindowZoomsInAndOut()
+        {
+            using (var started = new StartedGame())
+            {
+                UIController gui = started.Game.GUI;
+                gui.TransitionEngine = new ZoomTransition();
+
+                gui.Show(WindowType.WindowShop);
+                started.Run(90);
+                Assert.IsType<WindowShopMenu>(gui.CurrentWindow);
+                Assert.False(gui.GetComponentsInChildren<WindowMap>(true)[0].IsDisplayed);
+                gui.Hide(WindowType.WindowShop);
+                started.Run(90);
+
+                Assert.False(gui.GetComponentsInChildren<WindowShopMenu>(true)[0].IsDisplayed);
+                Assert.Empty(started.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void TheMaskShownForAWhileGoesAfterIt()
+        {
+            using (var started = new StartedGame())
+            {
+                started.Game.UIMask.Show("Please wait...", 1f);
+                started.Run(30);
+                Assert.True(started.Game.UIMask.gameObject.activeSelf);
+                Assert.Equal("Please wait...", started.Game.UIMask.MessageLabel.text);
+
+                started.Run(60);
+
+                Assert.False(started.Game.UIMask.gameObject.activeSelf);
             }
         }
 

@@ -20,6 +20,7 @@ namespace com.cyvonex.Client.Components
 
         public void Show(string message, float duration)
         {
+            gameObject.SetActive(true);
             StartCoroutine(DoShow(message, duration));
         }
 

@@ -42,11 +42,12 @@ namespace com.cyvonex.Client.UI
         {
             get
             {
-                return _inShow || _inHide;
+                return _inShow || _inHide > 0;
             }
         }
         
-        private bool _inShow, _inHide;
+        private bool _inShow;
+        private int _inHide;
 
         #endregion
 
@@ -214,6 +215,10 @@ namespace com.cyvonex.Client.UI
 
             if (showingWindow.IsDisplayed)
             {
+                if (onComplete != null)
+                {
+                    onComplete();
+                }
                 return;
             }
 
@@ -276,7 +281,7 @@ namespace com.cyvonex.Client.UI
 
         public void Hide(WindowType windowType, Action onComplete = null)
         {
-            _inHide = true;
+            _inHide++;
 
             var hidingScreen = this.UIs[windowType];
             TransitionEngine.Hide(hidingScreen.CachedTransform, (t) =>
@@ -289,7 +294,7 @@ namespace com.cyvonex.Client.UI
 
                 hidingScreen.gameObject.SetActive(false);
 
-                _inHide = false;
+                _inHide--;
             });
         }
 

@@ -264,10 +264,7 @@ namespace com.cyvonex.Client.UI.Screens
             {
                 items = items.Where(itm => itm.OnStock > 0 || itm.AlwaysOnStock).ToList();
             }
-            if (items != null && items.Count() > 0)
-            {
-                _itemsInShop = new List<ShopItemController>();
-            }
+            _itemsInShop = new List<ShopItemController>();
             foreach (var i in items)
             {
                 var PromoPack = NGUITools.AddChild(SidebarShop.gameObject, ShopItemPrefab);
@@ -314,6 +311,11 @@ namespace com.cyvonex.Client.UI.Screens
                 {
                     _requestingInProgress = false;
                 }
+            }
+            else
+            {
+                GameController.Instance.GameAudio.PlayUITopBarSound();
+                CampaignGameMode.New(WindowMap.SelectedLevel.Level.Id, WindowMap.SelectedDifficulty).RequestLevelPlay();
             }
         }
 

@@ -390,6 +390,11 @@ namespace com.cyvonex.Client.UI.Screens {
 
 				// play sound effect for success
 				GameController.Instance.GameAudio.PlayUIItemEquipSound();
+			} else if (args.Status != RequestStatus.Success) {
+				// hide UI mask
+				GameController.Instance.UIMask.Hide();
+
+				return;
 			}
 
 			// find slot in current character
@@ -840,6 +845,7 @@ namespace com.cyvonex.Client.UI.Screens {
 
 				float delta = SelectedItem.Slot.CurrentItem.Modifiers [attrHP] - originalValue;
 				HPIncLbl.text = delta.ToString(displayFormat);
+				HPIncLbl.gameObject.SetActive(true);
 
 				// set the proper color
 				if (delta > 0.0f) {
@@ -861,6 +867,7 @@ namespace com.cyvonex.Client.UI.Screens {
 
 				float delta = SelectedItem.Slot.CurrentItem.Modifiers [attrMP] - originalValue;
 				MPIncLbl.text = delta.ToString(displayFormat);
+				MPIncLbl.gameObject.SetActive(true);
 
 				// set the proper color
 				if (delta > 0.0f) {
@@ -882,6 +889,7 @@ namespace com.cyvonex.Client.UI.Screens {
 
 				float delta = SelectedItem.Slot.CurrentItem.Modifiers [attrAttk] - originalValue;
 				AttIncLbl.text = delta.ToString(displayFormat);
+				AttIncLbl.gameObject.SetActive(true);
 
 				// set the proper color
 				if (delta > 0.0f) {
@@ -903,6 +911,7 @@ namespace com.cyvonex.Client.UI.Screens {
 
 				float delta = SelectedItem.Slot.CurrentItem.Modifiers [attrDef] - originalValue;
 				DefIncLbl.text = delta.ToString(displayFormat);
+				DefIncLbl.gameObject.SetActive(true);
 
 				// set the proper color
 				if (delta > 0.0f) {

@@ -161,10 +161,10 @@ namespace com.cyvonex.Client.UI.Screens
 
             label.text = incrementDealtDmg.ToString();
             Go.from(label.transform, timer,
-              new GoTweenConfig().scale(1.5f));
+              new GoTweenConfig().setDelay(delay).scale(1.5f));
             Go.to(label.transform, .5f,
                new GoTweenConfig().setEaseType(GoEaseType.ExpoIn)
-              .setDelay(timer)
+              .setDelay(timer + delay)
               .scale(1f));
         }
 
@@ -172,8 +172,8 @@ namespace com.cyvonex.Client.UI.Screens
         {
             float timer = 0.5f;
             this.ClearTimeLbl.text = Minutes + "m " + Seconds + "s";
-            Go.from(ClearTimeLbl.transform, timer, new GoTweenConfig().scale(1.5f));
-            Go.to(this.ClearTimeLbl.transform, timer, new GoTweenConfig().setEaseType(GoEaseType.ExpoIn).setDelay(timer).scale(1f));
+            Go.from(ClearTimeLbl.transform, timer, new GoTweenConfig().setDelay(delay).scale(1.5f));
+            Go.to(this.ClearTimeLbl.transform, timer, new GoTweenConfig().setEaseType(GoEaseType.ExpoIn).setDelay(timer + delay).scale(1f));
         }
 
         public override void OnFocused()
@@ -184,7 +184,7 @@ namespace com.cyvonex.Client.UI.Screens
 
             if (sessionData.NextLevelTargetPoints > sessionData.ExperiencePoints)
             {
-                if (sessionData.ExperiencePoints >= sessionData.NextLevelTargetPoints)
+                if (sessionData.ExperiencePoints - _completedLevelData.TotalXPGained < sessionData.UpgradeData[sessionData.ExperienceLevel].TargetXpPoints)
                 {
                     this.LevelUp();
                 }
@@ -204,6 +204,10 @@ namespace com.cyvonex.Client.UI.Screens
 
             BaseGameMode.Instance.SavePlayData(true).Then((TryPlayDataSaveResult saveResult) =>
             {
+                _playDataSaved = true;
+            }).Catch(ex =>
+            {
+                UIStatus.Show(UIStatusType.Error, "Saving data failed. Sorry for inconvenience.");
                 _playDataSaved = true;
             });
         }

@@ -1,6 +1,7 @@
 namespace com.cyvonex.Client.UI.Screens
 {
     using System.Collections.Generic;
+    using com.cyvonex.Client.Components;
     using com.cyvonex.Client.ServerAPI;
     using UnityEngine;
 
@@ -91,6 +92,8 @@ namespace com.cyvonex.Client.UI.Screens
                 GameController.Instance.UIMask.Hide();
             }).Catch(ex =>
             {
+                UIStatus.Show(UIStatusType.Error, "Saving data failed. Sorry for inconvenience.");
+                GameController.Instance.BackToMap();
                 GameController.Instance.UIMask.Hide();
             });
         }

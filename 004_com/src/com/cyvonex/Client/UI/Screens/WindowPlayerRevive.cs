@@ -135,6 +135,10 @@ namespace com.cyvonex.Client.UI.Screens
                     GameController.Instance.UIMask.Hide();
                 }).Catch(ex =>
                 {
+                    UIStatus.Show(UIStatusType.Error, "Saving data failed. Sorry for inconvenience.");
+                    GameController.Instance.BackToMap();
+                    TimerSprite.fillAmount = 0;
+                    Hide();
                     GameController.Instance.UIMask.Hide();
                 });
             }

@@ -29,8 +29,16 @@ namespace com.cyvonex.Client.UI.Transitions
                 .scale(Vector3.one)
                 .setEaseType(Type);
 
+            _showPanelConfig = new GoTweenConfig()
+                .floatProp("alpha", 1)
+                .setEaseType(Type);
+
             _hideConfig = new GoTweenConfig()
                 .scale(new Vector3(.05f, .05f, .05f))
+                .setEaseType(Type);
+
+            _hidePanelConfig = new GoTweenConfig()
+                .floatProp("alpha", 0)
                 .setEaseType(Type);
         }
 
