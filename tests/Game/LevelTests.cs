@@ -76,6 +76,9 @@ namespace com.cyvonex.Tests.Game
 
                 StartedGame.Raise(area, "OnTriggerEnter");
                 game.Run(2);
+                // The hero steps out and back in: the enemies keep one indicator each
+                StartedGame.Raise(area, "OnTriggerEnter");
+                game.Run(2);
 
                 Assert.False(waypoints.WaypointIndicator.activeSelf);
                 var shown = PoolController.Instance.Pools[PoolType.UI].GetComponentsInChildren<IndicatorController>().Select(i => i.Target).ToList();

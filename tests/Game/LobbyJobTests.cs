@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using com.cyvonex.Client.Components;
+using com.cyvonex.Client.Components.Abilities;
 using com.cyvonex.Client.Components.Inventory;
 using com.cyvonex.Client.Components.Levels;
 using com.cyvonex.Client.Components.Shop;
@@ -9,13 +10,16 @@ using com.cyvonex.Client.Components.Tutorial;
 using com.cyvonex.Client.Events;
 using com.cyvonex.Client.Events.EventArgs.Tutorial;
 using com.cyvonex.Client.UI.Screens;
+using com.cyvonex.Core.Entities.Characters.Player;
 using com.cyvonex.Server;
+using com.cyvonex.Server.Core.Db;
 using com.cyvonex.Shared.Events;
 using com.cyvonex.Shared.Types.Player;
 using com.cyvonex.Shared.Types.Items;
 using com.cyvonex.Shared.Types.PaymentGateways;
 using com.cyvonex.Shared.Types.Wallet;
 using com.cyvonex.Shared.UI;
+using Rectangle = com.cyvonex.Shared.Utilities.Rectangle;
 using UnityEngine;
 using Xunit;
 
@@ -118,6 +122,23 @@ namespace com.cyvonex.Tests.Game
         }
 
         [Fact]
+        public void AWeaponBoughtWithNoWeaponEquippedShowsItsWholeAttackAsTheGain()
+        {
+            using (var started = new StartedGame())
+            {
+                // A player with no weapon equipped buys one
+                started.Lobby.SessionData.EquipmentSlots.Single(s => s.SlotId == "EQ1").CurrentItem = null;
+                started.Lobby.InitializePurchase(started.Lobby.SessionData.ShopSession.Items.Single(i => i.Id == "RustySword"), Currency.Gold, PaymentGatewayType.Internal);
+                var inventory = started.Game.GUI.GetComponentsInChildren<WindowInventory>(true)[0];
+                started.Game.GUI.Show(WindowType.WindowInventory);
+                started.Run(60);
+
+                var sword = inventory.GetComponentsInChildren<InventorySlotController>().Single(s => s.Slot.CurrentItem.Type == ItemType.Weapon);
+                Assert.Equal("5", sword.ItemStats.text);
+            }
+        }
+
+        [Fact]
         public void APotionBoughtAtTheCheckpointIsEquipped()
         {
             using (var started = new StartedGame())
@@ -153,6 +174,11 @@ namespace com.cyvonex.Tests.Game
             using (var started = new StartedGame())
             {
                 Assert.True(started.Lobby.SessionData.TutorialsSession.Single(t => t.Id != null && t.Name == "Introduction").IsStarted);
+                // "Welcome" waits for a click anywhere on the screen; here it takes the screen's right half alone
+                var welcome = started.Game.GUI.GetComponentsInChildren<TutorialStepController>(true).Single(s => s.Step.StepId == "Welcome");
+                welcome.StopStep();
+                welcome.Step.ClickArea = new Rectangle(0.5f, 0f, 0.5f, 1f);
+                welcome.StartStep();
                 var steps = new List<string>();
                 EventManager.Subscribe(HookType.TutorialStepStarted, e =>
                 {
@@ -160,8 +186,7 @@ namespace com.cyvonex.Tests.Game
                     steps.Add(step.Tutorial.Steps.Single(s => s.Id == step.StepId).StepId);
                 });
 
-                // "Welcome" waits for a click anywhere on the screen
-                EngineLoop.SetMouse(true, new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
+                EngineLoop.SetMouse(true, new Vector3(Screen.width * 0.75f, Screen.height / 2f, 0f));
                 started.Run(10);
                 EngineLoop.SetMouse(false, Vector3.zero);
                 started.Run(60);
@@ -193,13 +218,51 @@ namespace com.cyvonex.Tests.Game
         }
 
         [Fact]
-        public void ASkillUpgradeIsRecordedAsOne()
+        public void ASkillUpgradeIsRecordedAsOneAndItsDetailsCountUpToItsModifier()
         {
             using (var started = new StartedGame())
             {
-                started.Lobby.UpgradeSkill(SkillType.Defender, Currency.Gold);
+                ServerDatabaseProvider.DefinitionsDb.GetObject<Skill>("Defender").UpgradeData[1].Modifiers[0].Value = 2.5f;
+                started.Game.GUI.Show(WindowType.WindowAbilities);
+                started.Run(60);
+                var grid = started.Game.GUI.GetComponentsInChildren<SkillGridController>(true)[0];
+                grid.GetComponentsInChildren<SkillGridItemController>(true).Single(s => s.Skill.Type == SkillType.Defender).OnClick();
+                grid.OnUpgradeForGoldPressed();
+                started.Run(120);
 
                 Assert.Contains("GameAnalytics: design SkillUpgrade:Defender:1", started.Logs);
+                var details = started.Game.GUI.GetComponentsInChildren<WindowSkillUpgradeDetails>(true)[0];
+                Assert.Equal("2.5", details.DynamicModsGridForUpgrade.GetComponentsInChildren<ModifierDisplayController>(true).Single().ModValue.text);
+            }
+        }
+
+        [Fact]
+        public void AnAbilityWhoseNextLevelLastsShorterShowsItsDetailsAndItsUpgradeCountsUpToZero()
+        {
+            using (var started = new StartedGame())
+            {
+                // The hammer's first three levels last 3, 2 and 1 seconds; the second has no cooldown
+                var hammer = ServerDatabaseProvider.DefinitionsDb.GetObject<Ability>("MightyHammer");
+                for (int level = 0; level < 3; level++)
+                    hammer.UpgradeData[level].Duration = 3 - level;
+                hammer.UpgradeData[1].Cooldown = 0;
+                PlayerServer.Instance.GetPlayer(started.Lobby.SessionData.PlayerId).Wallet["Gold"] = 1000;
+                started.Game.GUI.Show(WindowType.WindowAbilities);
+                started.Run(60);
+                var grid = started.Game.GUI.GetComponentsInChildren<AbilityGridController>(true)[0];
+                grid.GetComponentsInChildren<AvailableAbilityController>(true).Single(a => a.Ability.Type == AbilityType.MightyHammer).OnClick();
+                grid.OnUpgradeForGoldPressed();
+                started.Run(10);
+
+                Assert.Equal("[c][9FA1A1FF]Level:[-][/c] 1", grid.SelectedAbilityLevel.text);
+                Assert.Equal("100", grid.SelectedAbilityGoldCost.text);
+
+                grid.OnUpgradeForGoldPressed();
+                started.Run(300);
+
+                var details = started.Game.GUI.GetComponentsInChildren<WindowAbilityUpgradeDetails>(true)[0];
+                Assert.Equal("15", details.SelectedManacostValue.text);
+                Assert.Equal("0", details.SelectedAbilityForUpgradeCooldownLbl.text);
             }
         }
     }

@@ -11,7 +11,7 @@ namespace com.cyvonex.Client.Components
 
         private Transform _indicator;
         private Vector3 _screenPosClamped,_position,_targetViewportPos,_targetScreenPos;
-        private float HalfScreenWidth = Screen.width/2f, HalfScreenHeight = Screen.height/2f;
+        private float HalfScreenWidth, HalfScreenHeight;
         private bool _isVisible;
         protected UIPanel IndicatorPanel;
         protected bool DisplayIndicator;
@@ -75,6 +75,8 @@ namespace com.cyvonex.Client.Components
                     IndicatorPanel.enabled = true;
                 }
 
+                HalfScreenWidth = Screen.width/2f;
+                HalfScreenHeight = Screen.height/2f;
                 _screenPosClamped = new Vector3(Mathf.Clamp(_targetViewportPos.x, 0f, 1), Mathf.Clamp(_targetViewportPos.y, 0f, 1), 0);
 
                 _position = new Vector3((_screenPosClamped.x * Screen.width - HalfScreenWidth) * UIRoot.GetPixelSizeAdjustment(_indicator.gameObject),

@@ -110,175 +110,176 @@ namespace com.cyvonex.Client.Components.Abilities
 			float num = this.SelectedAvailableAbility.Ability.NextManaCost - this.SelectedAvailableAbility.Ability.CurrentManaCost;
 			float num2 = this.SelectedAvailableAbility.Ability.NextCooldown - this.SelectedAvailableAbility.Ability.CurrentCooldown;
 			float num3 = this.SelectedAvailableAbility.Ability.NextDuration - this.SelectedAvailableAbility.Ability.CurrentDuration;
-			if (num3 >= 0f || this.SelectedAvailableAbility.Ability.CurrentLevel == this.SelectedAvailableAbility.Ability.MaxLevel)
+			if (this.SelectedAvailableAbility.Ability.IsLearned)
 			{
-				if (this.SelectedAvailableAbility.Ability.IsLearned)
+				this.SelectedAbilityLevel.text = "[c][9FA1A1FF]Level:[-][/c] " + (this.SelectedAvailableAbility.Ability.CurrentLevel + 1);
+				this.SelectedAbilityLevel.color = Color.white;
+				this.SelectedAbilityCommandName.text = "Upgrade:";
+				this.EnableButton(this.SelectedAbilityAssignButton);
+				this.SelectedAbilityManacostLbl.text = this.SelectedAvailableAbility.Ability.CurrentManaCost.ToString();
+				this.SelectedAbilityCooldownLbl.text = this.SelectedAvailableAbility.Ability.CurrentCooldown.ToString();
+				this.SelectedAbilityDurationLbl.text = this.SelectedAvailableAbility.Ability.CurrentDuration.ToString();
+				if (this.SelectedAvailableAbility.Ability.CurrentLevel != this.SelectedAvailableAbility.Ability.MaxLevel)
 				{
-					this.SelectedAbilityLevel.text = "[c][9FA1A1FF]Level:[-][/c] " + (this.SelectedAvailableAbility.Ability.CurrentLevel + 1);
-					this.SelectedAbilityLevel.color = Color.white;
-					this.SelectedAbilityCommandName.text = "Upgrade:";
-					this.EnableButton(this.SelectedAbilityAssignButton);
-					this.SelectedAbilityManacostLbl.text = this.SelectedAvailableAbility.Ability.CurrentManaCost.ToString();
-					this.SelectedAbilityCooldownLbl.text = this.SelectedAvailableAbility.Ability.CurrentCooldown.ToString();
-					this.SelectedAbilityDurationLbl.text = this.SelectedAvailableAbility.Ability.CurrentDuration.ToString();
-					if (this.SelectedAvailableAbility.Ability.CurrentLevel != this.SelectedAvailableAbility.Ability.MaxLevel)
+					if (num >= 0f)
 					{
-						if (num >= 0f)
-						{
-							this.SelectedAbilityManacostNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num + "[c][00FF41FF])[-][/c]";
-						}
-						else
-						{
-							this.SelectedAbilityManacostNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num + "[c][00FF41FF])[-][/c]";
-						}
-						if (num2 >= 0f)
-						{
-							this.SelectedAbilityCooldownNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num2 + "[c][00FF41FF])[-][/c]";
-						}
-						else
-						{
-							this.SelectedAbilityCooldownNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num2 + "[c][00FF41FF])[-][/c]";
-						}
-						if (num3 >= 0f)
-						{
-							this.SelectedAbilityDurationNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num3 + "[c][00FF41FF])[-][/c]";
-						}
-						else
-						{
-							this.SelectedAbilityDurationNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num3 + "[c][00FF41FF])[-][/c]";
-						}
+						this.SelectedAbilityManacostNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num + "[c][00FF41FF])[-][/c]";
 					}
 					else
 					{
-						this.SelectedAbilityManacostNextLvlLbl.text = null;
-						this.SelectedAbilityCooldownNextLvlLbl.text = null;
-						this.SelectedAbilityDurationNextLvlLbl.text = null;
+						this.SelectedAbilityManacostNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num + "[c][00FF41FF])[-][/c]";
 					}
-					if (this.SelectedAvailableAbility.Ability.CurrentModifiers != null)
+					if (num2 >= 0f)
 					{
-						using (System.Collections.Generic.IEnumerator<AttributeValueModifier> enumerator = this.SelectedAvailableAbility.Ability.CurrentModifiers.GetEnumerator())
+						this.SelectedAbilityCooldownNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num2 + "[c][00FF41FF])[-][/c]";
+					}
+					else
+					{
+						this.SelectedAbilityCooldownNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num2 + "[c][00FF41FF])[-][/c]";
+					}
+					if (num3 >= 0f)
+					{
+						this.SelectedAbilityDurationNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num3 + "[c][00FF41FF])[-][/c]";
+					}
+					else
+					{
+						this.SelectedAbilityDurationNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num3 + "[c][00FF41FF])[-][/c]";
+					}
+				}
+				else
+				{
+					this.SelectedAbilityManacostNextLvlLbl.text = null;
+					this.SelectedAbilityCooldownNextLvlLbl.text = null;
+					this.SelectedAbilityDurationNextLvlLbl.text = null;
+				}
+				if (this.SelectedAvailableAbility.Ability.CurrentModifiers != null)
+				{
+					using (System.Collections.Generic.IEnumerator<AttributeValueModifier> enumerator = this.SelectedAvailableAbility.Ability.CurrentModifiers.GetEnumerator())
+					{
+						while (enumerator.MoveNext())
 						{
-							while (enumerator.MoveNext())
+							AttributeValueModifier mod = enumerator.Current;
+							GameObject gameObject = this.DynamicModsGrid.gameObject.AddChild(this.DynamicModPrefab);
+							ModifierDisplayController component = gameObject.GetComponent<ModifierDisplayController>();
+							string key = Attribute.List.FirstOrDefault((System.Collections.Generic.KeyValuePair<AttributeType, Attribute> x) => x.Key == mod.Name).Value.Name;
+							if (this.SelectedAvailableAbility.Ability.NextModifiers != null)
 							{
-								AttributeValueModifier mod = enumerator.Current;
-								GameObject gameObject = this.DynamicModsGrid.gameObject.AddChild(this.DynamicModPrefab);
-								ModifierDisplayController component = gameObject.GetComponent<ModifierDisplayController>();
-								string key = Attribute.List.FirstOrDefault((System.Collections.Generic.KeyValuePair<AttributeType, Attribute> x) => x.Key == mod.Name).Value.Name;
-								if (this.SelectedAvailableAbility.Ability.NextModifiers != null)
+								AttributeValueModifier attributeValueModifier = this.SelectedAvailableAbility.Ability.NextModifiers.FirstOrDefault((AttributeValueModifier x) => x.Name == mod.Name);
+								if (attributeValueModifier != null)
 								{
-									AttributeValueModifier attributeValueModifier = this.SelectedAvailableAbility.Ability.NextModifiers.FirstOrDefault((AttributeValueModifier x) => x.Name == mod.Name);
-									if (attributeValueModifier != null)
-									{
-										component.Initialize(key.ToString(), mod.Value, attributeValueModifier.Value);
-									}
+									component.Initialize(key.ToString(), mod.Value, attributeValueModifier.Value);
 								}
 								else
 								{
 									component.Initialize(key.ToString(), mod.Value);
 								}
 							}
-						}
-						this.DynamicModsGrid.Reposition();
-					}
-				}
-				else
-				{
-					this.SelectedAbilityLevel.text = "NOT LEARNED";
-					this.SelectedAbilityLevel.color = Color.yellow;
-					this.SelectedAbilityCommandName.text = "Learn:";
-					this.DisableButton(this.SelectedAbilityAssignButton);
-					this.SelectedAbilityManacostLbl.text = this.SelectedAvailableAbility.Ability.NextManaCost.ToString();
-					this.SelectedAbilityCooldownLbl.text = this.SelectedAvailableAbility.Ability.NextCooldown.ToString();
-					this.SelectedAbilityDurationLbl.text = this.SelectedAvailableAbility.Ability.NextDuration.ToString();
-					this.SelectedAbilityManacostNextLvlLbl.text = null;
-					this.SelectedAbilityCooldownNextLvlLbl.text = null;
-					this.SelectedAbilityDurationNextLvlLbl.text = null;
-					if (this.SelectedAvailableAbility.Ability.NextModifiers != null)
-					{
-						using (System.Collections.Generic.IEnumerator<AttributeValueModifier> enumerator2 = this.SelectedAvailableAbility.Ability.NextModifiers.GetEnumerator())
-						{
-							while (enumerator2.MoveNext())
+							else
 							{
-								AttributeValueModifier mod = enumerator2.Current;
-								string name = Attribute.List.FirstOrDefault((System.Collections.Generic.KeyValuePair<AttributeType, Attribute> x) => x.Key == mod.Name).Value.Name;
-								GameObject gameObject2 = this.DynamicModsGrid.gameObject.AddChild(this.DynamicModPrefab);
-								ModifierDisplayController component2 = gameObject2.GetComponent<ModifierDisplayController>();
-								component2.Initialize(name, mod.Value);
+								component.Initialize(key.ToString(), mod.Value);
 							}
 						}
-						this.DynamicModsGrid.Reposition();
 					}
-					else
-					{
-						this.DynamicModsGrid.transform.DestroyChildren();
-					}
+					this.DynamicModsGrid.Reposition();
 				}
-				if (this.SelectedAvailableAbility.Ability.NextLevelCostInfo != null)
+			}
+			else
+			{
+				this.SelectedAbilityLevel.text = "NOT LEARNED";
+				this.SelectedAbilityLevel.color = Color.yellow;
+				this.SelectedAbilityCommandName.text = "Learn:";
+				this.DisableButton(this.SelectedAbilityAssignButton);
+				this.SelectedAbilityManacostLbl.text = this.SelectedAvailableAbility.Ability.NextManaCost.ToString();
+				this.SelectedAbilityCooldownLbl.text = this.SelectedAvailableAbility.Ability.NextCooldown.ToString();
+				this.SelectedAbilityDurationLbl.text = this.SelectedAvailableAbility.Ability.NextDuration.ToString();
+				this.SelectedAbilityManacostNextLvlLbl.text = null;
+				this.SelectedAbilityCooldownNextLvlLbl.text = null;
+				this.SelectedAbilityDurationNextLvlLbl.text = null;
+				if (this.SelectedAvailableAbility.Ability.NextModifiers != null)
 				{
-					CostInfo gold = this.SelectedAvailableAbility.Ability.NextLevelCostInfo.FirstOrDefault((CostInfo x) => x.Currency == Shared.Types.Wallet.Currency.Gold);
-					CostInfo gemInfo = this.SelectedAvailableAbility.Ability.NextLevelCostInfo.FirstOrDefault((CostInfo x) => x.Currency == Shared.Types.Wallet.Currency.Gem);
-					if (this.SelectedAvailableAbility.Ability.NextHeroRequirementLevel > LobbyAPI.Instance.SessionData.ExperienceLevel)
+					using (System.Collections.Generic.IEnumerator<AttributeValueModifier> enumerator2 = this.SelectedAvailableAbility.Ability.NextModifiers.GetEnumerator())
 					{
-						this.DisableButton(this._selectedAbilityGemsBtn);
-						this.DisableButton(this._selectedAbilityGoldBtn);
-						this.SelectedAbilityCommandRequirementLevel.color = Color.red;
-						if (gold != null)
+						while (enumerator2.MoveNext())
 						{
-							this.SelectedAbilityGoldCost.text = gold.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
+							AttributeValueModifier mod = enumerator2.Current;
+							string name = Attribute.List.FirstOrDefault((System.Collections.Generic.KeyValuePair<AttributeType, Attribute> x) => x.Key == mod.Name).Value.Name;
+							GameObject gameObject2 = this.DynamicModsGrid.gameObject.AddChild(this.DynamicModPrefab);
+							ModifierDisplayController component2 = gameObject2.GetComponent<ModifierDisplayController>();
+							component2.Initialize(name, mod.Value);
 						}
-						else
-						{
-							this.SelectedAbilityGoldCost.text = "-----";
-						}
-						if (gemInfo != null)
-						{
-							this.SelectedAbilityGemsCost.text = gemInfo.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
-						}
-						else
-						{
-							this.SelectedAbilityGemsCost.text = "-----";
-						}
+					}
+					this.DynamicModsGrid.Reposition();
+				}
+				else
+				{
+					this.DynamicModsGrid.transform.DestroyChildren();
+				}
+			}
+			if (this.SelectedAvailableAbility.Ability.NextLevelCostInfo != null)
+			{
+				CostInfo gold = this.SelectedAvailableAbility.Ability.NextLevelCostInfo.FirstOrDefault((CostInfo x) => x.Currency == Shared.Types.Wallet.Currency.Gold);
+				CostInfo gemInfo = this.SelectedAvailableAbility.Ability.NextLevelCostInfo.FirstOrDefault((CostInfo x) => x.Currency == Shared.Types.Wallet.Currency.Gem);
+				if (this.SelectedAvailableAbility.Ability.NextHeroRequirementLevel > LobbyAPI.Instance.SessionData.ExperienceLevel)
+				{
+					this.DisableButton(this._selectedAbilityGemsBtn);
+					this.DisableButton(this._selectedAbilityGoldBtn);
+					this.SelectedAbilityCommandRequirementLevel.color = Color.red;
+					if (gold != null)
+					{
+						this.SelectedAbilityGoldCost.text = gold.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
 					}
 					else
 					{
-						this.SelectedAbilityCommandRequirementLevel.color = Color.green;
-						if (gold != null)
-						{
-							this.SelectedAbilityGoldCost.text = gold.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
-							this.EnableButton(this._selectedAbilityGoldBtn);
-						}
-						else
-						{
-							this.SelectedAbilityGoldCost.text = "-----";
-							this.DisableButton(this._selectedAbilityGoldBtn);
-						}
-						if (gemInfo != null)
-						{
-							this.SelectedAbilityGemsCost.text = gemInfo.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
-							this.EnableButton(this._selectedAbilityGemsBtn);
-						}
-						else
-						{
-							this.SelectedAbilityGemsCost.text = "-----";
-							this.DisableButton(this._selectedAbilityGemsBtn);
-						}
+						this.SelectedAbilityGoldCost.text = "-----";
+					}
+					if (gemInfo != null)
+					{
+						this.SelectedAbilityGemsCost.text = gemInfo.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
+					}
+					else
+					{
+						this.SelectedAbilityGemsCost.text = "-----";
 					}
 				}
 				else
 				{
-					if (this.SelectedAvailableAbility.Ability.NextHeroRequirementLevel > LobbyAPI.Instance.SessionData.ExperienceLevel)
+					this.SelectedAbilityCommandRequirementLevel.color = Color.green;
+					if (gold != null)
 					{
-						this.SelectedAbilityCommandRequirementLevel.color = Color.red;
+						this.SelectedAbilityGoldCost.text = gold.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
+						this.EnableButton(this._selectedAbilityGoldBtn);
 					}
 					else
 					{
-						this.SelectedAbilityCommandRequirementLevel.color = Color.green;
+						this.SelectedAbilityGoldCost.text = "-----";
+						this.DisableButton(this._selectedAbilityGoldBtn);
 					}
-					this.SelectedAbilityGoldCost.text = "-----";
-					this.SelectedAbilityGemsCost.text = "-----";
-					this.DisableButton(this._selectedAbilityGemsBtn);
-					this.DisableButton(this._selectedAbilityGoldBtn);
+					if (gemInfo != null)
+					{
+						this.SelectedAbilityGemsCost.text = gemInfo.Amount.ToString(System.Globalization.CultureInfo.InvariantCulture);
+						this.EnableButton(this._selectedAbilityGemsBtn);
+					}
+					else
+					{
+						this.SelectedAbilityGemsCost.text = "-----";
+						this.DisableButton(this._selectedAbilityGemsBtn);
+					}
 				}
+			}
+			else
+			{
+				if (this.SelectedAvailableAbility.Ability.NextHeroRequirementLevel > LobbyAPI.Instance.SessionData.ExperienceLevel)
+				{
+					this.SelectedAbilityCommandRequirementLevel.color = Color.red;
+				}
+				else
+				{
+					this.SelectedAbilityCommandRequirementLevel.color = Color.green;
+				}
+				this.SelectedAbilityGoldCost.text = "-----";
+				this.SelectedAbilityGemsCost.text = "-----";
+				this.DisableButton(this._selectedAbilityGemsBtn);
+				this.DisableButton(this._selectedAbilityGoldBtn);
 			}
 		}
 

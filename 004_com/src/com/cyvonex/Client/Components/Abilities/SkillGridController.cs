@@ -204,6 +204,10 @@ namespace com.cyvonex.Client.Components.Abilities
                         {
                             modDisplayController.Initialize(modifierName.ToString(), mod.Value, modNext.Value);
                         }
+                        else
+                        {
+                            modDisplayController.Initialize(modifierName.ToString(), mod.Value);
+                        }
                     }
                     else
                     {

@@ -166,6 +166,7 @@ namespace com.cyvonex.Client.Components.Inventory
                 ItemStats.gameObject.SetActive(false);
 
                 ItemStatsSprite.gameObject.SetActive(false);
+                RefreshLockerSprite();
                 return;
             }
             ReCalculateItemScore();
@@ -194,9 +195,12 @@ namespace com.cyvonex.Client.Components.Inventory
             {
                 var player = LobbyAPI.Instance.SessionData;
 
-                var weaponSlot = player.EquipmentSlots.FirstOrDefault(s => s.CurrentItem.Type == ItemType.Weapon);
+                var weaponSlot = player.EquipmentSlots.FirstOrDefault(s => s.CurrentItem != null && s.CurrentItem.Type == ItemType.Weapon);
+                float equipped = 0f;
+                if (weaponSlot != null && weaponSlot.CurrentItem.Modifiers != null)
+                    weaponSlot.CurrentItem.Modifiers.TryGetValue(key, out equipped);
 
-                var diff = (float) Slot.CurrentItem.Modifiers[key] - (float) weaponSlot.CurrentItem.Modifiers[key];
+                var diff = (float) Slot.CurrentItem.Modifiers[key] - equipped;
                 ItemStats.text = diff.ToString(CultureInfo.InvariantCulture);
 
                 if (diff > 0)

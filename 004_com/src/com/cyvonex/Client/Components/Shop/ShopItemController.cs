@@ -141,12 +141,16 @@ namespace com.cyvonex.Client.Components.Shop
             {
                 // FirstOrDefault takes only the first matching slot, so if the item fills several
                 // slots just that one's OccupiedCapacity is shown. If no slot matches, the parent
-                // of the equipped label keeps whatever active state it already had.
+                // of the equipped label is hidden.
                 eqSlot = LobbyAPI.Instance.SessionData.EquipmentSlots.FirstOrDefault(x => x.CurrentItem != null && x.CurrentItem.ItemId == Item.Id);
                 if (eqSlot != null)
                 {
                     EquippedItemCount.text = eqSlot.OccupiedCapacity.ToString(CultureInfo.InvariantCulture);
                     EquippedItemCount.transform.parent.gameObject.SetActive(true); 
+                }
+                else
+                {
+                    EquippedItemCount.transform.parent.gameObject.SetActive(false);
                 }
             }
             

@@ -260,7 +260,7 @@ namespace com.cyvonex.Client.Components.Tutorial
             Rectangle realArea = Step.ClickArea;
             if(Step.RelativeToScreen)
             {
-                realArea = new Rectangle(Step.ClickArea.X, Step.ClickArea.Y, 
+                realArea = new Rectangle(Step.ClickArea.X * Screen.width, Step.ClickArea.Y * Screen.height, 
                     Step.ClickArea.W * Screen.width, 
                     Step.ClickArea.H * Screen.height);
             }
@@ -347,7 +347,7 @@ namespace com.cyvonex.Client.Components.Tutorial
                 else
                     viewportPoint = Camera.main.WorldToViewportPoint(parentObj.transform.position);
 
-                if (viewportPoint.x <= 1.0f && viewportPoint.y <= 1.0f)
+                if (viewportPoint.x >= 0f && viewportPoint.x <= 1.0f && viewportPoint.y >= 0f && viewportPoint.y <= 1.0f && (Step.HitWithUICamera || viewportPoint.z > 0f))
                 {
                     break;
                 }

@@ -41,7 +41,7 @@ namespace com.cyvonex.Client.Components.Waypoints
 
         void OnTriggerEnter()
         {
-            if (IsActive)
+            if (IsActive && !IsInArea)
             {
                 CheckEnemies = true;
                 IsInArea = true;

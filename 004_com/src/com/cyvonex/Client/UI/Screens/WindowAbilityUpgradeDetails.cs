@@ -74,57 +74,54 @@ namespace com.cyvonex.Client.UI.Screens
             var manacostDifference = ability.NextManaCost - ability.CurrentManaCost;
             var cooldownDifference = ability.NextCooldown - ability.CurrentCooldown;
             var durationDifference = ability.NextDuration - ability.CurrentDuration;
-            if (durationDifference >= 0 || ability.CurrentLevel == ability.MaxLevel)
+            if (ability.IsLearned && ability.CurrentLevel > 0)
             {
-                if (ability.IsLearned && ability.CurrentLevel > 0)
-                {
-                    StartCoroutine(IncrementNumber(ability.CurrentManaCost, 0.35f, SelectedManacostValue));
-                    StartCoroutine(IncrementNumber(ability.CurrentCooldown, 0.65f, SelectedAbilityForUpgradeCooldownLbl));
-                    StartCoroutine(IncrementNumber(ability.CurrentDuration, 1.0f, SelectedAbilityForUpgradeDurationLbl));
+                StartCoroutine(IncrementNumber(ability.CurrentManaCost, 0.35f, SelectedManacostValue));
+                StartCoroutine(IncrementNumber(ability.CurrentCooldown, 0.65f, SelectedAbilityForUpgradeCooldownLbl));
+                StartCoroutine(IncrementNumber(ability.CurrentDuration, 1.0f, SelectedAbilityForUpgradeDurationLbl));
 
-                    if (ability.CurrentModifiers != null)
+                if (ability.CurrentModifiers != null)
+                {
+                    foreach (var mod in ability.CurrentModifiers)
                     {
-                        foreach (var mod in ability.CurrentModifiers)
-                        {
-                            var val = com.cyvonex.Core.Entities.Attribute.List.FirstOrDefault(x => x.Key == mod.Name).Value.Name;
-                            string modName = val;
-                            var b = NGUITools.AddChild(DynamicModsGridForUpgrade.gameObject, DynamicModPrefab);
-                            var item = b.GetComponent<ModifierDisplayController>();
-                            item.Initialize(modName.ToString(), mod.Value);
-                            StartCoroutine(IncrementNumber(mod.Value, 1.35f, item.ModValue));
-                            item.ModValue.GetComponent<TweenColor>().enabled = true;
-                        }
-                        DynamicModsGridForUpgrade.Reposition();
+                        var val = com.cyvonex.Core.Entities.Attribute.List.FirstOrDefault(x => x.Key == mod.Name).Value.Name;
+                        string modName = val;
+                        var b = NGUITools.AddChild(DynamicModsGridForUpgrade.gameObject, DynamicModPrefab);
+                        var item = b.GetComponent<ModifierDisplayController>();
+                        item.Initialize(modName.ToString(), mod.Value);
+                        StartCoroutine(IncrementNumber(mod.Value, 1.35f, item.ModValue));
+                        item.ModValue.GetComponent<TweenColor>().enabled = true;
                     }
-                    else
-                    {
-                        NGUITools.DestroyChildren(DynamicModsGridForUpgrade.transform);
-                    }
+                    DynamicModsGridForUpgrade.Reposition();
                 }
                 else
                 {
-                    SelectedManacostValue.text = ability.CurrentManaCost.ToString();
+                    NGUITools.DestroyChildren(DynamicModsGridForUpgrade.transform);
+                }
+            }
+            else
+            {
+                SelectedManacostValue.text = ability.CurrentManaCost.ToString();
 
-                    SelectedAbilityForUpgradeCooldownLbl.text = ability.CurrentCooldown.ToString();
-                    SelectedAbilityForUpgradeDurationLbl.text = ability.CurrentDuration.ToString();
-                    SelectedAbilityForUpgradeCooldownNextLvlLbl.text = null;
-                    SelectedAbilityForUpgradeDurationNextLvlLbl.text = null;
-                    if (ability.CurrentModifiers != null)
+                SelectedAbilityForUpgradeCooldownLbl.text = ability.CurrentCooldown.ToString();
+                SelectedAbilityForUpgradeDurationLbl.text = ability.CurrentDuration.ToString();
+                SelectedAbilityForUpgradeCooldownNextLvlLbl.text = null;
+                SelectedAbilityForUpgradeDurationNextLvlLbl.text = null;
+                if (ability.CurrentModifiers != null)
+                {
+                    foreach (var mod in ability.CurrentModifiers)
                     {
-                        foreach (var mod in ability.CurrentModifiers)
-                        {
-                            var upgradeGridModUIElement = NGUITools.AddChild(DynamicModsGridForUpgrade.gameObject, DynamicModPrefab);
-                            var modController = upgradeGridModUIElement.GetComponent<ModifierDisplayController>();
-                            var modValue = mod.Value.ToString();
-                            modController.Initialize(mod.Name.ToString(), modValue);
-                            modController.ModValue.GetComponent<TweenColor>().enabled = true;
-                        }
-                        DynamicModsGridForUpgrade.Reposition();
+                        var upgradeGridModUIElement = NGUITools.AddChild(DynamicModsGridForUpgrade.gameObject, DynamicModPrefab);
+                        var modController = upgradeGridModUIElement.GetComponent<ModifierDisplayController>();
+                        var modValue = mod.Value.ToString();
+                        modController.Initialize(mod.Name.ToString(), modValue);
+                        modController.ModValue.GetComponent<TweenColor>().enabled = true;
                     }
-                    else
-                    {
-                        NGUITools.DestroyChildren(DynamicModsGridForUpgrade.transform);
-                    }
+                    DynamicModsGridForUpgrade.Reposition();
+                }
+                else
+                {
+                    NGUITools.DestroyChildren(DynamicModsGridForUpgrade.transform);
                 }
             }
         }
@@ -180,6 +177,7 @@ namespace com.cyvonex.Client.UI.Screens
             {
                 _counterNum += incrementDealtDmg - buffer;
             }
+            label.text = incrementDealtDmg.ToString();
         }
 
         public override void OnFocused()

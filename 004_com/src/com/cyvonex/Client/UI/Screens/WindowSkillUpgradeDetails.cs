@@ -120,7 +120,7 @@ namespace com.cyvonex.Client.UI.Screens
             {
                 Go.from(label.transform, durationFloat, new GoTweenConfig()
                 .scale(3f));
-                for (float i = 0; i <= incrementDealtDmg; i += scoreStep)
+                for (float i = 0; i <= incrementDealtDmg - 0.05f; i += scoreStep)
                 {
                     _counterNum += scoreStep;
                     buffer += scoreStep;
@@ -138,6 +138,7 @@ namespace com.cyvonex.Client.UI.Screens
             {
                 _counterNum += (incrementDealtDmg - buffer);
             }
+            label.text = incrementDealtDmg.ToString();
         }
 
         public override void OnFocused()
