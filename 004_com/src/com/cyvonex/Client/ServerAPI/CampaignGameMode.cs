@@ -70,11 +70,13 @@ namespace com.cyvonex.Client.ServerAPI
                     CurrentLevelPlayData.LootItems = new List<InGameLootItemDTO>();
 
                     LevelDifficultySettingDTO selectedDifficulty = result.LevelData.Level.DifficultyRewards[(int)_difficulty];
-                    CostInfo costToPlay = selectedDifficulty.CostToPlay.FirstOrDefault(x => x.Currency == selectedDifficulty.PreferredCurrency);
+                    CostInfo costToPlay = selectedDifficulty.CostToPlay != null ? selectedDifficulty.CostToPlay.FirstOrDefault(x => x.Currency == selectedDifficulty.PreferredCurrency) : null;
 
-                    EventManager.Broadcast(
-                        new BalanceChangeEventArgs(costToPlay.Currency, costToPlay.Amount,
-                          BalanceChangeType.Debit, (RequestStatus)result.StatusCode));
+                    // A level without a play cost is played for free
+                    if (costToPlay != null)
+                        EventManager.Broadcast(
+                            new BalanceChangeEventArgs(costToPlay.Currency, costToPlay.Amount,
+                              BalanceChangeType.Debit, (RequestStatus)result.StatusCode));
                 }
             });
         }
