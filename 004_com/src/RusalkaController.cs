@@ -79,7 +79,7 @@ public class RusalkaController : EnemyController
 
   public void MagicBall()
   {
-    var magicBall = PoolController.Instance.Pools[PoolType.Projectiles].Spawn("RusalkaMagicBall", MeleeAttackPoint.position, Quaternion.identity);
+    var magicBall = PoolController.Instance.Pools[PoolType.Projectiles].Spawn("RusalkaMagicBall", projectileInstantiatePoint.position, Quaternion.identity);
 
     var projectile = magicBall.GetComponent<ArrowController>();
     
