@@ -73,7 +73,6 @@ namespace com.cyvonex.Client.UI.Screens
             NGUITools.DestroyChildren(DynamicModsGridForUpgrade.transform);
             var manacostDifference = ability.NextManaCost - ability.CurrentManaCost;
             var cooldownDifference = ability.NextCooldown - ability.CurrentCooldown;
-            var durationDifference = ability.NextDuration - ability.CurrentDuration;
             if (ability.IsLearned && ability.CurrentLevel > 0)
             {
                 StartCoroutine(IncrementNumber(ability.CurrentManaCost, 0.35f, SelectedManacostValue));
