@@ -53,8 +53,7 @@ namespace com.cyvonex.Shared.DbManagement
             if (!_cache.ContainsKey(cacheKey))
                 return default(T);
 
-            var list = _cache[cacheKey];
-            IModelObject obj = list.FirstOrDefault(x => x.Identifier == key);
+            IModelObject obj = _cache[cacheKey].FirstOrDefault(x => x.Identifier == key);
 
             return (T)obj;
         }
@@ -95,10 +94,10 @@ namespace com.cyvonex.Shared.DbManagement
             if (_cache.ContainsKey(cacheKey))
             {
                 List<IModelObject> objs = _cache[cacheKey];
-                IModelObject toRemove = objs.FirstOrDefault(x => x.Identifier == value.Identifier);
+                IModelObject existing = objs.FirstOrDefault(x => x.Identifier == value.Identifier);
 
-                if (toRemove != null)
-                    objs[objs.IndexOf(toRemove)] = value;
+                if (existing != null)
+                    objs[objs.IndexOf(existing)] = value;
                 else objs.Add(value);
             }
             else _cache.Add(cacheKey, new List<IModelObject>() { value });
