@@ -31,7 +31,7 @@ namespace com.cyvonex.Shared.DTO.AI
         public bool Patrol { get; set; }
 
         /// <summary>
-        /// The chase distance in meters - how close this AI object must be to the player in order to chase him/her or her
+        /// The chase distance in meters - how close this AI object must be to the player in order to chase him/her
         /// </summary>
         public float ChaseDistance { get; set; }
 

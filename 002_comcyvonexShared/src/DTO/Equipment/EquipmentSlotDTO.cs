@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace com.cyvonex.Shared.DTO.Equipment
 {
     /// <summary>
-    /// Item equippedInfo in the game at the paper doll like - Armor, Sword, Bow etc
+    /// Item slot in the game at the paper doll like - Armor, Sword, Bow etc
     /// </summary>
     public class EquipmentSlotDTO
     {
