@@ -23,8 +23,8 @@ namespace com.cyvonex.Core.Entities.GamePlay
             OnInitializeEnd(objectInGame);
         }
 
-        protected virtual void OnInitializeBegin(AbstractWorldObject character) { }
-        protected virtual void OnInitializeEnd(AbstractWorldObject character) {}
+        protected virtual void OnInitializeBegin(AbstractWorldObject objectInGame) { }
+        protected virtual void OnInitializeEnd(AbstractWorldObject objectInGame) {}
     }
     
     [Serializable]
