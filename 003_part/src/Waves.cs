@@ -5,7 +5,7 @@ public class Waves : UnityEngine.MonoBehaviour
     public float speed;
     public float power;
     private UnityEngine.Mesh mesh;
-    private UnityEngine.Vector3[] height;
+    private UnityEngine.Vector3[] baseVertices;
     public Waves()
     {
         scale = 10f;
@@ -18,17 +18,17 @@ public class Waves : UnityEngine.MonoBehaviour
     }
     public virtual void Update()
     {
-        if (height == null)
-            height = mesh.vertices;
-        UnityEngine.Vector3[] vec3Array = new UnityEngine.Vector3[height.Length];
-        for (int i = 0; i < vec3Array.Length; i++)
+        if (baseVertices == null)
+            baseVertices = mesh.vertices;
+        UnityEngine.Vector3[] vertices = new UnityEngine.Vector3[baseVertices.Length];
+        for (int i = 0; i < vertices.Length; i++)
         {
-            UnityEngine.Vector3 temp = height[i];
-            temp.y += UnityEngine.Mathf.Sin(UnityEngine.Time.time * speed + height[i].x + height[i].y + height[i].z) * scale;
-            temp.y += UnityEngine.Mathf.PerlinNoise(height[i].x, height[i].y + UnityEngine.Mathf.Sin(UnityEngine.Time.time * 0.1f)) * power;
-            vec3Array[i] = temp;
+            UnityEngine.Vector3 vertex = baseVertices[i];
+            vertex.y += UnityEngine.Mathf.Sin(UnityEngine.Time.time * speed + baseVertices[i].x + baseVertices[i].y + baseVertices[i].z) * scale;
+            vertex.y += UnityEngine.Mathf.PerlinNoise(baseVertices[i].x, baseVertices[i].y + UnityEngine.Mathf.Sin(UnityEngine.Time.time * 0.1f)) * power;
+            vertices[i] = vertex;
         }
-        mesh.vertices = vec3Array;
+        mesh.vertices = vertices;
         mesh.RecalculateNormals();
     }
 }
