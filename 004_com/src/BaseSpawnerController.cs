@@ -28,13 +28,13 @@ public abstract class BaseSpawnerController : EnemyController
             NavMeshHit hit;
             // The point lies inside a sphere of radius areaRadius, so it can also be above or
             // below the spawner.
-            Vector3 randomDirection = transform.position + Random.insideUnitSphere * areaRadius;
+            Vector3 randomPoint = transform.position + Random.insideUnitSphere * areaRadius;
             // SamplePosition succeeds only when navmesh lies within 0.5 units of the point. Until
             // then a fresh random point is drawn, and the snapped hit.position becomes the spawn
             // spot.
-            while (!NavMesh.SamplePosition(randomDirection, out hit, 0.5f, NavMesh.AllAreas))
+            while (!NavMesh.SamplePosition(randomPoint, out hit, 0.5f, NavMesh.AllAreas))
             {
-                randomDirection = transform.position + Random.insideUnitSphere * areaRadius;
+                randomPoint = transform.position + Random.insideUnitSphere * areaRadius;
             }
             spawnPosition = hit.position;
             Spawnees[i].transform.position = spawnPosition;
@@ -65,12 +65,12 @@ public abstract class BaseSpawnerController : EnemyController
         {
             Vector3 spawnPosition;
             NavMeshHit hit;
-            Vector3 randomDirection = targetPoint + Random.insideUnitSphere * areaRadius;
+            Vector3 randomPoint = targetPoint + Random.insideUnitSphere * areaRadius;
             // Same retry as above, but the points are drawn around targetPoint instead of the
             // spawner.
-            while (!NavMesh.SamplePosition(randomDirection, out hit, 0.5f, NavMesh.AllAreas))
+            while (!NavMesh.SamplePosition(randomPoint, out hit, 0.5f, NavMesh.AllAreas))
             {
-                randomDirection = targetPoint + Random.insideUnitSphere * areaRadius;
+                randomPoint = targetPoint + Random.insideUnitSphere * areaRadius;
             }
             spawnPosition = hit.position;
             Spawnees[i].transform.position = spawnPosition;
@@ -101,10 +101,10 @@ public abstract class BaseSpawnerController : EnemyController
         {
             Vector3 spawnPosition;
             NavMeshHit hit;
-            Vector3 randomDirection = transform.position + Random.insideUnitSphere * areaRadius;
-            while (!NavMesh.SamplePosition(randomDirection, out hit, 0.5f, NavMesh.AllAreas))
+            Vector3 randomPoint = transform.position + Random.insideUnitSphere * areaRadius;
+            while (!NavMesh.SamplePosition(randomPoint, out hit, 0.5f, NavMesh.AllAreas))
             {
-                randomDirection = transform.position + Random.insideUnitSphere * areaRadius;
+                randomPoint = transform.position + Random.insideUnitSphere * areaRadius;
             }
             spawnPosition = hit.position;
             unitsToSpawn[i].transform.position = spawnPosition;
@@ -127,10 +127,10 @@ public abstract class BaseSpawnerController : EnemyController
         {
             Vector3 spawnPosition;
             NavMeshHit hit;
-            Vector3 randomDirection = targetPoint + Random.insideUnitSphere * areaRadius;
-            while (!NavMesh.SamplePosition(randomDirection, out hit, 0.5f, NavMesh.AllAreas))
+            Vector3 randomPoint = targetPoint + Random.insideUnitSphere * areaRadius;
+            while (!NavMesh.SamplePosition(randomPoint, out hit, 0.5f, NavMesh.AllAreas))
             {
-                randomDirection = targetPoint + Random.insideUnitSphere * areaRadius;
+                randomPoint = targetPoint + Random.insideUnitSphere * areaRadius;
             }
             spawnPosition = hit.position;
             unitsToSpawn[i].transform.position = spawnPosition;
@@ -143,16 +143,16 @@ public abstract class BaseSpawnerController : EnemyController
     protected bool ActiveSpawns()
     {
         // Returns true if any spawnee is active and enabled; an empty pool gives false.
-        bool isTrue = false;
+        bool anyActive = false;
         for (int i = 0; i < Spawnees.Count; i++)
         {
             if (Spawnees[i].isActiveAndEnabled)
             {
-                isTrue = true;
+                anyActive = true;
             }
         }
 
-        return isTrue;
+        return anyActive;
     }
 
     protected EnemyController[] AllInactiveSpawns()

@@ -9,17 +9,17 @@ public class BoulderController : MonoBehaviour
     [HideInInspector]
     public EnemyController Owner;
 
-    private Transform _obj;
+    private Transform _transform;
     private void Start()
     {
-        _obj = GetComponent<Transform>();
+        _transform = GetComponent<Transform>();
         Destroy(gameObject, 5F);
     }
     private void Update()
     {
-        float distance = (transform.position - GameController.Instance.Player.ManualHitTrigger.position).sqrMagnitude;
+        float sqrDistance = (transform.position - GameController.Instance.Player.ManualHitTrigger.position).sqrMagnitude;
         
-        if (distance <= 1.0F)
+        if (sqrDistance <= 1.0F)
         {
             Owner.MakeDamage(GameController.Instance.Player.CharacterInstanceId);
             GameController.Instance.Player.Knockback();
@@ -43,7 +43,7 @@ public class BoulderController : MonoBehaviour
     /// </summary>
     private void GroundBlast()
     {
-        Vector3 _detonationPoint = _obj.position - new Vector3(0, 0, 0.5F);
+        Vector3 _detonationPoint = _transform.position - new Vector3(0, 0, 0.5F);
         GameObject groundBlast = PoolController.Instance.Pools[PoolType.Enemies].Spawn("BoulderGroundBlast", _detonationPoint, Quaternion.identity);
         PoolController.Instance.Pools[PoolType.Enemies].Despawn(groundBlast, 0.6F);
      }

@@ -204,12 +204,12 @@ public class BruteController : EnemyController
         float angle = ThrowingAngle * Mathf.Deg2Rad;
 
         // Positions of this object and the target on the same plane
-        Vector3 groundWitПhtoutHeightTargetPosition = new Vector3(targetPosition.x, 0, targetPosition.z);
-        Vector3 groundWitПhtoutHeightMyPosition = new Vector3(transform.position.x, 0, transform.position.z);
+        Vector3 targetGroundPosition = new Vector3(targetPosition.x, 0, targetPosition.z);
+        Vector3 ownGroundPosition = new Vector3(transform.position.x, 0, transform.position.z);
         projectile.transform.LookAt(target);
 
         // Calculate the distance of the horizontal throw
-        float distance = Vector3.Distance(groundWitПhtoutHeightTargetPosition, groundWitПhtoutHeightMyPosition);
+        float distance = Vector3.Distance(targetGroundPosition, ownGroundPosition);
 
         // Calculate the velocity needed to throw the object to the target at specified angle.
         float heightDifference = transform.position.y - targetPosition.y;
@@ -278,7 +278,7 @@ public class BruteController : EnemyController
     {
         GroundPreBoulderEffect();
 
-        GameObject boulder = Instantiate(Boulder, BoulderThrowPosition.position, BoulderThrowPosition.rotation) as GameObject;
+        GameObject boulder = Instantiate(Boulder, BoulderThrowPosition.position, BoulderThrowPosition.rotation);
         boulder.transform.parent = BoulderThrowPosition;
         BoulderController boulderCtrl = boulder.GetComponent<BoulderController>();
         boulderCtrl.Owner = this;

@@ -106,7 +106,7 @@ public class EnemyController : BaseCharacterController
 	{
 		get
 		{
-			return ((InGameObjectDTO)_enemyCharacter).InstanceId;
+			return _enemyCharacter.InstanceId;
 		}
 	}
 
@@ -144,7 +144,7 @@ public class EnemyController : BaseCharacterController
 
 	int _attackIndex = -1;
 	int _attackRepetitionCounter = 0;
-	float _tmpTime = 0;
+	float _attackElapsedTime = 0;
 	bool _attackRepetitionCounterSwitch = false;
 	#endregion
 
@@ -439,42 +439,42 @@ public class EnemyController : BaseCharacterController
 		
 		CurrentAttack = AIConfig.AttackList[_attackIndex];
 
-		if (_tmpTime < CurrentAttack.AttackTimer)
+		if (_attackElapsedTime < CurrentAttack.AttackTimer)
 		{
 			AIAttack(CurrentAttack, overridePreviousAttack);
-			_tmpTime += Time.deltaTime;
+			_attackElapsedTime += Time.deltaTime;
 		}
-		else if (_tmpTime >= CurrentAttack.AttackTimer)
+		else if (_attackElapsedTime >= CurrentAttack.AttackTimer)
 		{
 			CurrentEnemyState = CharacterStates.None;
 			_attackIndex = -1;
-			_tmpTime = 0f;
+			_attackElapsedTime = 0f;
 		}
 	}
 
 	public int RandomAttackRoll(List<EnemyAttack> attacks, int numberOfAttacks, int firstAttackIndex)
 	{
-		int i = 0;
+		int totalProbability = 0;
 		for (int it = firstAttackIndex; it < numberOfAttacks + firstAttackIndex; it++)
-			i += attacks[it].Probability;
+			totalProbability += attacks[it].Probability;
 
-		int diceRoll = UnityEngine.Random.Range(1, i + 1);
+		int diceRoll = UnityEngine.Random.Range(1, totalProbability + 1);
 
 		int resultAttackIndex = 0;
-		int tmpProb = 0;
+		int cumulativeProbability = 0;
 		for(int it = firstAttackIndex; it < numberOfAttacks + firstAttackIndex - 1; it++)
 		{
-			if(diceRoll <= tmpProb + attacks [it].Probability)
+			if(diceRoll <= cumulativeProbability + attacks [it].Probability)
 			{
 				resultAttackIndex = it;
 				break;
 			}
-			else if(diceRoll <= tmpProb + attacks [it].Probability + attacks [it + 1].Probability && diceRoll > tmpProb + attacks [it].Probability)
+			else if(diceRoll <= cumulativeProbability + attacks [it].Probability + attacks [it + 1].Probability && diceRoll > cumulativeProbability + attacks [it].Probability)
 			{
 				resultAttackIndex = it + 1;
 				break;
 			}
-			tmpProb += attacks [it].Probability;
+			cumulativeProbability += attacks [it].Probability;
 		}
 
 		return resultAttackIndex;
@@ -806,17 +806,17 @@ public class EnemyController : BaseCharacterController
 		MeshRenderer.material.SetColor("_OutlineColor", Color.black);
 	}
 
-	protected virtual void ExecuteHitEffect(Transform enemy)
+	protected virtual void ExecuteHitEffect(Transform weapon)
 	{
-		GameObject deathFX = PoolController.Instance.Pools[PoolType.SharedEffects].Spawn("BloodDecal", enemy.position - new Vector3(0, 1f, 0), Quaternion.identity);
+		GameObject hitFX = PoolController.Instance.Pools[PoolType.SharedEffects].Spawn("BloodDecal", weapon.position - new Vector3(0, 1f, 0), Quaternion.identity);
 
-		PoolController.Instance.Pools[PoolType.SharedEffects].Despawn(deathFX, .5f);
+		PoolController.Instance.Pools[PoolType.SharedEffects].Despawn(hitFX, .5f);
 	}
 	#region Animation Functions
 	private void HitReaction()
 	{
 		CurrentEnemyState = CharacterStates.Reaction;
-		Animator.SetInteger(Hashes.Reactions, 1);
+		Animator.SetInteger(Hashes.Reactions, (int)HittedReaction.Hit);
 	}
 
 	private void HitReactionThrowback(float length)

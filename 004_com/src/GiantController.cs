@@ -92,7 +92,7 @@ public class GiantController : EnemyController
     {
         int nextSequenceType = 1;
 
-        if (HP >= 0.8 * (double)MaxHP)
+        if (HP >= 0.8 * MaxHP)
         {
             //Choose only the first 2 attack with some chance to produce heavy attack
             if (!AttackCommenced)
@@ -125,7 +125,7 @@ public class GiantController : EnemyController
     private int SequenceStateThree()
     {
         int nextSequenceType = 3;
-        if (HP >= 0.6 * (double)MaxHP)
+        if (HP >= 0.6 * MaxHP)
         {
             if (!AttackCommenced)
             {
@@ -159,7 +159,7 @@ public class GiantController : EnemyController
     {
         int nextSequenceType = 5;
 
-        if (HP >= 0.4 * (double)MaxHP)
+        if (HP >= 0.4 * MaxHP)
         {
             if (!AttackCommenced)
             {
@@ -201,7 +201,7 @@ public class GiantController : EnemyController
     {
         int nextSequenceType = 7;
 
-        if (HP >= 0.15 * (double)MaxHP)
+        if (HP >= 0.15 * MaxHP)
         {
             if (!AttackCommenced)
             {
@@ -291,8 +291,8 @@ public class GiantController : EnemyController
     /// </summary>
     public void GroundBlast()
     {
-        float shakeDuration = UnityEngine.Random.Range(0.05F, 0.10F);
-        GameController.Instance.CurrentCamera.ShakeCamera(shakeDuration, 0.3f);
+        float shakeAmount = UnityEngine.Random.Range(0.05F, 0.10F);
+        GameController.Instance.CurrentCamera.ShakeCamera(shakeAmount, 0.3f);
 
         GameObject groundBlast = PoolController.Instance.Pools[PoolType.Enemies].Spawn("GiantGroundBlast", WeaponTrailPoint.position, Quaternion.identity);
         PoolController.Instance.Pools[PoolType.Enemies].Despawn(groundBlast, 1.0F);

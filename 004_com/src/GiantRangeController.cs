@@ -54,7 +54,7 @@ public class GiantRangeController : EnemyController
     public IEnumerator ThrowBoulder()
     {
         _isThrowing = true;
-        GameObject boulder = Instantiate(Boulder, BoulderThrowPosition.position, transform.rotation) as GameObject;
+        GameObject boulder = Instantiate(Boulder, BoulderThrowPosition.position, transform.rotation);
         var boulderCtrl = boulder.GetComponent<BoulderController>();
         boulderCtrl.Owner = this;  
         boulder.transform.parent = BoulderThrowPosition;   
@@ -135,24 +135,24 @@ public class GiantRangeController : EnemyController
         switch (attack)
         {
             case 1:
-                var trail3 = PoolController.Instance.Pools[PoolType.Enemies].Spawn("GiantRangeTrailEffect", 
+                var trail1 = PoolController.Instance.Pools[PoolType.Enemies].Spawn("GiantRangeTrailEffect", 
                     RangeWeaponTrailPoint, RangeWeaponTrailPoint.position, Quaternion.identity);
-                PoolController.Instance.Pools[PoolType.Enemies].Despawn(trail3, .6f);
+                PoolController.Instance.Pools[PoolType.Enemies].Despawn(trail1, .6f);
                 break;
             case 2:
-                var trail1 = PoolController.Instance.Pools[PoolType.Enemies].Spawn("GiantRangeTrailEffect", 
-                    RangeWeaponTrailPointTwo, RangeWeaponTrailPointTwo.position, Quaternion.identity);
-                PoolController.Instance.Pools[PoolType.Enemies].Despawn(trail1, .5f);
-                break;
-            case 3:
-                var trail4 = PoolController.Instance.Pools[PoolType.Enemies].Spawn("GiantRangeTrailEffect", 
-                    RangeWeaponTrailPoint, RangeWeaponTrailPoint.position, Quaternion.identity);
-                PoolController.Instance.Pools[PoolType.Enemies].Despawn(trail4, .8f);
-                break;
-            case 4:
                 var trail2 = PoolController.Instance.Pools[PoolType.Enemies].Spawn("GiantRangeTrailEffect", 
                     RangeWeaponTrailPointTwo, RangeWeaponTrailPointTwo.position, Quaternion.identity);
                 PoolController.Instance.Pools[PoolType.Enemies].Despawn(trail2, .5f);
+                break;
+            case 3:
+                var trail3 = PoolController.Instance.Pools[PoolType.Enemies].Spawn("GiantRangeTrailEffect", 
+                    RangeWeaponTrailPoint, RangeWeaponTrailPoint.position, Quaternion.identity);
+                PoolController.Instance.Pools[PoolType.Enemies].Despawn(trail3, .8f);
+                break;
+            case 4:
+                var trail4 = PoolController.Instance.Pools[PoolType.Enemies].Spawn("GiantRangeTrailEffect", 
+                    RangeWeaponTrailPointTwo, RangeWeaponTrailPointTwo.position, Quaternion.identity);
+                PoolController.Instance.Pools[PoolType.Enemies].Despawn(trail4, .5f);
                 break;
             default:
                 Debug.Log("Something is wrong ;)");
