@@ -17,11 +17,11 @@ public class DefaultPlayerController : PlayerController
         this.Animator.SetBool("Revived", false);
 
         var points = GetComponentsInChildren<EquipmentSlot3DController>();
-        var dict = new List<string>();
+        var slotIds = new List<string>();
         foreach (var point in points)
-            dict.Add(point.SlotId);
+            slotIds.Add(point.SlotId);
 
-        var slots = LobbyAPI.Instance.SessionData.EquipmentSlots.Where(x => dict.Contains(x.SlotId)).ToList();
+        var slots = LobbyAPI.Instance.SessionData.EquipmentSlots.Where(x => slotIds.Contains(x.SlotId)).ToList();
         foreach (var slot in slots)
         {
             var point = points.FirstOrDefault(s => s.SlotId == slot.SlotId);

@@ -166,9 +166,9 @@ public static class EntityExtensions
 
     public static int FreeCapacity(this PlayerEquipmentSlotInstance slot)
     {
-        EquipmentSlot item = slot.GetDefinitionData();
+        EquipmentSlot slot_def = slot.GetDefinitionData();
 
-        return item.MaxCapacity - slot.OccupiedCapacity;
+        return slot_def.MaxCapacity - slot.OccupiedCapacity;
     }
 
     public static CollectableItem GetCurrentItemDefinitionData(this PlayerEquipmentSlotInstance slot)
@@ -202,9 +202,9 @@ public static class EntityExtensions
 
     public static SkillUpgradeInfo GetCurrentLevelUpgradeInfo(this PlayerSkillInstance skill)
     {
-        Skill abl_def = skill.GetDefinitionData();
-        if (abl_def.UpgradeData == null) return null;
-        return abl_def.UpgradeData.FirstOrDefault(info => info.TargetLevel == skill.CurrentLevel);
+        Skill skill_def = skill.GetDefinitionData();
+        if (skill_def.UpgradeData == null) return null;
+        return skill_def.UpgradeData.FirstOrDefault(info => info.TargetLevel == skill.CurrentLevel);
     }
 
     /// <summary>
@@ -221,9 +221,9 @@ public static class EntityExtensions
 
     public static SkillUpgradeInfo GetNextLevelUpgradeInfo(this PlayerSkillInstance skill)
     {
-        Skill abl_def = skill.GetDefinitionData();
-        if (abl_def.UpgradeData == null) return null;
-        return abl_def.UpgradeData.FirstOrDefault(info => info.TargetLevel == skill.CurrentLevel + 1);
+        Skill skill_def = skill.GetDefinitionData();
+        if (skill_def.UpgradeData == null) return null;
+        return skill_def.UpgradeData.FirstOrDefault(info => info.TargetLevel == skill.CurrentLevel + 1);
     }
 
     /// <summary>

@@ -112,14 +112,14 @@ public class HUDController : MonoBehaviour
         ExperienceLevel.text = level.ToString(CultureInfo.InvariantCulture);
     }
 
-    public void UpdateHealth(float i)
+    public void UpdateHealth(float fraction)
     {
         if (HealthBar == null)
             return;
 
-        HealthBar.value = i;
+        HealthBar.value = fraction;
 
-        if (i < 0.2f)
+        if (fraction < 0.2f)
         {
             LowHealthTexture.gameObject.SetActive(true);
             LowHealthTweener.enabled = true;
@@ -134,12 +134,12 @@ public class HUDController : MonoBehaviour
         }
     }
 
-    public void UpdateMana(float i)
+    public void UpdateMana(float fraction)
     {
         if (ManaBar == null)
             return;
 
-        ManaBar.value = i;
+        ManaBar.value = fraction;
     }
 
     public void OnPunch()
