@@ -83,10 +83,9 @@ namespace com.cyvonex.Client.UI.Screens
                 {
                     foreach (var mod in ability.CurrentModifiers)
                     {
-                        var val = com.cyvonex.Core.Entities.Attribute.List.FirstOrDefault(x => x.Key == mod.Name).Value.Name;
-                        string modName = val;
-                        var b = NGUITools.AddChild(DynamicModsGridForUpgrade.gameObject, DynamicModPrefab);
-                        var item = b.GetComponent<ModifierDisplayController>();
+                        string modName = com.cyvonex.Core.Entities.Attribute.List.FirstOrDefault(x => x.Key == mod.Name).Value.Name;
+                        var modElement = NGUITools.AddChild(DynamicModsGridForUpgrade.gameObject, DynamicModPrefab);
+                        var item = modElement.GetComponent<ModifierDisplayController>();
                         item.Initialize(modName.ToString(), mod.Value);
                         StartCoroutine(IncrementNumber(mod.Value, 1.35f, item.ModValue));
                         item.ModValue.GetComponent<TweenColor>().enabled = true;
@@ -125,28 +124,28 @@ namespace com.cyvonex.Client.UI.Screens
             }
         }
 
-        IEnumerator IncrementNumber(float incrementDealtDmg, float delay, UILabel label)
+        IEnumerator IncrementNumber(float targetValue, float delay, UILabel label)
         {
             yield return new WaitForSeconds(delay);
             float _counterNum = 0;
             float durationInt = 0.5f;
             float durationFloat = 0.5f;
-            float ourDelta = 1 / incrementDealtDmg;
+            float ourDelta = 1 / targetValue;
 
             float tmpInc = Time.fixedDeltaTime / ourDelta;
 
             int iterations = Mathf.CeilToInt(durationInt / Time.fixedDeltaTime);
             float buffer = 0;
-            float scoreStep = incrementDealtDmg / iterations;
-            if (Mathf.Approximately(incrementDealtDmg, Mathf.RoundToInt(incrementDealtDmg)))
+            float scoreStep = targetValue / iterations;
+            if (Mathf.Approximately(targetValue, Mathf.RoundToInt(targetValue)))
             {
                 Go.from(label.transform, durationInt, new GoTweenConfig().scale(3));
-                for (float i = 1; i <= incrementDealtDmg + .5f; i += scoreStep)
+                for (float i = 1; i <= targetValue + .5f; i += scoreStep)
                 {
                     _counterNum += scoreStep;
                     buffer += scoreStep;
-                    int _tmp = (int)System.Math.Round(_counterNum);
-                    label.text = _tmp.ToString();
+                    int roundedValue = (int)System.Math.Round(_counterNum);
+                    label.text = roundedValue.ToString();
                     yield return new WaitForSeconds(durationInt / iterations);
                 }
                 Go.to(label.transform, 0.01f, new GoTweenConfig()
@@ -159,12 +158,12 @@ namespace com.cyvonex.Client.UI.Screens
             {
                 //Float
                 Go.from(label.transform, durationFloat, new GoTweenConfig().scale(3));
-                for (float i = 0; i <= incrementDealtDmg - 0.05f; i += scoreStep)
+                for (float i = 0; i <= targetValue - 0.05f; i += scoreStep)
                 {
                     _counterNum += scoreStep;
                     buffer += scoreStep;
-                    float _tmp = (float)System.Math.Round(_counterNum, 1);
-                    label.text = _tmp.ToString();
+                    float roundedValue = (float)System.Math.Round(_counterNum, 1);
+                    label.text = roundedValue.ToString();
                     yield return new WaitForSeconds(durationFloat / iterations);
                 }
                 Go.to(label.transform, 0.01f, new GoTweenConfig()
@@ -172,11 +171,11 @@ namespace com.cyvonex.Client.UI.Screens
                     .setDelay(durationFloat)
                     .scale(1));
             }
-            if (buffer < incrementDealtDmg)
+            if (buffer < targetValue)
             {
-                _counterNum += incrementDealtDmg - buffer;
+                _counterNum += targetValue - buffer;
             }
-            label.text = incrementDealtDmg.ToString();
+            label.text = targetValue.ToString();
         }
 
         public override void OnFocused()

@@ -155,11 +155,11 @@ namespace com.cyvonex.Client.UI.Screens
             PoolController.Instance.Pools[PoolType.UI].Despawn(levelUp, 3);
         }
 
-        private void IncrementNumber(float incrementDealtDmg, float delay, UILabel label)
+        private void IncrementNumber(float value, float delay, UILabel label)
         {
             float timer = 0.5f;
 
-            label.text = incrementDealtDmg.ToString();
+            label.text = value.ToString();
             Go.from(label.transform, timer,
               new GoTweenConfig().setDelay(delay).scale(1.5f));
             Go.to(label.transform, .5f,

@@ -32,7 +32,7 @@ namespace com.cyvonex.Client.UI.Screens
         TweenScale _tweenScale;
         #endregion
 
-        private int _num = 0;
+        private int _modCount = 0;
         private static WindowSkillUpgradeDetails _instance;
         public static WindowSkillUpgradeDetails Instance
         {
@@ -66,48 +66,48 @@ namespace com.cyvonex.Client.UI.Screens
             {
                 foreach (var mod in skill.CurrentModifiers)
                 {
-                    _num++;
+                    _modCount++;
                     var modText = Attribute.List.FirstOrDefault(x => x.Key == mod.Name).Value.Name;
 
                     var go = NGUITools.AddChild(DynamicModsGridForUpgrade.gameObject, DynamicModPrefab);
                     var ctrl = go.GetComponent<ModifierDisplayController>();
                     ctrl.Initialize(modText.ToString(), mod.Value);
-                    StartCoroutine(IncrementNumber(mod.Value, 0.5f * _num, ctrl.ModValue));
+                    StartCoroutine(IncrementNumber(mod.Value, 0.5f * _modCount, ctrl.ModValue));
                     ctrl.ModValue.GetComponent<TweenColor>().enabled = true;
                 }
-                _num = 0;
+                _modCount = 0;
                 DynamicModsGridForUpgrade.Reposition();
             }
             else { NGUITools.DestroyChildren(DynamicModsGridForUpgrade.transform); }
         }
 
-        IEnumerator IncrementNumber(float incrementDealtDmg, float delay, UILabel label)
+        IEnumerator IncrementNumber(float targetValue, float delay, UILabel label)
         {
             // Wait for effect
             yield return new WaitForSeconds(delay);
-            // The actual displayed damage
+            // The actual displayed value
             float _counterNum = 0;
             // Our number increment duration
             float durationInt = 0.5f;
             float durationFloat = 0.5f;
-            // Split damage dealt number by duration time and iterations number
-            float ourDelta = (1.0f) / incrementDealtDmg;
+            // Split the target value by duration time and iterations number
+            float ourDelta = (1.0f) / targetValue;
             float tmpInc = Time.fixedDeltaTime / ourDelta;
             int iterations = Mathf.CeilToInt(durationInt / Time.fixedDeltaTime);
             float buffer = 0f;
-            float scoreStep = incrementDealtDmg / iterations;
+            float scoreStep = targetValue / iterations;
 
-            // Determine if damage dealt is float or int
-            if (Mathf.Approximately(incrementDealtDmg, Mathf.RoundToInt(incrementDealtDmg)))
+            // Determine if the target value is float or int
+            if (Mathf.Approximately(targetValue, Mathf.RoundToInt(targetValue)))
             {
                 Go.from(label.transform, durationInt, new GoTweenConfig()
                 .scale(3f));
-                for (float i = 1; i <= incrementDealtDmg + 0.5f; i += scoreStep)
+                for (float i = 1; i <= targetValue + 0.5f; i += scoreStep)
                 {
                     _counterNum += scoreStep;
                     buffer += scoreStep;
-                    int _tmp = (int)System.Math.Round(_counterNum);
-                    label.text = _tmp.ToString();
+                    int roundedValue = (int)System.Math.Round(_counterNum);
+                    label.text = roundedValue.ToString();
                     yield return new WaitForSeconds(durationInt / iterations);
                 }
                 Go.to(label.transform, 0.01f, new GoTweenConfig()
@@ -120,12 +120,12 @@ namespace com.cyvonex.Client.UI.Screens
             {
                 Go.from(label.transform, durationFloat, new GoTweenConfig()
                 .scale(3f));
-                for (float i = 0; i <= incrementDealtDmg - 0.05f; i += scoreStep)
+                for (float i = 0; i <= targetValue - 0.05f; i += scoreStep)
                 {
                     _counterNum += scoreStep;
                     buffer += scoreStep;
-                    float _tmp = (float)System.Math.Round(_counterNum, 1);
-                    label.text = _tmp.ToString();
+                    float roundedValue = (float)System.Math.Round(_counterNum, 1);
+                    label.text = roundedValue.ToString();
                     yield return new WaitForSeconds(durationFloat / iterations);
                 }
                 Go.to(label.transform, 0.01f, new GoTweenConfig()
@@ -134,11 +134,11 @@ namespace com.cyvonex.Client.UI.Screens
                .scale(1f));
             }
 
-            if (buffer < incrementDealtDmg)
+            if (buffer < targetValue)
             {
-                _counterNum += (incrementDealtDmg - buffer);
+                _counterNum += (targetValue - buffer);
             }
-            label.text = incrementDealtDmg.ToString();
+            label.text = targetValue.ToString();
         }
 
         public override void OnFocused()
