@@ -79,8 +79,7 @@ namespace com.cyvonex.Db.Unity
                 IDbObject dbObject = objects[i] as IDbObject;
                 if (dbObject.Identifier == key)
                 {
-                    IModelObject value = dbObject.ToModel();
-                    return (T)value;
+                    return (T)dbObject.ToModel();
                 }
             }
 

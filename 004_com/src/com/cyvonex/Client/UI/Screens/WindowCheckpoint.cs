@@ -187,7 +187,7 @@ namespace com.cyvonex.Client.UI.Screens
             if (_level != null)
             {
                 var difficultySettings = _level.DifficultyRewards[(int)WindowMap.SelectedDifficulty];
-                var rewards = (List<Shared.DTO.GamePlay.InGameLootItemDTO>)difficultySettings.LevelCompletionRewards;
+                var rewards = difficultySettings.LevelCompletionRewards;
                 if (rewards != null)
                 {
                     LevelRewardsGrid.Reposition();
@@ -203,7 +203,7 @@ namespace com.cyvonex.Client.UI.Screens
                     }
                     LevelRewardsGrid.Reposition();
                 }
-                var costsToPlay = (List<CostInfo>)difficultySettings.CostToPlay;
+                var costsToPlay = difficultySettings.CostToPlay;
                 if (costsToPlay != null)
                 {
                     var currPricelist = costsToPlay.FirstOrDefault(x => x.Currency == difficultySettings.PreferredCurrency);
@@ -267,8 +267,8 @@ namespace com.cyvonex.Client.UI.Screens
             _itemsInShop = new List<ShopItemController>();
             foreach (var i in items)
             {
-                var PromoPack = NGUITools.AddChild(SidebarShop.gameObject, ShopItemPrefab);
-                var item = PromoPack.GetComponent<ShopItemController>();
+                var shopItemObject = NGUITools.AddChild(SidebarShop.gameObject, ShopItemPrefab);
+                var item = shopItemObject.GetComponent<ShopItemController>();
                 item.Initialize(i);
                 _itemsInShop.Add(item);
             }

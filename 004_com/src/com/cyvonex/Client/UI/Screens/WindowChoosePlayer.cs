@@ -41,8 +41,8 @@ namespace com.cyvonex.Client.UI.Screens
             {
                 foreach(var provider in appSettings.AvailableProfileProviders)
                 {
-                    var LoginButton = NGUITools.AddChild(ButtonsGrid.gameObject, LoginButtonPrefab);
-                    var item = LoginButton.GetComponent<LoginButton>();
+                    var loginButtonObject = NGUITools.AddChild(ButtonsGrid.gameObject, LoginButtonPrefab);
+                    var item = loginButtonObject.GetComponent<LoginButton>();
                     item.Initialize(provider.ProviderType);
                     if (appSettings.AvailableProfileProviders.Count == 1)
                     {

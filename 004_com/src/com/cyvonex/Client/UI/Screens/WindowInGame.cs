@@ -38,7 +38,7 @@ namespace com.cyvonex.Client.UI.Screens
 
             if (_activeHud == null)
             {
-                _activeHud = Instantiate(HudMobile, gameObject.transform) as GameObject;
+                _activeHud = Instantiate(HudMobile, gameObject.transform);
                 _activeHud.transform.localPosition = new Vector3(0, 0, 0);
                 _activeHud.transform.localScale = new Vector3(1, 1, 1);
             }
@@ -85,16 +85,16 @@ namespace com.cyvonex.Client.UI.Screens
         
         private void LootItemCollected(BaseEventArgs args)
         {
-            var item = args as LootItemCollectedEventArgs;
+            var lootArgs = args as LootItemCollectedEventArgs;
 
-            if (item.Item.Category == Shared.Types.Items.ItemCategory.Currency && item.Item.Currency == Currency.Gold)
+            if (lootArgs.Item.Category == Shared.Types.Items.ItemCategory.Currency && lootArgs.Item.Currency == Currency.Gold)
             {
-                Hud.GoldAmountLabel.text =  (LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()] + item.Item.AmountToCollect).ToString();
+                Hud.GoldAmountLabel.text =  (LobbyAPI.Instance.SessionData.Wallet[Currency.Gold.ToString()] + lootArgs.Item.AmountToCollect).ToString();
 
             }
-            else if (item.Item.Category == Shared.Types.Items.ItemCategory.Currency && item.Item.Currency == Currency.Gem)
+            else if (lootArgs.Item.Category == Shared.Types.Items.ItemCategory.Currency && lootArgs.Item.Currency == Currency.Gem)
             {
-                Hud.GemsAmountLabel.text = (LobbyAPI.Instance.SessionData.Wallet[Currency.Gem.ToString()] + item.Item.AmountToCollect).ToString();
+                Hud.GemsAmountLabel.text = (LobbyAPI.Instance.SessionData.Wallet[Currency.Gem.ToString()] + lootArgs.Item.AmountToCollect).ToString();
             }
         }
         

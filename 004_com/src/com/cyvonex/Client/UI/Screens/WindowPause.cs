@@ -39,8 +39,7 @@ namespace com.cyvonex.Client.UI.Screens
             var qualityNames = QualitySettings.names;
             for (int i = 0; i < qualityNames.Length; i++)
             {
-                var item = qualityNames[i];
-                this._qualityMap.Add(item, i);
+                this._qualityMap.Add(qualityNames[i], i);
             }
         }
 

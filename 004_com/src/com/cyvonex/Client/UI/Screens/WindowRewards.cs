@@ -57,8 +57,8 @@ namespace com.cyvonex.Client.UI.Screens
                 {
                     foreach(RewardsPackageInstanceDTO rewardPackage in rewardSession.RewardPackages)
                     {
-                        var radioButtonGO = NGUITools.AddChild(RewardPackagesGrid.gameObject, RewardPackagePrefab);
-                        var rewardPackageUI = radioButtonGO.GetComponent<RewardPackageController>();
+                        var rewardPackageObject = NGUITools.AddChild(RewardPackagesGrid.gameObject, RewardPackagePrefab);
+                        var rewardPackageUI = rewardPackageObject.GetComponent<RewardPackageController>();
                         rewardPackageUI.Initialize(rewardPackage);
                     }
                     // The children were just added, so the grid must reposition them before they

@@ -41,8 +41,7 @@ namespace com.cyvonex.Client.UI.Screens
             var qualities = QualitySettings.names;
             for(int i=0;i< qualities.Length;i++)
             {
-                var qualityLevel = qualities[i];
-                _qualityMap.Add(qualityLevel, i);
+                _qualityMap.Add(qualities[i], i);
             }
         }
 

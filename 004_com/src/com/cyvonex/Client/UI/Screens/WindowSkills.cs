@@ -58,23 +58,21 @@ namespace com.cyvonex.Client.UI.Screens
 
         public void ProcessAbilityUpgrade(AbilityTryUpgradeEventArgs args)
         {
-            var argsCopy = args;
             _abilitiesGrid.ProcessAbilityUpgrade(args);
-            if (argsCopy.Status == Shared.RequestResults.RequestStatus.Success)
+            if (args.Status == Shared.RequestResults.RequestStatus.Success)
             {
                 GameController.Instance.GameAudio.PlayUISkillLearnedSound();
-                WindowAbilityUpgradeDetails.Instance.Show(argsCopy.Ability);
+                WindowAbilityUpgradeDetails.Instance.Show(args.Ability);
             }
         }
 
         public void ProcessSkillUpgrade(SkillTryUpgradeEventArgs args)
         {
-            var argsCopy = args;
             _skillsGrid.ProcessSkillUpgrade(args);
-            if (argsCopy.Status == Shared.RequestResults.RequestStatus.Success)
+            if (args.Status == Shared.RequestResults.RequestStatus.Success)
             {
                 GameController.Instance.GameAudio.PlayUISkillLearnedSound();
-                WindowSkillUpgradeDetails.Instance.Show(argsCopy.Skill);
+                WindowSkillUpgradeDetails.Instance.Show(args.Skill);
             }
         }
 

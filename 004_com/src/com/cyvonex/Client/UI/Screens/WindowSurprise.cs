@@ -78,13 +78,13 @@ namespace com.cyvonex.Client.UI.Screens
             switch (_item.Rarity)
             {
                 case ItemRarity.Common:
-                    _chestObj = Instantiate(CommonChest, transform.position + new Vector3(10000, 0, 0), Quaternion.identity) as GameObject;
+                    _chestObj = Instantiate(CommonChest, transform.position + new Vector3(10000, 0, 0), Quaternion.identity);
                     break;
                 case ItemRarity.Rare:
-                    _chestObj = Instantiate(RareChest, transform.position + new Vector3(10000, 0, 0), Quaternion.identity) as GameObject;
+                    _chestObj = Instantiate(RareChest, transform.position + new Vector3(10000, 0, 0), Quaternion.identity);
                     break;
                 case ItemRarity.Epic:
-                    _chestObj = Instantiate(EpicChest, transform.position + new Vector3(10000, 0, 0), Quaternion.identity) as GameObject;
+                    _chestObj = Instantiate(EpicChest, transform.position + new Vector3(10000, 0, 0), Quaternion.identity);
                     break;
                 default:
                     Debug.Log("Unknown item rarity.");

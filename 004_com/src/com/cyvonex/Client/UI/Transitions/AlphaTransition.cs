@@ -32,10 +32,10 @@ namespace com.cyvonex.Client.UI.Transitions
 
         public override void Show(Transform t, Action<AbstractGoTween> onComplete)
         {
-            var _panel = t.GetComponentInChildren<UIPanel>();
+            var panel = t.GetComponentInChildren<UIPanel>();
             t.localPosition = Vector3.zero;
             _showPanelConfig.onCompleteHandler = onComplete;
-            Go.to(_panel, _duration, _showPanelConfig);
+            Go.to(panel, _duration, _showPanelConfig);
         }
 
         public override void Hide(Transform t, Action<AbstractGoTween> onComplete)
