@@ -107,9 +107,9 @@ namespace com.cyvonex.Client.Components.Abilities
 			this.SelectedAbilityDescription.text = this.SelectedAvailableAbility.Ability.Description;
 			this.SelectedAbilityCommandRequirementLevel.text = this.SelectedAvailableAbility.Ability.NextHeroRequirementLevel.ToString();
 			this.DynamicModsGrid.transform.DestroyChildren();
-			float num = this.SelectedAvailableAbility.Ability.NextManaCost - this.SelectedAvailableAbility.Ability.CurrentManaCost;
-			float num2 = this.SelectedAvailableAbility.Ability.NextCooldown - this.SelectedAvailableAbility.Ability.CurrentCooldown;
-			float num3 = this.SelectedAvailableAbility.Ability.NextDuration - this.SelectedAvailableAbility.Ability.CurrentDuration;
+			float manaCostDifference = this.SelectedAvailableAbility.Ability.NextManaCost - this.SelectedAvailableAbility.Ability.CurrentManaCost;
+			float cooldownDifference = this.SelectedAvailableAbility.Ability.NextCooldown - this.SelectedAvailableAbility.Ability.CurrentCooldown;
+			float durationDifference = this.SelectedAvailableAbility.Ability.NextDuration - this.SelectedAvailableAbility.Ability.CurrentDuration;
 			if (this.SelectedAvailableAbility.Ability.IsLearned)
 			{
 				this.SelectedAbilityLevel.text = "[c][9FA1A1FF]Level:[-][/c] " + (this.SelectedAvailableAbility.Ability.CurrentLevel + 1);
@@ -121,29 +121,29 @@ namespace com.cyvonex.Client.Components.Abilities
 				this.SelectedAbilityDurationLbl.text = this.SelectedAvailableAbility.Ability.CurrentDuration.ToString();
 				if (this.SelectedAvailableAbility.Ability.CurrentLevel != this.SelectedAvailableAbility.Ability.MaxLevel)
 				{
-					if (num >= 0f)
+					if (manaCostDifference >= 0f)
 					{
-						this.SelectedAbilityManacostNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num + "[c][00FF41FF])[-][/c]";
+						this.SelectedAbilityManacostNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + manaCostDifference + "[c][00FF41FF])[-][/c]";
 					}
 					else
 					{
-						this.SelectedAbilityManacostNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num + "[c][00FF41FF])[-][/c]";
+						this.SelectedAbilityManacostNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + manaCostDifference + "[c][00FF41FF])[-][/c]";
 					}
-					if (num2 >= 0f)
+					if (cooldownDifference >= 0f)
 					{
-						this.SelectedAbilityCooldownNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num2 + "[c][00FF41FF])[-][/c]";
-					}
-					else
-					{
-						this.SelectedAbilityCooldownNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num2 + "[c][00FF41FF])[-][/c]";
-					}
-					if (num3 >= 0f)
-					{
-						this.SelectedAbilityDurationNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + num3 + "[c][00FF41FF])[-][/c]";
+						this.SelectedAbilityCooldownNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + cooldownDifference + "[c][00FF41FF])[-][/c]";
 					}
 					else
 					{
-						this.SelectedAbilityDurationNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + num3 + "[c][00FF41FF])[-][/c]";
+						this.SelectedAbilityCooldownNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + cooldownDifference + "[c][00FF41FF])[-][/c]";
+					}
+					if (durationDifference >= 0f)
+					{
+						this.SelectedAbilityDurationNextLvlLbl.text = "[c][00FF41FF](+[-][/c]" + durationDifference + "[c][00FF41FF])[-][/c]";
+					}
+					else
+					{
+						this.SelectedAbilityDurationNextLvlLbl.text = "[c][00FF41FF]([-][/c]" + durationDifference + "[c][00FF41FF])[-][/c]";
 					}
 				}
 				else
@@ -159,24 +159,24 @@ namespace com.cyvonex.Client.Components.Abilities
 						while (enumerator.MoveNext())
 						{
 							AttributeValueModifier mod = enumerator.Current;
-							GameObject gameObject = this.DynamicModsGrid.gameObject.AddChild(this.DynamicModPrefab);
-							ModifierDisplayController component = gameObject.GetComponent<ModifierDisplayController>();
-							string key = Attribute.List.FirstOrDefault((System.Collections.Generic.KeyValuePair<AttributeType, Attribute> x) => x.Key == mod.Name).Value.Name;
+							GameObject modObject = this.DynamicModsGrid.gameObject.AddChild(this.DynamicModPrefab);
+							ModifierDisplayController modDisplay = modObject.GetComponent<ModifierDisplayController>();
+							string attributeName = Attribute.List.FirstOrDefault((System.Collections.Generic.KeyValuePair<AttributeType, Attribute> x) => x.Key == mod.Name).Value.Name;
 							if (this.SelectedAvailableAbility.Ability.NextModifiers != null)
 							{
-								AttributeValueModifier attributeValueModifier = this.SelectedAvailableAbility.Ability.NextModifiers.FirstOrDefault((AttributeValueModifier x) => x.Name == mod.Name);
-								if (attributeValueModifier != null)
+								AttributeValueModifier nextMod = this.SelectedAvailableAbility.Ability.NextModifiers.FirstOrDefault((AttributeValueModifier x) => x.Name == mod.Name);
+								if (nextMod != null)
 								{
-									component.Initialize(key.ToString(), mod.Value, attributeValueModifier.Value);
+									modDisplay.Initialize(attributeName.ToString(), mod.Value, nextMod.Value);
 								}
 								else
 								{
-									component.Initialize(key.ToString(), mod.Value);
+									modDisplay.Initialize(attributeName.ToString(), mod.Value);
 								}
 							}
 							else
 							{
-								component.Initialize(key.ToString(), mod.Value);
+								modDisplay.Initialize(attributeName.ToString(), mod.Value);
 							}
 						}
 					}
@@ -203,9 +203,9 @@ namespace com.cyvonex.Client.Components.Abilities
 						{
 							AttributeValueModifier mod = enumerator2.Current;
 							string name = Attribute.List.FirstOrDefault((System.Collections.Generic.KeyValuePair<AttributeType, Attribute> x) => x.Key == mod.Name).Value.Name;
-							GameObject gameObject2 = this.DynamicModsGrid.gameObject.AddChild(this.DynamicModPrefab);
-							ModifierDisplayController component2 = gameObject2.GetComponent<ModifierDisplayController>();
-							component2.Initialize(name, mod.Value);
+							GameObject modObject = this.DynamicModsGrid.gameObject.AddChild(this.DynamicModPrefab);
+							ModifierDisplayController modDisplay = modObject.GetComponent<ModifierDisplayController>();
+							modDisplay.Initialize(name, mod.Value);
 						}
 					}
 					this.DynamicModsGrid.Reposition();
@@ -299,13 +299,13 @@ namespace com.cyvonex.Client.Components.Abilities
 
 		public void ProcessPlayerXpLevelAdvanced(PlayerXpLevelAdvancedEventArgs args)
 		{
-			foreach (AbilityGridItemController current in this._gridItemsCollection)
+			foreach (AbilityGridItemController gridItem in this._gridItemsCollection)
 			{
-				foreach (AvailableAbilityController current2 in current.AvailableAbilityControllers)
+				foreach (AvailableAbilityController availableAbility in gridItem.AvailableAbilityControllers)
 				{
-					if (current2.Ability.NextHeroRequirementLevel == args.NewLevel)
+					if (availableAbility.Ability.NextHeroRequirementLevel == args.NewLevel)
 					{
-						current2.Breadcrumb.Initialize(this.BreadcrumbParent);
+						availableAbility.Breadcrumb.Initialize(this.BreadcrumbParent);
 					}
 				}
 			}
@@ -337,16 +337,16 @@ namespace com.cyvonex.Client.Components.Abilities
 			{
 				return;
 			}
-			foreach (AbilityGridItemController current in this._gridItemsCollection)
+			foreach (AbilityGridItemController gridItem in this._gridItemsCollection)
 			{
-				using (System.Collections.Generic.IEnumerator<AvailableAbilityController> enumerator2 = (from ctrl in current.AvailableAbilityControllers
+				using (System.Collections.Generic.IEnumerator<AvailableAbilityController> enumerator2 = (from ctrl in gridItem.AvailableAbilityControllers
 				where ctrl.Ability.Type == args.Ability.Type
 				select ctrl).GetEnumerator())
 				{
 					while (enumerator2.MoveNext())
 					{
-						AvailableAbilityController current2 = enumerator2.Current;
-						current2.UpdateInfo(args.Ability);
+						AvailableAbilityController availableAbility = enumerator2.Current;
+						availableAbility.UpdateInfo(args.Ability);
 					}
 				}
 			}
@@ -370,11 +370,11 @@ namespace com.cyvonex.Client.Components.Abilities
 			{
 				return;
 			}
-			foreach (AbilityGridItemController current in from item in this._gridItemsCollection
+			foreach (AbilityGridItemController gridItem in from item in this._gridItemsCollection
 			where item.Slot.Id == args.Slot.Id
 			select item)
 			{
-				current.UpdateInfo(abilitySlotDTO);
+				gridItem.UpdateInfo(abilitySlotDTO);
 			}
 		}
 
@@ -388,24 +388,24 @@ namespace com.cyvonex.Client.Components.Abilities
 			InGamePlayerDTO sessionData = LobbyAPI.Instance.SessionData;
 			System.Collections.Generic.List<AbilitySlotDTO> abilitySlots = sessionData.AbilitySlots;
 			System.Collections.Generic.List<AbilityDTO> abilitiesKnown = sessionData.AbilitiesKnown;
-			System.Collections.Generic.List<Breadcrumb> all = ClientDatabaseProvider.DbInstance.GetAll<Breadcrumb>();
+			System.Collections.Generic.List<Breadcrumb> breadcrumbs = ClientDatabaseProvider.DbInstance.GetAll<Breadcrumb>();
 			foreach (AbilitySlotDTO aSlot in abilitySlots)
 			{
-				GameObject gameObject = this._slotsTable.gameObject.AddChild(this.AbilityGridItemPrefab);
-				AbilityGridItemController component = gameObject.GetComponent<AbilityGridItemController>();
-				component.Initialize(aSlot, (from a in abilitiesKnown
+				GameObject gridItemObject = this._slotsTable.gameObject.AddChild(this.AbilityGridItemPrefab);
+				AbilityGridItemController gridItem = gridItemObject.GetComponent<AbilityGridItemController>();
+				gridItem.Initialize(aSlot, (from a in abilitiesKnown
 				where a.GroupId == aSlot.GroupId
 				select a).ToArray<AbilityDTO>().OrderBy((AbilityDTO x) => x.IndexInGroup).ToArray<AbilityDTO>());
-				component.OnAbilitySelected += new AbilityGridItemController.AvailableAbilitySelectedEvent(this.abilityGridItemController_OnAbilitySelected);
-				this._gridItemsCollection.Add(component);
-				if (all != null)
+				gridItem.OnAbilitySelected += new AbilityGridItemController.AvailableAbilitySelectedEvent(this.abilityGridItemController_OnAbilitySelected);
+				this._gridItemsCollection.Add(gridItem);
+				if (breadcrumbs != null)
 				{
-					foreach (AvailableAbilityController current in component.AvailableAbilityControllers)
+					foreach (AvailableAbilityController availableAbility in gridItem.AvailableAbilityControllers)
 					{
-						Breadcrumb breadcrumb = all.FirstOrDefault((Breadcrumb x) => x.Identifier == current.BreadcrumbIdentifier);
+						Breadcrumb breadcrumb = breadcrumbs.FirstOrDefault((Breadcrumb x) => x.Identifier == availableAbility.BreadcrumbIdentifier);
 						if (breadcrumb != null)
 						{
-							current.Breadcrumb.Initialize(this.BreadcrumbParent);
+							availableAbility.Breadcrumb.Initialize(this.BreadcrumbParent);
 						}
 					}
 				}

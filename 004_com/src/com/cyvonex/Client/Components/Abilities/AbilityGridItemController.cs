@@ -43,15 +43,14 @@ namespace com.cyvonex.Client.Components.Abilities
 			if (availableAbilities != null)
 			{
 				this.AvailableAbilityControllers = new System.Collections.Generic.List<AvailableAbilityController>();
-				AbilityDTO[] array = availableAbilities;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < availableAbilities.Length; i++)
 				{
-					AbilityDTO availableAbility = array[i];
-					GameObject gameObject = this.AvailableAbilitiesTable.gameObject.AddChild(this.AvailableAbilityPrefab);
-					AvailableAbilityController component = gameObject.GetComponent<AvailableAbilityController>();
-					component.OnClicked += new AvailableAbilityController.AvailableAbilitySelectedEvent(this.abilityController_OnClicked);
-					component.Initialize(slot, availableAbility);
-					this.AvailableAbilityControllers.Add(component);
+					AbilityDTO availableAbility = availableAbilities[i];
+					GameObject availableAbilityObject = this.AvailableAbilitiesTable.gameObject.AddChild(this.AvailableAbilityPrefab);
+					AvailableAbilityController availableAbilityCtrl = availableAbilityObject.GetComponent<AvailableAbilityController>();
+					availableAbilityCtrl.OnClicked += new AvailableAbilityController.AvailableAbilitySelectedEvent(this.abilityController_OnClicked);
+					availableAbilityCtrl.Initialize(slot, availableAbility);
+					this.AvailableAbilityControllers.Add(availableAbilityCtrl);
 				}
 			}
 			this.AvailableAbilitiesTable.Reposition();
