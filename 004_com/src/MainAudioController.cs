@@ -203,8 +203,8 @@ public class MainAudioController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Clips index 0 is the main theme; VilaSong uses 1, ChooseSong picks 2 or 3 because the
-    /// integer Random.Range excludes its maximum, and BanditSong uses 4. Other values leave the
+    /// Clips index 0 is the main theme; Forest uses 1, Mountain picks 2 or 3 because the
+    /// integer Random.Range excludes its maximum, and Dungeon uses 4. Other values leave the
     /// music unchanged but still clear the flag.
     /// </summary>
     public void PlayLevelMusic(LevelBackgroundAudio audioGroup)
@@ -248,7 +248,7 @@ public class MainAudioController : MonoBehaviour {
     //Ambient sounds
     public void PlayWeatherAmbientSound(WeatherType weather)
     {
-        // Returns early on an empty list; only RAIN plays anything, using clip 0.
+        // Returns early on an empty list; only Raining plays anything, using clip 0.
         if (AmbientSounds.Clips == null || AmbientSounds.Clips.Count == 0)
             return;
 

@@ -9,32 +9,32 @@ public class ProjectilePath : MonoBehaviour
 	//https://forum.unity.com/threads/draw-trajectory-with-velocity-with-gravity.908058/
 	public void DrawProjectileTrajectory(Vector3 initialPosition, Vector3 initialVelocity)
 	{
-		float timeForineStep = 1f / initialVelocity.magnitude;
+		float timeForOneStep = 1f / initialVelocity.magnitude;
 		Line.SetVertexCount(NumberOfLineSteps);
 
 		var currentPosition = initialPosition;
 		var currentVelocity = transform.TransformVector(initialVelocity);
-		for (int ine = 0; ine < NumberOfLineSteps; ine++)
+		for (int i = 0; i < NumberOfLineSteps; i++)
 		{
-			Line.SetPosition(ine, currentPosition);
+			Line.SetPosition(i, currentPosition);
 
-			currentPosition += currentVelocity * timeForineStep
-				 + 0.5f * new Vector3(0, -9.81f, 0) * timeForineStep * timeForineStep;
+			currentPosition += currentVelocity * timeForOneStep
+				 + 0.5f * new Vector3(0, -9.81f, 0) * timeForOneStep * timeForOneStep;
 
-			currentVelocity += new Vector3(0, -9.8f, 0) * timeForineStep;
+			currentVelocity += new Vector3(0, -9.8f, 0) * timeForOneStep;
 		}
 	}
 
 	public void DrawStraightLine(Vector3 initialPosition, Vector3 velocity)
 	{
-		float timeForineStep = 1f / velocity.magnitude;
+		float timeForOneStep = 1f / velocity.magnitude;
 		Line.SetVertexCount(NumberOfLineSteps);
 
 		Vector3 currentPosition = initialPosition;
-		for (int ine = 0; ine < NumberOfLineSteps; ine++)
+		for (int i = 0; i < NumberOfLineSteps; i++)
 		{
-			Line.SetPosition(ine, currentPosition);
-			currentPosition += velocity * timeForineStep;
+			Line.SetPosition(i, currentPosition);
+			currentPosition += velocity * timeForOneStep;
 		}
 	}
 }

@@ -85,9 +85,9 @@ public class RusalkaController : EnemyController
     
     projectile.Owner = GetComponent<EnemyController>();
 
-    var playerPositionHijhgtOffset = GameController.Instance.Player.transform.position + new Vector3(0f, 1f, 0f);
+    var playerPositionHeightOffset = GameController.Instance.Player.transform.position + new Vector3(0f, 1f, 0f);
     
-    transform.LookAt(playerPositionHijhgtOffset);
+    transform.LookAt(playerPositionHeightOffset);
     
     magicBall.transform.rotation = projectile.Owner.transform.rotation;
 

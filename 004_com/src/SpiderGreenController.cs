@@ -23,8 +23,8 @@ public class SpiderGreenController : EnemyController
 
         GameObject toxicAttack = PoolController.Instance.Pools[PoolType.Projectiles].Spawn("SpiderToxicSlime",
             RangeAttackPoint.position, RangeAttackPoint.rotation);
-        ToxicSlimeController ragingBladeCtrl = toxicAttack.GetComponent<ToxicSlimeController>();
-        ragingBladeCtrl.Owner = this;
+        ToxicSlimeController toxicSlimeCtrl = toxicAttack.GetComponent<ToxicSlimeController>();
+        toxicSlimeCtrl.Owner = this;
         PoolController.Instance.Pools[PoolType.Projectiles].Despawn(toxicAttack, 2f);
 
         if (!Audio.Source.isPlaying)

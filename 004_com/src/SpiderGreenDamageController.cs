@@ -12,8 +12,8 @@ public class SpiderGreenDamageController : BaseEnemyDamageController
         _biteEffectInstantiatePoint = new Vector3(other.transform.position.x, // X
             other.transform.position.y + 0.5f, // Y
             other.transform.position.z);
-        GameObject greenBiteDeath = PoolController.Instance.Pools[PoolType.Enemies].Spawn("Green Spider Bite",
+        GameObject greenBite = PoolController.Instance.Pools[PoolType.Enemies].Spawn("Green Spider Bite",
             _biteEffectInstantiatePoint, Quaternion.identity);
-        PoolController.Instance.Pools[PoolType.Enemies].Despawn(greenBiteDeath, 1f);
+        PoolController.Instance.Pools[PoolType.Enemies].Despawn(greenBite, 1f);
     }
 }

@@ -46,7 +46,7 @@ public class TanglingTrapAbilityController : AbstractAbilityController
             return;
         }
 
-        StunEnemies(enemy);
+        StunEnemy(enemy);
         _enemiesCtrl.Add(enemy);
 
         //Dizzy
@@ -55,7 +55,7 @@ public class TanglingTrapAbilityController : AbstractAbilityController
         PoolController.Instance.Pools[PoolType.SharedEffects].Despawn(dizzy, Ability.CurrentDuration);
     }
 
-    private void StunEnemies(EnemyController enemy)
+    private void StunEnemy(EnemyController enemy)
     {
         enemy.Animator.SetInteger(Hashes.Reactions, (int)HittedReaction.Electric);
         GameObject liana = PoolController.Instance.Pools[PoolType.Abilities].Spawn(Liana, enemy.transform.position,
