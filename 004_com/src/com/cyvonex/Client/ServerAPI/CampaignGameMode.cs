@@ -428,8 +428,7 @@ namespace com.cyvonex.Client.ServerAPI
             // If it belongs to any category but currency then do not broadcast the coins collect event
             if (collectedItem.Category == ItemCategory.Currency)
             {
-                InGameLootItemDTO lootItem = (InGameLootItemDTO)collectedItem;
-                EventManager.Broadcast(new BalanceChangeEventArgs(lootItem.Currency, collectedItem.AmountToCollect,
+                EventManager.Broadcast(new BalanceChangeEventArgs(collectedItem.Currency, collectedItem.AmountToCollect,
                   BalanceChangeType.Credit, RequestStatus.Success));
             }
         }

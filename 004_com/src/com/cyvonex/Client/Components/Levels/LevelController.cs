@@ -186,8 +186,8 @@ namespace com.cyvonex.Client.Components.Levels
 
             _charactersOnLevel.Add(_playerInfo.InstanceId.ToString(), player);
 
-            GameObject obj = (GameObject)Instantiate(player.SpawnEffect, player.transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
-            Destroy(obj, 2.5f);
+            GameObject spawnEffect = Instantiate(player.SpawnEffect, player.transform.position + new Vector3(0, 0.5f, 0), Quaternion.identity);
+            Destroy(spawnEffect, 2.5f);
         }
 
         private IEnumerator InitializeObjects(LevelPlayDataDTO levelData)
@@ -221,7 +221,7 @@ namespace com.cyvonex.Client.Components.Levels
                         _prefabsCache.Add(enemy.CharacterId, tmpEnemyPrefab);
 					}
 
-                    GameObject enemyObject = Instantiate(tmpEnemyPrefab, new UnityEngine.Vector3(enemy.Position.X, enemy.Position.Y, enemy.Position.Z), Quaternion.Euler(new UnityEngine.Vector3(enemy.Rotation.X, enemy.Rotation.Y, enemy.Rotation.Z))) as GameObject;
+                    GameObject enemyObject = Instantiate(tmpEnemyPrefab, new UnityEngine.Vector3(enemy.Position.X, enemy.Position.Y, enemy.Position.Z), Quaternion.Euler(new UnityEngine.Vector3(enemy.Rotation.X, enemy.Rotation.Y, enemy.Rotation.Z)));
                     EnemyController enemyController = enemyObject.GetComponent<EnemyController>();
 
                     //Take reference for waypoint system
@@ -318,7 +318,7 @@ namespace com.cyvonex.Client.Components.Levels
                         _prefabsCache.Add(neutral.CharacterId, tmpNeutralPrefab);
 					}
 
-                    GameObject neutralObject = Instantiate(tmpNeutralPrefab, new UnityEngine.Vector3(neutral.Position.X, neutral.Position.Y, neutral.Position.Z), Quaternion.Euler(new UnityEngine.Vector3(neutral.Rotation.X, neutral.Rotation.Y, neutral.Rotation.Z))) as GameObject;
+                    GameObject neutralObject = Instantiate(tmpNeutralPrefab, new UnityEngine.Vector3(neutral.Position.X, neutral.Position.Y, neutral.Position.Z), Quaternion.Euler(new UnityEngine.Vector3(neutral.Rotation.X, neutral.Rotation.Y, neutral.Rotation.Z)));
                     NeutralController neutralController = neutralObject.GetComponent<NeutralController>();
 
                     neutralObject.transform.parent = _neutralsContainer.transform;
@@ -365,7 +365,7 @@ namespace com.cyvonex.Client.Components.Levels
                         _prefabsCache.Add(lootContainer.LootContainerId, tmpLootPrefab);
 					}
 
-                    GameObject lootContainerObject = Instantiate(tmpLootPrefab, new UnityEngine.Vector3(lootContainer.Position.X, lootContainer.Position.Y, lootContainer.Position.Z), Quaternion.Euler(new UnityEngine.Vector3(lootContainer.Rotation.X, lootContainer.Rotation.Y, lootContainer.Rotation.Z))) as GameObject;
+                    GameObject lootContainerObject = Instantiate(tmpLootPrefab, new UnityEngine.Vector3(lootContainer.Position.X, lootContainer.Position.Y, lootContainer.Position.Z), Quaternion.Euler(new UnityEngine.Vector3(lootContainer.Rotation.X, lootContainer.Rotation.Y, lootContainer.Rotation.Z)));
                     LootContainerController lootContainerController = lootContainerObject.GetComponent<LootContainerController>();
 
                     lootContainerObject.transform.parent = _lootsContainer.transform;
@@ -517,7 +517,7 @@ namespace com.cyvonex.Client.Components.Levels
             {
                 singleLoot = loots[i];
 
-                GameObject lootInstance = Instantiate(_prefabsCache[singleLoot.ItemId], position, Quaternion.identity) as GameObject;
+                GameObject lootInstance = Instantiate(_prefabsCache[singleLoot.ItemId], position, Quaternion.identity);
                 LootItemController lootController = lootInstance.GetComponent<LootItemController>();
 
                 if (lootController == null)
