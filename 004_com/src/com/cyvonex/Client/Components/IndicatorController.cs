@@ -10,7 +10,7 @@ namespace com.cyvonex.Client.Components
 
 
         private Transform _indicator;
-        private Vector3 _screenPosClamped,_position,_targetViewportPos,_targetScreenPos;
+        private Vector3 _viewportPosClamped,_position,_targetViewportPos,_targetScreenPos;
         private float HalfScreenWidth, HalfScreenHeight;
         private bool _isVisible;
         protected UIPanel IndicatorPanel;
@@ -77,10 +77,10 @@ namespace com.cyvonex.Client.Components
 
                 HalfScreenWidth = Screen.width/2f;
                 HalfScreenHeight = Screen.height/2f;
-                _screenPosClamped = new Vector3(Mathf.Clamp(_targetViewportPos.x, 0f, 1), Mathf.Clamp(_targetViewportPos.y, 0f, 1), 0);
+                _viewportPosClamped = new Vector3(Mathf.Clamp(_targetViewportPos.x, 0f, 1), Mathf.Clamp(_targetViewportPos.y, 0f, 1), 0);
 
-                _position = new Vector3((_screenPosClamped.x * Screen.width - HalfScreenWidth) * UIRoot.GetPixelSizeAdjustment(_indicator.gameObject),
-                    (_screenPosClamped.y * Screen.height - HalfScreenHeight) *UIRoot.GetPixelSizeAdjustment(_indicator.gameObject), 0);
+                _position = new Vector3((_viewportPosClamped.x * Screen.width - HalfScreenWidth) * UIRoot.GetPixelSizeAdjustment(_indicator.gameObject),
+                    (_viewportPosClamped.y * Screen.height - HalfScreenHeight) *UIRoot.GetPixelSizeAdjustment(_indicator.gameObject), 0);
                 if (_indicator != null)
                 {
                     _indicator.localPosition = _position;

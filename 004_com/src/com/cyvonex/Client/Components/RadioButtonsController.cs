@@ -62,9 +62,9 @@ namespace  com.cyvonex.Client.Components
 
                 for (var i = 0; i < _buttons.Length; i++)
                 {
-                    var onClickEvent1 = new EventDelegate(this, "OnButtonClick");
-                    onClickEvent1.parameters[0].value = i;
-                    EventDelegate.Add(_buttons[i].onClick, onClickEvent1);
+                    var onClickEvent = new EventDelegate(this, "OnButtonClick");
+                    onClickEvent.parameters[0].value = i;
+                    EventDelegate.Add(_buttons[i].onClick, onClickEvent);
 
                     _activeSpriteNames[i] = _buttons[i].GetComponent<UISprite>().spriteName;
                 }

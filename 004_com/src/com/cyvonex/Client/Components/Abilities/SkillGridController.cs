@@ -190,9 +190,8 @@ namespace com.cyvonex.Client.Components.Abilities
 
             if (SelectedSkill.Skill.CurrentModifiers != null)
             {
-                foreach (var m in SelectedSkill.Skill.CurrentModifiers)
+                foreach (var mod in SelectedSkill.Skill.CurrentModifiers)
                 {
-                    var mod = m;
                     var modDisplay = NGUITools.AddChild(DynamicModsGrid.gameObject, DynamicModPrefab);
                     var modDisplayController = modDisplay.GetComponent<ModifierDisplayController>();
                     var modifierName = Attribute.List.FirstOrDefault(x => x.Key == mod.Name).Value.Name;

@@ -200,7 +200,7 @@ namespace com.cyvonex.Client.Components.Inventory
                 if (weaponSlot != null && weaponSlot.CurrentItem.Modifiers != null)
                     weaponSlot.CurrentItem.Modifiers.TryGetValue(key, out equipped);
 
-                var diff = (float) Slot.CurrentItem.Modifiers[key] - equipped;
+                var diff = Slot.CurrentItem.Modifiers[key] - equipped;
                 ItemStats.text = diff.ToString(CultureInfo.InvariantCulture);
 
                 if (diff > 0)

@@ -45,14 +45,14 @@ namespace com.cyvonex.Client.Components.Inventory
                 ModValue.text = "-" + Mathf.Abs(modValue);
             }
 
-            var sum = modValueNextLvl - modValue;
-            if (sum >= 0)
+            var difference = modValueNextLvl - modValue;
+            if (difference >= 0)
             {
-                ModValueNextLvl.text = "(" + "+" + sum.ToString("F1") + ")";
+                ModValueNextLvl.text = "(" + "+" + difference.ToString("F1") + ")";
             }
             else
             {
-                ModValueNextLvl.text = "(" + sum.ToString("F1") + ")";
+                ModValueNextLvl.text = "(" + difference.ToString("F1") + ")";
             }
             ModValueNextLvl.gameObject.SetActive(true);
         }

@@ -38,8 +38,8 @@ namespace com.cyvonex.Client.Components.Rewards
 
             foreach (var item in packageInstance.Items)
             {
-                var gobj = NGUITools.AddChild(RewardsGrid.gameObject, RewardItemPrefab);
-                var itemController = gobj.GetComponent<ItemInRewardPackageController>();
+                var rewardItemObject = NGUITools.AddChild(RewardsGrid.gameObject, RewardItemPrefab);
+                var itemController = rewardItemObject.GetComponent<ItemInRewardPackageController>();
                 itemController.Initialize(item);
             }
 

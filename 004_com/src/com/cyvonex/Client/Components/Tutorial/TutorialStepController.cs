@@ -359,18 +359,18 @@ namespace com.cyvonex.Client.Components.Tutorial
             EnableInfoWindow();
 
             //Calculate displacement
-            Vector3 objectScaleSizeT = Vector3.zero;
+            Vector3 objectHalfSize = Vector3.zero;
             BoxCollider bc = parentObj.GetComponent<BoxCollider>();
             if (bc != null)
             {
-                objectScaleSizeT = bc.size / 2.0f;
+                objectHalfSize = bc.size / 2.0f;
             }
             else
             {
                 SphereCollider sc = parentObj.GetComponent<SphereCollider>();
                 if (sc != null)
                 {
-                    objectScaleSizeT = new Vector3(sc.radius, sc.radius, sc.radius);
+                    objectHalfSize = new Vector3(sc.radius, sc.radius, sc.radius);
                 }
             }
 
@@ -379,35 +379,35 @@ namespace com.cyvonex.Client.Components.Tutorial
             switch (this.Step.AlignmentWithObject)
             {
                 case Shared.Types.Tutorial.PointerDirection.BottomCenter:
-                    _pointerDisplacementStart = new Vector3(0.0f, -_pointerOffset - objectScaleSizeT.y, 0.0f);
+                    _pointerDisplacementStart = new Vector3(0.0f, -_pointerOffset - objectHalfSize.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(0, _pointerDisplacementStart.y - _pointerTweenDistance, 0);
                     break;
                 case Shared.Types.Tutorial.PointerDirection.BottomRight:
-                    _pointerDisplacementStart = new Vector3(-_pointerOffset - objectScaleSizeT.x, -_pointerOffset - objectScaleSizeT.y, 0.0f);
+                    _pointerDisplacementStart = new Vector3(-_pointerOffset - objectHalfSize.x, -_pointerOffset - objectHalfSize.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x - _pointerTweenDistance, _pointerDisplacementStart.y - _pointerTweenDistance, 0);
                     break;
                 case Shared.Types.Tutorial.PointerDirection.BottomLeft:
-                    _pointerDisplacementStart = new Vector3(_pointerOffset + objectScaleSizeT.x, -_pointerOffset - objectScaleSizeT.y, 0.0f);
+                    _pointerDisplacementStart = new Vector3(_pointerOffset + objectHalfSize.x, -_pointerOffset - objectHalfSize.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x + _pointerTweenDistance, _pointerDisplacementStart.y - _pointerTweenDistance, 0);
                     break;
                 case Shared.Types.Tutorial.PointerDirection.MiddleRight:
-                    _pointerDisplacementStart = new Vector3(-_pointerOffset - objectScaleSizeT.x, 0.0f, 0.0f);
+                    _pointerDisplacementStart = new Vector3(-_pointerOffset - objectHalfSize.x, 0.0f, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x - _pointerTweenDistance, 0.0f, 0);
                     break;
                 case Shared.Types.Tutorial.PointerDirection.MiddleLeft:
-                    _pointerDisplacementStart = new Vector3(_pointerOffset + objectScaleSizeT.x, 0.0f, 0.0f);
+                    _pointerDisplacementStart = new Vector3(_pointerOffset + objectHalfSize.x, 0.0f, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x + _pointerTweenDistance, 0.0f, 0.0f);
                     break;
                 case Shared.Types.Tutorial.PointerDirection.TopCenter:
-                    _pointerDisplacementStart = new Vector3(0.0f, _pointerOffset + objectScaleSizeT.y, 0.0f);
+                    _pointerDisplacementStart = new Vector3(0.0f, _pointerOffset + objectHalfSize.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(0, _pointerDisplacementStart.y + _pointerTweenDistance, 0);
                     break;
                 case Shared.Types.Tutorial.PointerDirection.TopRight:
-                    _pointerDisplacementStart = new Vector3(-_pointerOffset - objectScaleSizeT.x, _pointerOffset + objectScaleSizeT.y, 0.0f);
+                    _pointerDisplacementStart = new Vector3(-_pointerOffset - objectHalfSize.x, _pointerOffset + objectHalfSize.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x - _pointerTweenDistance, _pointerDisplacementStart.y + _pointerTweenDistance, 0);
                     break;
                 case Shared.Types.Tutorial.PointerDirection.TopLeft:
-                    _pointerDisplacementStart = new Vector3(_pointerOffset + objectScaleSizeT.x, _pointerOffset + objectScaleSizeT.y, 0.0f);
+                    _pointerDisplacementStart = new Vector3(_pointerOffset + objectHalfSize.x, _pointerOffset + objectHalfSize.y, 0.0f);
                     _pointerDisplacementEnd = new Vector3(_pointerDisplacementStart.x + _pointerTweenDistance, _pointerDisplacementStart.y + _pointerTweenDistance, 0);
                     break;
             }
