@@ -457,17 +457,17 @@ namespace com.cyvonex.Server
 			return levelDTO;
 		}
 
-        public static Shared.DTO.Rewards.RewardItemDTO ToRewardItemDTO(ItemInstance obj)
+        public static Shared.DTO.Rewards.RewardItemDTO ToRewardItemDTO(ItemInstance itemInstance)
 		{
             Shared.DTO.Rewards.RewardItemDTO rewardItemDTO = null;
 
-			AbstractItem definitionData = obj.GetDefinitionData();
+			AbstractItem definitionData = itemInstance.GetDefinitionData();
 
 			if (definitionData.Category == ItemCategory.Currency)
 			{
 				rewardItemDTO = new Shared.DTO.Rewards.CurrencyRewardItemDTO
 				{
-					Amount = ((CurrencyItem)definitionData).ItemLevels[obj.CurrentLevel].Amount,
+					Amount = ((CurrencyItem)definitionData).ItemLevels[itemInstance.CurrentLevel].Amount,
 					Currency = ((CurrencyItem)definitionData).Currency
 				};
 			}
@@ -480,7 +480,7 @@ namespace com.cyvonex.Server
 				rewardItemDTO = new Shared.DTO.Rewards.RewardItemDTO();
 			}
 
-			rewardItemDTO.Id = obj.Id;
+			rewardItemDTO.Id = itemInstance.Id;
 			rewardItemDTO.Name = definitionData.Name;
 			rewardItemDTO.Category = definitionData.Category;
             rewardItemDTO.Type = definitionData.Type;
@@ -489,14 +489,14 @@ namespace com.cyvonex.Server
 			return rewardItemDTO;
 		}
 
-		public static Shared.DTO.Shop.ShopItemDTO ToShopItemDTO(Shared.Types.App.ApplicationType appId, ItemInstance obj, int onStock, int sessionPurchasesRemaining)
+		public static Shared.DTO.Shop.ShopItemDTO ToShopItemDTO(Shared.Types.App.ApplicationType appId, ItemInstance itemInstance, int onStock, int sessionPurchasesRemaining)
 		{
             Shared.DTO.Shop.ShopItemDTO shopItemDTO = null;
 
             var pricelist = new Dictionary<string, Shared.Types.Wallet.CostInfo>();
 
             // Obtain and override data from server-side definition data
-            var coreDefinitionData = obj.GetDefinitionData();
+            var coreDefinitionData = itemInstance.GetDefinitionData();
             var appSpecificItemInfo = coreDefinitionData.ApplicationSpecificSettings.FirstOrDefault(x => x.ApplicationId == appId);
 
 			if (coreDefinitionData.Category == Shared.Types.Items.ItemCategory.Collectable)
@@ -504,13 +504,13 @@ namespace com.cyvonex.Server
 				shopItemDTO = new Shared.DTO.Shop.CollectableShopItemDTO();
 
                 CollectableItem definitionData = (CollectableItem)coreDefinitionData;
-                ((Shared.DTO.Shop.CollectableShopItemDTO)shopItemDTO).SellData = definitionData.ItemLevels[obj.CurrentLevel].SellData;
+                ((Shared.DTO.Shop.CollectableShopItemDTO)shopItemDTO).SellData = definitionData.ItemLevels[itemInstance.CurrentLevel].SellData;
 
                 if (appSpecificItemInfo != null && appSpecificItemInfo.DisplayedPrices != null)
 				{           
 					foreach (var priceInfo in appSpecificItemInfo.DisplayedPrices)
 					{
-						var gatewayPrice = definitionData.ItemLevels[obj.CurrentLevel].BuyData.FirstOrDefault(x => x.Currency == priceInfo.Currency);
+						var gatewayPrice = definitionData.ItemLevels[itemInstance.CurrentLevel].BuyData.FirstOrDefault(x => x.Currency == priceInfo.Currency);
 						pricelist.Add(priceInfo.Gateway.ToString(), gatewayPrice);
 					}
 				}
@@ -523,13 +523,13 @@ namespace com.cyvonex.Server
 
 				CurrencyItem definitionData = (CurrencyItem)coreDefinitionData;
 				((Shared.DTO.Shop.CurrencyShopItemDTO)shopItemDTO).Currency = definitionData.Currency;
-				((Shared.DTO.Shop.CurrencyShopItemDTO)shopItemDTO).Amount = definitionData.ItemLevels[obj.CurrentLevel].Amount;
+				((Shared.DTO.Shop.CurrencyShopItemDTO)shopItemDTO).Amount = definitionData.ItemLevels[itemInstance.CurrentLevel].Amount;
 
 				if (appSpecificItemInfo != null && appSpecificItemInfo.DisplayedPrices != null)
 				{
 					foreach (var priceInfo in appSpecificItemInfo.DisplayedPrices)
 					{
-                        var gatewayPrice = definitionData.ItemLevels[obj.CurrentLevel].BuyData.FirstOrDefault(x => x.Currency == priceInfo.Currency);
+                        var gatewayPrice = definitionData.ItemLevels[itemInstance.CurrentLevel].BuyData.FirstOrDefault(x => x.Currency == priceInfo.Currency);
                         pricelist.Add(priceInfo.Gateway.ToString(), gatewayPrice);
 					}
 				}
@@ -544,7 +544,7 @@ namespace com.cyvonex.Server
                 {
                     foreach (var priceInfo in appSpecificItemInfo.DisplayedPrices)
                     {
-                        var gatewayPrice = definitionData.ItemLevels[obj.CurrentLevel].BuyData.FirstOrDefault(x => x.Currency == priceInfo.Currency);
+                        var gatewayPrice = definitionData.ItemLevels[itemInstance.CurrentLevel].BuyData.FirstOrDefault(x => x.Currency == priceInfo.Currency);
                         pricelist.Add(priceInfo.Gateway.ToString(), gatewayPrice);
                     }
                 }
@@ -554,8 +554,8 @@ namespace com.cyvonex.Server
 				shopItemDTO = new Shared.DTO.Shop.ShopItemDTO();
 			}
 
-			shopItemDTO.Id = obj.ItemId;         // this is the definition ID
-			shopItemDTO.InstanceId = obj.Id;
+			shopItemDTO.Id = itemInstance.ItemId;         // this is the definition ID
+			shopItemDTO.InstanceId = itemInstance.Id;
 			shopItemDTO.Name = coreDefinitionData.Name;
 			shopItemDTO.Description = coreDefinitionData.Description;
 			shopItemDTO.Category = coreDefinitionData.Category;
@@ -568,7 +568,7 @@ namespace com.cyvonex.Server
 			shopItemDTO.LimitSession = coreDefinitionData.LimitSession;
 			shopItemDTO.SessionPurchasesRemaining = sessionPurchasesRemaining;
 			shopItemDTO.OnStock = onStock;
-			shopItemDTO.CurrentLevel = obj.CurrentLevel;
+			shopItemDTO.CurrentLevel = itemInstance.CurrentLevel;
             
             shopItemDTO.Pricelist = pricelist;
 
@@ -585,13 +585,13 @@ namespace com.cyvonex.Server
             return shopItemDTO;
 		}
 
-        public static Shared.DTO.Inventory.InventoryItemDTO ToInventoryItemDTO(ItemInstance obj)
+        public static Shared.DTO.Inventory.InventoryItemDTO ToInventoryItemDTO(ItemInstance itemInstance)
 		{
-            AbstractItem coreDefinitionData = obj.GetDefinitionData();
+            AbstractItem coreDefinitionData = itemInstance.GetDefinitionData();
 
             Shared.DTO.Inventory.InventoryItemDTO itemDTO = new Shared.DTO.Inventory.InventoryItemDTO
 			{
-                Id = obj.Id,                               // Special case here, "Id" is the instance id
+                Id = itemInstance.Id,                               // Special case here, "Id" is the instance id
                 Name = coreDefinitionData.Name,
                 Category = coreDefinitionData.Category,
                 Type = coreDefinitionData.Type,
@@ -608,14 +608,14 @@ namespace com.cyvonex.Server
 			{
 				var collectableItem = coreDefinitionData as CollectableItem;
 
-				itemDTO.SellData = collectableItem.ItemLevels[obj.CurrentLevel].SellData;
+				itemDTO.SellData = collectableItem.ItemLevels[itemInstance.CurrentLevel].SellData;
 
-				itemDTO.CurrentLevel = obj.CurrentLevel;
-				itemDTO.HeroRequirementLevel = collectableItem.ItemLevels[obj.CurrentLevel].HeroRequirementLevel;
-				if(collectableItem.ItemLevels[obj.CurrentLevel].Modifiers != null && collectableItem.ItemLevels[obj.CurrentLevel].Modifiers.Count > 0)
+				itemDTO.CurrentLevel = itemInstance.CurrentLevel;
+				itemDTO.HeroRequirementLevel = collectableItem.ItemLevels[itemInstance.CurrentLevel].HeroRequirementLevel;
+				if(collectableItem.ItemLevels[itemInstance.CurrentLevel].Modifiers != null && collectableItem.ItemLevels[itemInstance.CurrentLevel].Modifiers.Count > 0)
 				{
 					itemDTO.Modifiers = new Dictionary<string, float>();
-					foreach(var modifier in collectableItem.ItemLevels[obj.CurrentLevel].Modifiers)
+					foreach(var modifier in collectableItem.ItemLevels[itemInstance.CurrentLevel].Modifiers)
 					{
 						itemDTO.Modifiers.Add(AttributeManager.AttributeNamesIndex[modifier.Name], modifier.Value);
 					}
@@ -767,9 +767,9 @@ namespace com.cyvonex.Server
             return lootItemDTO;
         }
 
-        public static Shared.DTO.Shop.SurpriseContainerItemDTO ToSurpriseContainerItemDTO(string containerInstanceId, string containerSlotId, ItemInstance obj, List<ItemInstance> surpriseItems)
+        public static Shared.DTO.Shop.SurpriseContainerItemDTO ToSurpriseContainerItemDTO(string containerInstanceId, string containerSlotId, ItemInstance itemInstance, List<ItemInstance> surpriseItems)
         {
-            AbstractItem coreItem = obj.GetDefinitionData();
+            AbstractItem coreItem = itemInstance.GetDefinitionData();
 
             Shared.DTO.Shop.SurpriseContainerItemDTO itemDTO = new Shared.DTO.Shop.SurpriseContainerItemDTO
             {
@@ -796,18 +796,18 @@ namespace com.cyvonex.Server
             return itemDTO;
         }
 
-        public static Shared.DTO.Shop.SurpriseItemDTO ToSurpriseItemDTO(ItemInstance obj)
+        public static Shared.DTO.Shop.SurpriseItemDTO ToSurpriseItemDTO(ItemInstance itemInstance)
         {
             Shared.DTO.Shop.SurpriseItemDTO surpriseItemDTO = null;
 
-            AbstractItem definitionData = obj.GetDefinitionData();
+            AbstractItem definitionData = itemInstance.GetDefinitionData();
 
             if (definitionData.Category == ItemCategory.Currency)
             {
                 surpriseItemDTO = new Shared.DTO.Shop.CurrencySurpriseItemDTO
                 {
                     Currency = ((CurrencyItem)definitionData).Currency,
-                    Amount = ((CurrencyItem)definitionData).ItemLevels[obj.CurrentLevel].Amount
+                    Amount = ((CurrencyItem)definitionData).ItemLevels[itemInstance.CurrentLevel].Amount
                 };
             }            
             else
@@ -815,7 +815,7 @@ namespace com.cyvonex.Server
                 surpriseItemDTO = new Shared.DTO.Shop.SurpriseItemDTO();
             }
 
-            surpriseItemDTO.Id = obj.Id;
+            surpriseItemDTO.Id = itemInstance.Id;
             surpriseItemDTO.Name = definitionData.Name;
             surpriseItemDTO.Category = definitionData.Category;
             surpriseItemDTO.Type = definitionData.Type;
