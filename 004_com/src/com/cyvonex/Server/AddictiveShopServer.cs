@@ -16,30 +16,30 @@ namespace com.cyvonex.Server
             var items = new List<ItemInstance>();
             var itemTypes = new ItemType[] { ItemType.Potion, ItemType.Booster };
 
-            var commonAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, (ItemRarity)1);
-            var commonCostume = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, (ItemRarity)1);
+            var commonAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, ItemRarity.Common);
+            var commonChests = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, ItemRarity.Common);
 
-            var rareAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, (ItemRarity)2);
-            var rareCostume = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, (ItemRarity)2);
+            var rareAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, ItemRarity.Rare);
+            var rareChests = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, ItemRarity.Rare);
 
-            var legendaryAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, (ItemRarity)3);
-            var legendaryCostume = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, (ItemRarity)3);
+            var legendaryAccessories = ItemServer.Instance.GetAllItems(ItemCategory.Collectable, ItemType.All, itemTypes, ItemRarity.Epic);
+            var legendaryChests = ItemServer.Instance.GetAllItems(ItemCategory.Surprise, ItemType.Chest, null, ItemRarity.Epic);
 
             var c_adorn = commonAccessories[RandomGenerator.Range(0, commonAccessories.Count)] as CollectableItem;
             var r_adorn = rareAccessories[RandomGenerator.Range(0, rareAccessories.Count)] as CollectableItem;
             var l_adorn = legendaryAccessories[RandomGenerator.Range(0, legendaryAccessories.Count)] as CollectableItem;
 
-            var c_costum = commonCostume[RandomGenerator.Range(0, commonCostume.Count)] as SurpriseItem;
-            var r_costum = rareCostume[RandomGenerator.Range(0, rareCostume.Count)] as SurpriseItem;
-            var l_costum = legendaryCostume[RandomGenerator.Range(0, legendaryCostume.Count)] as SurpriseItem;
+            var c_chest = commonChests[RandomGenerator.Range(0, commonChests.Count)] as SurpriseItem;
+            var r_chest = rareChests[RandomGenerator.Range(0, rareChests.Count)] as SurpriseItem;
+            var l_chest = legendaryChests[RandomGenerator.Range(0, legendaryChests.Count)] as SurpriseItem;
 
             items.Add(RewardServer.Instance.GenerateItemInstance(player, c_adorn));
             items.Add(RewardServer.Instance.GenerateItemInstance(player, r_adorn));
             items.Add(RewardServer.Instance.GenerateItemInstance(player, l_adorn));
 
-            items.Add(RewardServer.Instance.GenerateItemInstance(player, c_costum));
-            items.Add(RewardServer.Instance.GenerateItemInstance(player, r_costum));
-            items.Add(RewardServer.Instance.GenerateItemInstance(player, l_costum));
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, c_chest));
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, r_chest));
+            items.Add(RewardServer.Instance.GenerateItemInstance(player, l_chest));
 
             ///Other items to add
             var otherItems = ItemServer.Instance.GetAllItems(ItemCategory.Currency);

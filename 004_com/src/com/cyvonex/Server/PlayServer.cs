@@ -137,14 +137,14 @@ namespace com.cyvonex.Server
                 }
             }
 
-            var collectedTplayerInventoryItemIds = new List<string>();
+            var collectedPlayerInventoryItemIds = new List<string>();
             List<InGameLootItem> lootToCollect;
 
             if(collectedItems != null && _lootToCollect.TryGetValue(player.Id, out lootToCollect))
             {
-                foreach (var un in collectedItems)
+                foreach (var collectedItem in collectedItems)
                 {
-                    var lootItem = lootToCollect.FirstOrDefault(x => x.InstanceId == un.InstanceId);
+                    var lootItem = lootToCollect.FirstOrDefault(x => x.InstanceId == collectedItem.InstanceId);
 
                     if (lootItem == null)
                         continue;
@@ -158,7 +158,7 @@ namespace com.cyvonex.Server
                     if (playerInventoryItem != null)
                     {
                         playerData.InventorySlots.Add(playerInventoryItem.ToInventorySlotDTO());
-                        collectedTplayerInventoryItemIds.Add(playerInventoryItem.Id);
+                        collectedPlayerInventoryItemIds.Add(playerInventoryItem.Id);
                     }
                 }
             }
@@ -209,7 +209,7 @@ namespace com.cyvonex.Server
 
             PlayerServer.Instance.SavePlayer(player);
 
-            return new TryPlayDataSaveResult(playerData, collectedTplayerInventoryItemIds, ResultCode.OperationSuccessful);
+            return new TryPlayDataSaveResult(playerData, collectedPlayerInventoryItemIds, ResultCode.OperationSuccessful);
         }
 
         public TryInitializePlayResult RequestPvPPlay(string playerId, string arena)
@@ -292,14 +292,14 @@ namespace com.cyvonex.Server
             if (player == null)
                 return new TryPvPDataSaveResult(null, ResultCode.PlayerNotFound);
 
-            var collectedTplayerInventoryItemIds = new List<string>();
+            var collectedPlayerInventoryItemIds = new List<string>();
             List<InGameLootItem> lootToCollect;
 
             if (rewards != null && _lootToCollect.TryGetValue(player.Id, out lootToCollect))
             {
-                foreach (var un in rewards)
+                foreach (var reward in rewards)
                 {
-                    var lootItem = lootToCollect.FirstOrDefault(x => x.InstanceId == un.InstanceId);
+                    var lootItem = lootToCollect.FirstOrDefault(x => x.InstanceId == reward.InstanceId);
 
                     if (lootItem == null)
                         continue;
@@ -312,23 +312,23 @@ namespace com.cyvonex.Server
 
                     if (playerInventoryItem != null)
                     {
-                        collectedTplayerInventoryItemIds.Add(playerInventoryItem.Id);
+                        collectedPlayerInventoryItemIds.Add(playerInventoryItem.Id);
                     }
                 }
             }
 
             PlayerServer.Instance.SavePlayer(player);
 
-            return new TryPvPDataSaveResult(collectedTplayerInventoryItemIds, ResultCode.OperationSuccessful);
+            return new TryPvPDataSaveResult(collectedPlayerInventoryItemIds, ResultCode.OperationSuccessful);
         }
 
         private InGameLootItem GenerateLootItemInstance(PlayerInstance player, LootItem lootItem)
         {
-            var rand = lootItem.Amount;
+            var amount = lootItem.Amount;
 
             if (lootItem.RandomizeAmount)
             {
-                rand = RandomGenerator.Range(lootItem.StartAmount, lootItem.EndAmount);
+                amount = RandomGenerator.Range(lootItem.StartAmount, lootItem.EndAmount);
             }
 
             var lootItemBase = lootItem.GetDefinitionData();
@@ -354,17 +354,17 @@ namespace com.cyvonex.Server
 
                 if(modifierValue > 0)
                 {
-                    rand = (int)(rand + (rand * modifierValue / 100));
+                    amount = (int)(amount + (amount * modifierValue / 100));
                 }
             }
 
-            var itinstance = RewardServer.Instance.GenerateItemInstance(player, lootItemBase);
+            var itemInstance = RewardServer.Instance.GenerateItemInstance(player, lootItemBase);
 
             var lootItemInstance = new InGameLootItem(lootItem)
             {
                 InstanceId = Guid.NewGuid().ToString(),
-                AmountToCollect = rand,
-                ItemLevel = itinstance.CurrentLevel
+                AmountToCollect = amount,
+                ItemLevel = itemInstance.CurrentLevel
             };
 
             _lootToCollect[player.Id].Add(lootItemInstance);
@@ -410,10 +410,10 @@ namespace com.cyvonex.Server
                     {
                         enemyObject.SpawneeInstanceIds = new List<string>();
 
-                        foreach (var spwnsId in enemyObject.Character.Spawnees)
+                        foreach (var spawneeId in enemyObject.Character.Spawnees)
                         {
                             //Spawn
-                            var spawn = ServerDatabaseProvider.DefinitionsDb.GetObject<EnemyCharacter>(spwnsId);
+                            var spawn = ServerDatabaseProvider.DefinitionsDb.GetObject<EnemyCharacter>(spawneeId);
 
                             var spawnObject = new InGameEnemy();
                             spawnObject.ExperienceLevel = levelPlayData.Level.GetDefinitionData().Order;
@@ -466,22 +466,20 @@ namespace com.cyvonex.Server
 
                 foreach (var loot in loots)
                 {
-                    var loothpDef = ServerDatabaseProvider.DefinitionsDb.GetObject<LootContainer>(loot.LootContainerId);
+                    var lootContainerDef = ServerDatabaseProvider.DefinitionsDb.GetObject<LootContainer>(loot.LootContainerId);
 
-                    loot.Initialize(loothpDef);
+                    loot.Initialize(lootContainerDef);
 
                     levelPlayData.LootContainers.Add(loot);
 
-                    if (loothpDef.Loots == null || loothpDef.Loots.Count <= 0)
+                    if (lootContainerDef.Loots == null || lootContainerDef.Loots.Count <= 0)
                         continue;
 
                     loot.ItemInstances = new List<InGameLootItem>();
 
-                    foreach (var item in loothpDef.Loots)
+                    foreach (var item in lootContainerDef.Loots)
                     {
-                        var insLootItem = GenerateLootItemInstance(player,item);
-
-                        loot.ItemInstances.Add(insLootItem);
+                        loot.ItemInstances.Add(GenerateLootItemInstance(player,item));
                     }
                 }
             }

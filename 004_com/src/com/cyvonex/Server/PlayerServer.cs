@@ -1047,13 +1047,13 @@ namespace com.cyvonex.Server
 			player.Levels = player.Levels.OrderBy(l => l.GetDefinitionData().Order).ToList();
 
 			//Unlock first 2 levels - a - tutorial and real level 1
-			PlayerLevelInstance tutorialZeroWorldLvl = player.Levels.FirstOrDefault(x => x.LevelId == "L0");
-			tutorialZeroWorldLvl.IsUnlocked = true;
-			tutorialZeroWorldLvl.IsCurrent = true;
+			PlayerLevelInstance firstLevel = player.Levels.FirstOrDefault(x => x.LevelId == "L0");
+			firstLevel.IsUnlocked = true;
+			firstLevel.IsCurrent = true;
 
-			PlayerLevelInstance tutorialZeroLvl = player.Levels.FirstOrDefault(x => x.LevelId == "L-1");
-			tutorialZeroLvl.IsUnlocked = true;
-			tutorialZeroLvl.IsCurrent = true;
+			PlayerLevelInstance tutorialLevel = player.Levels.FirstOrDefault(x => x.LevelId == "L-1");
+			tutorialLevel.IsUnlocked = true;
+			tutorialLevel.IsCurrent = true;
 
 			player.Levels[player.Levels.Count - 1].IsLastLevel = true;
 		}
